@@ -1,0 +1,3 @@
+public enum CallbackType{
+    ACTION_FINISHED = 0
+}

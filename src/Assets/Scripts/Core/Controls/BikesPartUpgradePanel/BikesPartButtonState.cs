@@ -1,0 +1,7 @@
+using UnityEngine;
+using RestSource;
+
+public enum BikesPartButtonState{
+    IDLE,
+    HIGHLIGHTED
+}

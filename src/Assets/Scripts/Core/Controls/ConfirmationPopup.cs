@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public interface ConfirmationPopupDelegate{
+    void popupDismissedWithConfirmation(bool confirmed);
+
+}

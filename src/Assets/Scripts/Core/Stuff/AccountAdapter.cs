@@ -1,0 +1,4 @@
+using RestSource;
+using UnityEngine;
+
+public delegate void AccountEventArgsEventHandler(object sender, AccountEventArgs e);

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class CyclistSlowPaceState : CyclistState
+{
+	public CyclistSlowPaceState()
+	{
+	}
+
+	#region CyclistState Implementation
+	public override bool IsStatePossible(Cyclist cyclistReference)
+	{
+		if (CyclistState.IsActionPossible(cyclistReference, CyclistActionType.SLOW_PACE))
+			return true;
+
+		return false;
+	}
+
+	public override void OnEnterState(Cyclist cyclistReference)
+	{
+		base.OnEnterState(cyclistReference, CyclistActionType.SLOW_PACE);
+	}
+
+	public override void UpdateState()
+	{
+		base.UpdateState();
+	}
+
+	public override void Callback(CallbackType type, object param)
+	{
+		base.Callback(type, param);
+	}
+
+	public override void OnExitState()
+	{
+		base.OnExitState();
+	}
+	#endregion
+}

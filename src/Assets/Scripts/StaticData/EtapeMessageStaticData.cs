@@ -1,0 +1,6 @@
+public class EtapeMessageStaticData
+{
+    public string Name;
+    public string LocalizationTag;
+    public int TilePosition;
+}

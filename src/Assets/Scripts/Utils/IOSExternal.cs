@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class IOSExternal {
+	public static void ClearLocalNotificationsIOS () {
+	}
+
+	public static void CancelLocalNotificationsIOS () {
+	}
+}

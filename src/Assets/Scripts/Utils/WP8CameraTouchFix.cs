@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class WP8CameraTouchFix : MonoBehaviour 
+{
+	void Start () 
+	{
+	}
+	
+	void Update () 
+	{
+
+	}
+	
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class OutTourPlayPanel : MonoBehaviour {
+	
+	public OutTourTourButton OutTourTourButton;
+	public OutTourMultiplayerButton OutTourMultiplayerButton;
+}
