@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using P31RestKit.MiniJSON;
 
 public class OutTourView : MonoBehaviour, ConfirmationPopupDelegate
 {

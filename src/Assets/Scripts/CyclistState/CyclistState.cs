@@ -31,7 +31,7 @@ public abstract class CyclistState
 					if (_action == CyclistActionType.TEAM_ATTACK) {
 						Cyclist.TeamAttackCounter++;
 						
-						CyclistStaticActionData asdata = Gameplay.GameDataManager.Instance.ActionStaticDataArray[(int)CyclistActionType.TEAM_ATTACK];
+						CyclistStaticActionData asdata = GameDataManager.Instance.ActionStaticDataArray[(int)CyclistActionType.TEAM_ATTACK];
 						Cyclist.PossibleActions[(int)CyclistActionType.TEAM_ATTACK_SUPPORT].CorrelatedActionStarted (asdata.GetActionTime (Cyclist.GetCurrentAverageRoadType (), Cyclist) + asdata.GetActionCooldownTime (Cyclist.GetCurrentAverageRoadType (), Cyclist));
 					}
 		        

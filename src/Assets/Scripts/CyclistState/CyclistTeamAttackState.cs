@@ -6,7 +6,7 @@ using System;
 public class CyclistTeamAttackState : CyclistState {
 	
 	public List<Cyclist> Supporters = new List<Cyclist>();
-	public Vector2 TeamAttackAcceleration = new Vector2(Gameplay.GameDataManager.Instance.ActionStaticDataArray[(int)CyclistActionType.TEAM_ATTACK].AccelerationDefault[0],0);
+	public Vector2 TeamAttackAcceleration = new Vector2(GameDataManager.Instance.ActionStaticDataArray[(int)CyclistActionType.TEAM_ATTACK].AccelerationDefault[0],0);
 	
 	public CyclistTeamAttackState() {  }
 	

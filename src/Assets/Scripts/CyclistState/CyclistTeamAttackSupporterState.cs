@@ -6,7 +6,7 @@ public class CyclistTeamAttackSupporterState : CyclistState {
 			if (TriggeringTeamAttackTeammate != null && TriggeringTeamAttackTeammate.State is CyclistTeamAttackState)
 				return (TriggeringTeamAttackTeammate.State as CyclistTeamAttackState).TeamAttackAcceleration;
 			else
-				return new Vector2(Gameplay.GameDataManager.Instance.ActionStaticDataArray[(int)CyclistActionType.TEAM_ATTACK_SUPPORT].AccelerationDefault[0], 0);
+				return new Vector2(GameDataManager.Instance.ActionStaticDataArray[(int)CyclistActionType.TEAM_ATTACK_SUPPORT].AccelerationDefault[0], 0);
 		}
 	}
 	

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Gameplay;
 
 public class Group {
 	

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RestSource;
 
 public enum BikeParamType{
     STAMINA = 0,

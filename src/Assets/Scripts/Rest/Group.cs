@@ -1,4 +1,3 @@
-using SimpleJSON;
 
 public enum GroupPositioning {
     UNKNOWN = 0,

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using P31.Services;
 using Assets.Scripts.Tools;
 
 public delegate void GetFriendRequestEventHandler(object sender, GetFriendRequestEventArgs e);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Text;
 using UnityEngine;
-using P31.Services;
 using Assets.Scripts.Tools;
 
 //

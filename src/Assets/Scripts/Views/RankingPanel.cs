@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using UIExtensions;
-using SkuGroupsManagement;
-using ES2Types;
 
 public class RankingPanel : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gardetec.Generated;
 
 public class JerseyCard : MonoBehaviour 
 {

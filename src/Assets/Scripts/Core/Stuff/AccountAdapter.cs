@@ -1,4 +1,3 @@
-using RestSource;
 using UnityEngine;
 
 public delegate void AccountEventArgsEventHandler(object sender, AccountEventArgs e);

@@ -31,8 +31,8 @@ public class GatesDetailsList : MonoBehaviour {
 		foreach (var gate in orderedGates){
 			if (gate.Type != 0){
 				
-				if (gate.Type != Gardetec.Generated.EtapeGateType.GATE_TYPE_START_LINE && 
-					gate.Type != Gardetec.Generated.EtapeGateType.GATE_TYPE_FINISH_LINE){
+				if (gate.Type != EtapeGateType.GATE_TYPE_START_LINE && 
+					gate.Type != EtapeGateType.GATE_TYPE_FINISH_LINE){
 					GameObject gatePoleGo = Instantiate(GatePolePrefab) as GameObject;
 					gatePoleGo.transform.parent = MapWidget.transform;
 					gatePoleGo.transform.localPosition = new Vector3(0, -83, 0);
@@ -80,31 +80,31 @@ public class GatesDetailsList : MonoBehaviour {
 				gateCell.Length.text = gate.SummitLength != 0 ? string.Empty + gate.SummitLength : "-";
 				
 				switch (gate.Type){
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_POLKA_HC:
+				case EtapeGateType.GATE_TYPE_POLKA_HC:
 					gateCell.Category.spriteName = "hc";
 					break;
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_POLKA_1:
+				case EtapeGateType.GATE_TYPE_POLKA_1:
 					gateCell.Category.spriteName = "icon_1";
 					break;
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_POLKA_2:
+				case EtapeGateType.GATE_TYPE_POLKA_2:
 					gateCell.Category.spriteName = "icon_2";
 					break;
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_POLKA_3:
+				case EtapeGateType.GATE_TYPE_POLKA_3:
 					gateCell.Category.spriteName = "icon_3";
 					break;
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_POLKA_4:
+				case EtapeGateType.GATE_TYPE_POLKA_4:
 					gateCell.Category.spriteName = "icon_4";
 					break;
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_INTERMEDIATE_SPRINT:
+				case EtapeGateType.GATE_TYPE_INTERMEDIATE_SPRINT:
 					gateCell.Category.spriteName = "icon_green";
 					break;
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_RESTOCK:
+				case EtapeGateType.GATE_TYPE_RESTOCK:
 					gateCell.Category.spriteName = "icon_blue2";
 					break;
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_FINISH_LINE:
+				case EtapeGateType.GATE_TYPE_FINISH_LINE:
 					gateCell.Category.spriteName = "red_flag";
 					break;
-				case Gardetec.Generated.EtapeGateType.GATE_TYPE_START_LINE:
+				case EtapeGateType.GATE_TYPE_START_LINE:
 					gateCell.Category.spriteName = "blue_flag";
 					break;
 				default:

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RestSource;
 
 public enum BikesUpgradePanelState{
     IDLE,                       //!< Nothing is happening and no dialog is up
