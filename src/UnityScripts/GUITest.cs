@@ -3,7 +3,7 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class GUITest : MonoBehaviour {
     public static string ResultString = string.Empty;
-    public static string HttpHostString = "http://10.0.0.36";
+    public static string HttpHostString = ServiceManager.BaseURL;
 
     public static string WebServiceString = "/version";
 

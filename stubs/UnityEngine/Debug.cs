@@ -1,0 +1,26 @@
+// Stand-in for the Unity engine (UnityEngine): Debug, written to standard output and kept in PlayerLoop.LogLines.
+namespace UnityEngine
+{
+	public static partial class Debug
+	{
+		public static void Log(object message)
+		{
+			PlayerLoop.WriteLog(ToText(message), LogType.Log);
+		}
+
+		public static void LogWarning(object message)
+		{
+			PlayerLoop.WriteLog(ToText(message), LogType.Warning);
+		}
+
+		public static void LogError(object message)
+		{
+			PlayerLoop.WriteLog(ToText(message), LogType.Error);
+		}
+
+		static string ToText(object message)
+		{
+			return message == null ? "Null" : message.ToString();
+		}
+	}
+}
