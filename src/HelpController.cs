@@ -6,6 +6,7 @@ using System.Collections.Generic;
 public class HelpController : MonoBehaviour
 {
     public static HelpController Instance;
+    public static class HighlightStates { public const int MAP = HelpPanelEnum.ETAPA_DETAILS; } // the help panel that highlights the stage profile's gate poles
 
     public List<HelpPanel> Panels = new List<HelpPanel>();
 

@@ -21,6 +21,7 @@ public class Map : MonoBehaviour
 	public float LengthInSceneValue;
 
 	public EtapeGateData LastGateData;
+	[NonSerialized]
 	public Gate FinishingLine;
 	public List<Gate> Gates = new List<Gate>();
 	public List<Gate> PolkaGates = new List<Gate>();

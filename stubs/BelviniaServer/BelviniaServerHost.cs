@@ -26,12 +26,10 @@ namespace BelviniaServer
 
 		public int Port { get; private set; }
 
-		// The server's clock: real time plus an offset that tests may move.
-		public TimeSpan ClockOffset { get; set; }
-
-		public DateTime Now
+		// The server's clock (UTC).
+		private DateTime Now
 		{
-			get { return DateTime.UtcNow + ClockOffset; }
+			get { return DateTime.UtcNow; }
 		}
 
 		// Starts serving on http://127.0.0.1:port/ (port 0: a free port).

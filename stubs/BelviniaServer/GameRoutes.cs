@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace BelviniaServer
@@ -27,6 +29,7 @@ namespace BelviniaServer
 			On("POST", "/tbg/match/startturn", true, StartTurn);
 			On("POST", "/tbg/match/endturn", true, EndTurn);
 			On("GET", "/tournament/config", false, r => Raw(Tournaments().ToJsonString()));
+			On("GET", "/tournament/info", false, GetTournamentInfo);
 			On("GET", "/tournament/participation", true, GetParticipation);
 			On("POST", "/tournament/participation", true, SendParticipation);
 		}
@@ -55,8 +58,8 @@ namespace BelviniaServer
 						new JsonObject { ["language"] = "French", ["name"] = "Coupe de la semaine " + number }
 					},
 					["leaderboard_tag"] = tag,
-					["start_date"] = start.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
-					["end_date"] = end.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+					["start_date"] = start.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture),
+					["end_date"] = end.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture),
 					["etape_id"] = 1 + number % TournamentStages,
 					["participation_rewards"] = new JsonArray
 					{
@@ -79,6 +82,14 @@ namespace BelviniaServer
 				});
 			}
 			return list;
+		}
+
+		// GET /tournament/info: where the tournament file is and its MD5 (lower-case hex of its UTF-8 bytes)
+		private Reply GetTournamentInfo(Request r)
+		{
+			byte[] file = Encoding.UTF8.GetBytes(Tournaments().ToJsonString());
+			string md5 = Convert.ToHexString(MD5.HashData(file)).ToLowerInvariant();
+			return Ok(new JsonObject { ["file_url"] = "/tournament/config", ["md5"] = md5 });
 		}
 
 		private static JsonObject Difficulty(int rank, int top, int bottom, int above, int below, int yellow, int green, int polka, int white)

@@ -18,6 +18,27 @@ namespace UnityEngine
 			PlayerLoop.WriteLog(ToText(message), LogType.Error);
 		}
 
+		// The context object (highlighted in the editor) is only named here.
+		public static void Log(object message, Object context)
+		{
+			PlayerLoop.WriteLog(ToText(message) + WithContext(context), LogType.Log);
+		}
+
+		public static void LogWarning(object message, Object context)
+		{
+			PlayerLoop.WriteLog(ToText(message) + WithContext(context), LogType.Warning);
+		}
+
+		public static void LogError(object message, Object context)
+		{
+			PlayerLoop.WriteLog(ToText(message) + WithContext(context), LogType.Error);
+		}
+
+		static string WithContext(Object context)
+		{
+			return context == null ? string.Empty : " (" + context.name + ")";
+		}
+
 		static string ToText(object message)
 		{
 			return message == null ? "Null" : message.ToString();

@@ -153,6 +153,12 @@ namespace UnityEngine
 			}
 		}
 
+		// Unity 4's shortcut to the Renderer on the same object (null when there is none).
+		public Renderer renderer
+		{
+			get { return owner.GetComponent<Renderer>(); }
+		}
+
 		public T GetComponent<T>()
 		{
 			return owner.GetComponent<T>();

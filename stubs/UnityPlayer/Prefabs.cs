@@ -14,12 +14,13 @@ namespace UnityPlayer
 		{
 			{ "CyclistPrefab", root =>
 				{
+					Build.Add(root, "Renderer");
 					GameObject names = Build.Child(root, "NameLabel");
 					Build.Child(names, "TextMesh", "TextMesh");
 					Build.Child(names, "ShadowTextMesh", "TextMesh");
 					GameObject animation = Build.Child(root, "Animation");
 					Build.Child(animation, "Main", "CyclistAnimationMain");
-					Build.Child(animation, "Jersey", "CyclistAnimationJersey");
+					Build.Child(animation, "Jersey", "CyclistAnimationJersey", "Renderer");
 					Build.Child(animation, "Outline");
 					Build.Child(Build.Child(root, "SelectionIndicator"), "Sprite", "Animation");
 					Build.Child(Build.Child(root, "Trail"), "Sprite", "tk2dSprite");

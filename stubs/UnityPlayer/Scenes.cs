@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: the scene table. Each scene builds its root objects with the components that the code of
 // that scene expects (type names, found in the game's assembly at run time); Build wires their fields as the saved scene did.
+// Children made here under the name of a field are the ones the wiring uses for that field (with their extra components).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,47 +29,113 @@ namespace UnityPlayer
 				{
 					UIRoot();
 					Build.Root("OutTourController", "OutTourController");
-					Build.Root("OutTourView", "OutTourView");
+					GameObject view = Build.Root("OutTourView", "OutTourView");
+					Build.Child(view, "OutTourPlayPanel", "UIPanel", "OutTourPlayPanel");
+					Build.Child(view, "TeamPanel", "UIPanel", "TeamPanel");
+					Build.Child(view, "BikesPanel", "UIPanel", "BikesUpgradePanel");
+					Build.Child(view, "ChallengesPanel", "UIPanel", "ChallengesPanel");
+					Build.Child(view, "OptionsPanel", "UIPanel", "SettingsPanel");
+					Build.Child(view, "TournamentPanel", "UIPanel", "TournamentPanel");
+					Build.Child(view, "PartnersPanel", "UIPanel", "PartnersPanel");
+					Build.Child(view, "CreditsPanel", "UIPanel", "Credits");
+					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel");
+					Popups();
 				}
 			},
 			{ "Tour", () =>
 				{
 					UIRoot();
-					Build.Root("MenuController", "MenuController");
-					Build.Root("TeamOverviewPanel", "TeamOverviewPanel");
+					GameObject menu = Build.Root("MenuController", "MenuController");
+					GameObject overview = Build.Root("TeamOverviewPanel", "UIPanel", "TeamOverviewPanel");
+					Background(overview);
+					Build.Child(overview, "RankingPanel", "UIPanel", "RankingPanel");
+					Build.Child(overview, "ChallengesPanel", "UIPanel", "ChallengesPanel");
+					Build.Child(overview, "BikesPanel", "UIPanel", "BikesUpgradePanel");
+					Build.Child(overview, "TeamPanel", "UIPanel", "TeamPanel");
+					GameObject etapes = Build.Child(overview, "EtapesPanel", "UIPanel", "EtapesList");
+					GameObject details = Build.Child(overview, "EtapeDetails", "UIPanel", "EtapeDetailPanel");
+					Build.Child(overview, "ShopPanel", "UIPanel", "ShopPanel");
+					Component controller = Build.Get(menu, "MenuController");
+					if (controller != null)
+					{
+						Build.Set(controller, "TeamOverview", Build.Get(overview, "UIPanel"));
+						Build.Set(controller, "MainPanel", Build.Get(overview, "UIPanel"));
+						Build.Set(controller, "EtapeSelectionPanel", Build.Get(etapes, "UIPanel"));
+						Build.Set(controller, "EtapeDetail", Build.Get(details, "UIPanel"));
+						Build.Set(controller, "ChallengesPanel", Build.Get(overview.transform.Find("ChallengesPanel").gameObject, "UIPanel"));
+					}
+					Popups();
 				}
 			},
 			{ "Tournament", () =>
 				{
 					UIRoot();
-					Build.Root("TournamentController", "TournamentController");
-					Build.Root("TournamentOverView", "TournamentOverView");
+					GameObject controller = Build.Root("TournamentController", "TournamentController");
+					GameObject view = Build.Root("TournamentOverView", "UIPanel", "TournamentOverView");
+					Build.Child(view, "RewardsPanel", "UIPanel", "RewardsPanel");
+					Build.Child(view, "TournamentRankingPanel", "UIPanel", "TournamentRankingPanel");
+					Build.Child(view, "PlayPanel", "UIPanel", "TournamentPlayPanel");
+					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel");
+					Build.Root("RewardPopupPanel", "RewardPopupPanel");
+					Component tournament = Build.Get(controller, "TournamentController");
+					if (tournament != null)
+						Build.Set(tournament, "MainPanel", Build.Get(view, "UIPanel"));
+					Popups();
 				}
 			},
 			{ "TourMap", () =>
 				{
-					UIRoot();
-					Build.Root("TourMapSceneController", "TourMapSceneController");
+					GameObject root = UIRoot();
+					GameObject controller = Build.Root("TourMapSceneController", "TourMapSceneController");
+					Component tourMap = Build.Get(controller, "TourMapSceneController");
+					if (tourMap != null)
+						Build.Set(tourMap, "UIRoot", Build.Get(root, "UIRoot"));
 				}
 			},
-			{ "Gameplay", () => Build.Root("GameplayController", "GameplayController") },
+			{ "Gameplay", () =>
+				{
+					GameObject controller = Build.Root("GameplayController", "GameplayController");
+					Background(controller);
+					Build.Child(controller, "RankingPanelReference", "UIPanel", "RankingPanel");
+					Build.Root("FriendsRankingPanel", "UIPanel", "FriendsRankingPanel");
+					Build.Root("TournamentResultsPanel", "UIPanel", "TournamentResultsPanel");
+				}
+			},
 			{ "Podium", () =>
 				{
 					UIRoot();
-					Build.Root("PodiumPanel", "PodiumPanel");
-					Build.Root("RankingPanel", "RankingPanel");
-					Build.Root("ChallengesPanel", "ChallengesPanel");
+					GameObject screen = Build.Root("PodiumScreen");
+					Background(screen);
+					Build.Child(screen, "PodiumPanel", "UIPanel", "PodiumPanel");
+					Build.Child(screen, "RankingPanel", "UIPanel", "RankingPanel");
+					Build.Child(screen, "ChallengesPanel", "UIPanel", "ChallengesPanel");
+					Popups();
 				}
 			},
 			{ "GUITest", () => Build.Root("GUITest", "GUITest") },
 		};
 
-		// NGUI's root with its camera, in every menu scene.
+		// NGUI's root with its camera.
 		public static GameObject UIRoot()
 		{
 			GameObject root = Build.Root("UI Root", "UIRoot");
 			Build.Child(root, "Camera", "Camera", "UICamera");
 			return root;
+		}
+
+		// The popups and helpers that the menu screens reach through their static Instance.
+		static void Popups()
+		{
+			Build.Root("HelpController", "HelpController");
+			Build.Root("ConfirmationPopup", "ConfirmationPopup");
+			Build.Root("RateAppPopup", "RateAppPopup");
+			Build.Root("CoinAnimation", "CoinAnimation");
+		}
+
+		// Panels look up a sibling named "Background" (transform.parent.FindChild("Background")).
+		static void Background(GameObject parent)
+		{
+			Build.Child(parent, "Background", "UISprite");
 		}
 
 		// The builder of a scene for PlayerLoop.SceneLoader, or null for a scene the table does not hold.

@@ -57,7 +57,7 @@ public class InGameCamera
 	}
 	
 	
-	public void SetCameraFollowedCyclist(Cyclist c, bool ShowIndicator) {
+	public void SetCameraFollowedCyclist(Cyclist c, bool ShowIndicator = true) {
 		if (_cameraFollowedCyclist != null) {
 			_cameraFollowedCyclist.SetIndicatorActive (false);
 		}

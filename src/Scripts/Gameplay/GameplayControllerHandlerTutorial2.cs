@@ -35,6 +35,7 @@ public class GameplayControllerHandlerTutorial2 : GameplayControllerHandlerGener
 		MESSAGE_TEASE_NEXT_TUTORIAL,
 		RIDING_OFF,
 		FADE_OUT,
+		AVOID_BARRIERS, RIGHT_COLLTOUR, GEL_TAKE, // steps of an earlier version of the tutorial, never reached
 		NONE = 1000
 	}
 	public Tutorial2Steps Step = Tutorial2Steps.NONE;
@@ -185,7 +186,7 @@ public class GameplayControllerHandlerTutorial2 : GameplayControllerHandlerGener
 			case Tutorial2Steps.WAITING_TO_CHOSE_ATTACK_ACTION:
 				TutorialHelper.SetInfoBoxMessage(false, null, null);
 				MainCyclist.SelectionIndicator.SetActive(true);
-				TutorialHelper.EnableActionWheel(CyclistAction.ATTACK, canUseSprint:false, canUseAttack:false, canUseTeamAttack:true, canUseDrops:false, canUseGreensAndMountains:false, canUseSlowPace:true, canUseGroupRider:true, canUseConserveEnergy:true);
+				TutorialHelper.EnableActionWheel(CyclistAction.ATTACK, visibleSprint:false, visibleTeamAttack:false, visibleAttack:true, visibleEat:false, visibleDrink:false, visibleSlowPace:true, visibleRideAlong:true, visibleFastPace:true);
 				isTutorialPause = true;
 				GameplayUI.Instance.ActionWheelUI.AttackButtonGlow.gameObject.SetActive(true);
 				break;
@@ -212,7 +213,7 @@ public class GameplayControllerHandlerTutorial2 : GameplayControllerHandlerGener
 			case Tutorial2Steps.WAITING_TO_CHOSE_TEAM_ATTACK_ACTION:
 				TutorialHelper.SetInfoBoxMessage(false, null, null);
 				MainCyclist.SelectionIndicator.SetActive(true);
-				TutorialHelper.EnableActionWheel(CyclistAction.TEAM_ATTACK, canUseSprint:false, canUseAttack:true, canUseTeamAttack:true, canUseDrops:false, canUseGreensAndMountains:false, canUseSlowPace:true, canUseGroupRider:true, canUseConserveEnergy:true);
+				TutorialHelper.EnableActionWheel(CyclistAction.TEAM_ATTACK, visibleSprint:false, visibleTeamAttack:true, visibleAttack:true, visibleEat:false, visibleDrink:false, visibleSlowPace:true, visibleRideAlong:true, visibleFastPace:true);
 				isTutorialPause = true;
 				GameplayUI.Instance.ActionWheelUI.TeamAttackButtonGlow.gameObject.SetActive(true);
 				break;
@@ -235,7 +236,7 @@ public class GameplayControllerHandlerTutorial2 : GameplayControllerHandlerGener
 			case Tutorial2Steps.WAITING_TO_CHOSE_SLOW_PACE_ACTION:
 				TutorialHelper.SetInfoBoxMessage(false, null, null);
 				MainCyclist.SelectionIndicator.SetActive(true);
-				TutorialHelper.EnableActionWheel(CyclistAction.SLOW_PACE, canUseSprint:false, canUseAttack:true, canUseTeamAttack:true, canUseDrops:false, canUseGreensAndMountains:false, canUseSlowPace:true, canUseGroupRider:true, canUseConserveEnergy:true);
+				TutorialHelper.EnableActionWheel(CyclistAction.SLOW_PACE, visibleSprint:false, visibleTeamAttack:true, visibleAttack:true, visibleEat:false, visibleDrink:false, visibleSlowPace:true, visibleRideAlong:true, visibleFastPace:true);
 				isTutorialPause = true;
 				GameplayUI.Instance.ActionWheelUI.SlowPaceButtonGlow.gameObject.SetActive(true);
 				break;
@@ -258,7 +259,7 @@ public class GameplayControllerHandlerTutorial2 : GameplayControllerHandlerGener
 				TutorialHelper.SetInfoBoxMessage(false, null, null);
 				MainCyclist.SelectionIndicator.SetActive(false);
 				TeammateCyclist.SelectionIndicator.SetActive(true);
-				TutorialHelper.EnableActionWheel(CyclistAction.SPRINT, canUseSprint:true, canUseAttack:true, canUseTeamAttack:true, canUseDrops:false, canUseGreensAndMountains:false, canUseSlowPace:true, canUseGroupRider:true, canUseConserveEnergy:true);
+				TutorialHelper.EnableActionWheel(CyclistAction.SPRINT, visibleSprint:true, visibleTeamAttack:true, visibleAttack:true, visibleEat:false, visibleDrink:false, visibleSlowPace:true, visibleRideAlong:true, visibleFastPace:true);
 				isTutorialPause = true;
 				GameplayUI.Instance.ActionWheelUI.SprintButtonGlow.gameObject.SetActive(true);
 				break;

@@ -500,6 +500,7 @@ public class GameplayControllerHandlerTutorial3 : GameplayControllerHandlerGener
         REACHED_RESTOCK_ZONE,
         RIDING_OFF,
         FADE_OUT,
+        IMPORTANT_TIP, // a step of an earlier version of the tutorial, never reached
         NONE = 1000
     }
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class CyclistAction
 {
+	public const int SPRINT = 1, TEAM_ATTACK = 2, ATTACK = 3, SLOW_PACE = 6; // the action wheel's ids (TutorialHelper.EnableActionWheel)
 	public Cyclist Cyclist;
 	private bool isNPCCyclist;
 

@@ -4,6 +4,7 @@ using LWF;
 public class CyclistAnimationGeneric : LWFObject
 {
 	private bool setup;
+	public bool shouldUpdate = true; // set by the cyclist from its renderer's visibility
 	
 	protected string currentAnimation = "common_biker";
 	private int frameRate = 30;

@@ -173,7 +173,7 @@ public class GameDataManager : Singleton<GameDataManager> {
 		return this.numberOfNormalEtapes;
 	}
 	
-	public static int AutoAssignCyclistEnergy(TeamData teamData, int energyPoints, TeamPanel teamPanel) {
+	public static int AutoAssignCyclistEnergy(TeamData teamData, int energyPoints, TeamPanel teamPanel = null) {
 		CyclistData teammateWithLowestEnergy = null;
 		do {
 			teammateWithLowestEnergy = GameDataManager.GetTeammateWithLowestAndNotFullEnergy(teamData);

@@ -30,6 +30,7 @@ public enum CyclistActionType{
 
 public enum EtapeType{
     ETAPE_TUTORIAL = 0,
+    TRAINING = ETAPE_TUTORIAL,
     ETAPE_NORMAL = 1,
     ETAPE_TIME_TRIAL = 2,
     ETAPE_TEAM_TIME_TRIAL = 3
@@ -47,11 +48,13 @@ public enum EtapeTerrainType{
     ACCIDENTAL = 2,
     FLAT_MOUNTAINS = 3,
     MOUNTAINS_DESCENTS = 4,
+    FLAT = PLAINS, FLAT_HILLY = ACCIDENTAL, HILLY = FLAT_MOUNTAINS, HILLY_MOUNTAIN = MOUNTAINS_DESCENTS, MOUNTAIN = MOUNTAINOUS, // the same five terrains under other names
     MOUNTAINOUS= 5
 }
 
 public enum EtapeGateType{
     NONE = 0,
+    GATE_TYPE_NONE = NONE,
     GATE_TYPE_RESTOCK = 21,
     GATE_TYPE_INTERMEDIATE_SPRINT = 20,
     GATE_TYPE_POLKA_HC = 33,
@@ -68,7 +71,8 @@ public enum BikePartType{
     WHEEL,
     HANDLEBAR,
     FRAME,
-    SHIFTER
+    SHIFTER,
+    NUMBER_OF_TYPES
 }
 
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 public class HelpPanel : MonoBehaviour
 {
+    public const int HELP_BROWSE_TO_TOPOLOGY_SIZE = HelpPanelEnum.ETAPA_DETAILS; // the stage details' help, over the stage's profile
     public List<GameObject> HighlightedItems = new List<GameObject>();
 
     public UIPanel MainPanel;

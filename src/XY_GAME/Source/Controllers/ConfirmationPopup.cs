@@ -28,7 +28,7 @@ public class ConfirmationPopup : MonoBehaviour
     }
 
 	public void Show(string title, string message,
-		ConfirmationPopupDelegate callbackTarget,
+		ConfirmationPopupDelegate callbackTarget = null,
 		bool showOkButton = false,
 		string confirmButtonLabelOverride = null,
 		string cancelButtonLabelOverride = null)
@@ -46,7 +46,7 @@ public class ConfirmationPopup : MonoBehaviour
         gameObject.SetActive(true);
     }
 
-	public void ShowError(string title, string message, ConfirmationPopupDelegate callbackTarget)
+	public void ShowError(string title, string message, ConfirmationPopupDelegate callbackTarget = null)
 	{
         FlurryPluginManager.LogEvent("nav_no_network");
 

@@ -88,7 +88,7 @@ public abstract class Cyclist : MonoBehaviour, AIRival
 	{
 	}
 	
-	public virtual void UpdateCyclist(bool fastUpdating)
+	public virtual void UpdateCyclist(bool fastUpdating = false)
 	{
 		#region Return Conditions
 

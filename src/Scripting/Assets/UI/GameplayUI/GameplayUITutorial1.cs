@@ -122,9 +122,9 @@ public class GameplayUITutorial1 : GameplayUIGeneric
 		minimap.ShowMap();
 		minimap.LabelStart.gameObject.SetActive(false);
 		minimap.LabelEnd.gameObject.SetActive(false);
-		minimap.ParentGates.SetActive(true);
-		minimap.LeaderIcon.SetActive(true);
-		minimap.CameraMarker.SetActive(true);
+		minimap.ParentGates.gameObject.SetActive(true);
+		minimap.LeaderIcon.gameObject.SetActive(true);
+		minimap.CameraMarker.gameObject.SetActive(true);
 
 	}
 	#endregion

@@ -1,0 +1,8 @@
+/// <summary>
+/// The priority of a message of the race's info box.
+/// </summary>
+public enum InfoSpeechesPriority
+{
+	INFO_MESSAGE,
+	IMPORTANT_INFO_MESSAGE
+}
