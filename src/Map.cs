@@ -423,11 +423,12 @@ public class Map : MonoBehaviour
 		return Helpers.KilometersInMilesIfNecessary(sceneDistance / LengthInSceneValue * EtapeData.StaticData.DistanceKM);
 	}
 
-	// a scene velocity (per second of play) as km/h or mph of the race, whose clock runs TimeFakingMultiplicator times faster
-	public float SceneVelocityInKmOrMiles(float sceneVelocity)
+	// a rider's velocity as km/h or mph of the race: he advances half his velocity per second of play (Cyclist.UpdatePhysics)
+	// and the race's clock runs TimeFakingMultiplicator times faster than play
+	public float SceneVelocityInKmOrMiles(float velocity)
 	{
 		float timeFaking = EtapeData.StaticData.TimeFakingMultiplicator > 0.0f ? EtapeData.StaticData.TimeFakingMultiplicator : 1.0f;
-		return SceneDistanceInKmOrMiles(sceneVelocity) * 3600.0f / timeFaking;
+		return SceneDistanceInKmOrMiles(velocity / 2.0f) * 3600.0f / timeFaking;
 	}
 
 	#endregion

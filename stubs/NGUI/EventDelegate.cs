@@ -25,7 +25,7 @@ public partial class EventDelegate
 		mMethodName = methodName;
 	}
 
-	public bool Execute()
+	bool Execute()
 	{
 		if (mCallback == null && mTarget != null && !string.IsNullOrEmpty(mMethodName))
 		{

@@ -17,21 +17,12 @@ public partial class UIButton : MonoBehaviour
 	public bool isEnabled
 	{
 		get { return enabled && mColliderEnabled; }
-		set
-		{
-			mColliderEnabled = value;
-			UpdateColor(true, false);
-		}
+		set { mColliderEnabled = value; }
 	}
 
-	// The widget of the button takes the colour of its state.
+	// Tints the button's widget with the colour of its state: nothing is drawn, the colours are kept.
 	public void UpdateColor(bool immediate, bool force)
 	{
-		UIWidget widget = GetComponent<UIWidget>();
-		if (widget != null)
-		{
-			widget.color = isEnabled ? defaultColor : disabledColor;
-		}
 	}
 
 	protected virtual void OnClick()

@@ -8,7 +8,7 @@ public partial class UIToggle : MonoBehaviour
 	static List<UIToggle> list = new List<UIToggle>();
 
 	public int group;
-	public bool startsActive;
+	bool startsActive;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	bool mIsActive = true;
@@ -69,7 +69,7 @@ public partial class UIToggle : MonoBehaviour
 			{
 				foreach (UIToggle toggle in list.ToArray())
 				{
-					if (toggle != this && toggle.group == group)
+					if (toggle != null && toggle != this && toggle.group == group)
 					{
 						toggle.Set(false);
 					}

@@ -22,7 +22,7 @@ public abstract partial class UITweener : MonoBehaviour
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
 	public float delay;
-	public float duration = 1f;
+	float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	bool mStarted;
@@ -167,13 +167,13 @@ public abstract partial class UITweener : MonoBehaviour
 
 public partial class TweenAlpha : UITweener
 {
-	public float from = 1f;
-	public float to = 1f;
+	float from = 1f;
+	float to = 1f;
 
 	UIRect mRect;
 
 	// The alpha of the widget or panel of the object (else of the first one below it).
-	public float value
+	float value
 	{
 		get
 		{
@@ -219,14 +219,14 @@ public partial class TweenAlpha : UITweener
 
 public partial class TweenColor : UITweener
 {
-	public Color from = Color.white;
-	public Color to = Color.white;
+	Color from = Color.white;
+	Color to = Color.white;
 
 	UIWidget mWidget;
 	Color mColor = Color.white;
 
 	// The colour of the widget of the object (else of the first one below it).
-	public Color value
+	Color value
 	{
 		get
 		{
@@ -273,8 +273,8 @@ public partial class TweenColor : UITweener
 
 public partial class TweenPosition : UITweener
 {
-	public Vector3 from;
-	public Vector3 to;
+	Vector3 from;
+	Vector3 to;
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
@@ -293,8 +293,8 @@ public partial class TweenPosition : UITweener
 
 public partial class TweenScale : UITweener
 {
-	public Vector3 from = Vector3.one;
-	public Vector3 to = Vector3.one;
+	Vector3 from = Vector3.one;
+	Vector3 to = Vector3.one;
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
@@ -313,8 +313,8 @@ public partial class TweenScale : UITweener
 
 public partial class TweenTransform : UITweener
 {
-	public Transform from;
-	public Transform to;
+	Transform from;
+	Transform to;
 
 	Vector3 mPos;
 	Quaternion mRot;

@@ -18,11 +18,6 @@ namespace UnityEngine
 		public float speed = 1f;
 		public bool enabled;
 		internal float startTime;
-
-		public string name
-		{
-			get { return clip.name; }
-		}
 	}
 
 	public partial class Animation : Behaviour, IEnumerable
@@ -43,11 +38,6 @@ namespace UnityEngine
 				return m_Clip;
 			}
 			set { m_Clip = value; }
-		}
-
-		public AnimationState this[string name]
-		{
-			get { return State(name); }
 		}
 
 		AnimationState State(string name)

@@ -14,19 +14,12 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
+		Android = 11
 	}
 
 	public enum SystemLanguage
 	{
-		English = 10,
-		Unknown = 42
+		English = 10
 	}
 
 	public enum WrapMode

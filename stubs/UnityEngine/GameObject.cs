@@ -14,6 +14,8 @@ namespace UnityEngine
 		internal bool keptOnLoad;
 		// A prefab template (player's prefab table): never awake, never updated, only cloned.
 		internal bool isAsset;
+		// Built by the player from its tables (see PlayerLoop.ComponentProvider).
+		internal bool isWired;
 
 		public GameObject() : this("New Game Object")
 		{
@@ -115,7 +117,7 @@ namespace UnityEngine
 				if (c is T && !c.isDestroyed)
 					return (T)(object)c;
 			}
-			return default(T);
+			return (T)(object)PlayerLoop.MissingComponent(this, typeof(T));
 		}
 
 		public Component GetComponent(Type type)
@@ -125,7 +127,7 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(c) && !c.isDestroyed)
 					return c;
 			}
-			return null;
+			return PlayerLoop.MissingComponent(this, type);
 		}
 
 		public Component GetComponent(string type)

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		Mouse0 = 323
 	}

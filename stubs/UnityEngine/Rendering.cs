@@ -36,7 +36,11 @@ namespace UnityEngine
 
 		public Texture mainTexture
 		{
-			get { return GetTexture("_MainTex"); }
+			get
+			{
+				Texture t;
+				return m_Textures.TryGetValue("_MainTex", out t) ? t : null;
+			}
 			set { SetTexture("_MainTex", value); }
 		}
 
@@ -48,12 +52,6 @@ namespace UnityEngine
 		public void SetTexture(string propertyName, Texture texture)
 		{
 			m_Textures[propertyName] = texture;
-		}
-
-		public Texture GetTexture(string propertyName)
-		{
-			Texture t;
-			return m_Textures.TryGetValue(propertyName, out t) ? t : null;
 		}
 	}
 

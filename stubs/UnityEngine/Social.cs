@@ -52,8 +52,6 @@ namespace UnityEngine.SocialPlatforms
 {
 	public partial interface ILocalUser
 	{
-		string id { get; }
-		string userName { get; }
 		bool authenticated { get; }
 	}
 
@@ -68,16 +66,6 @@ namespace UnityEngine.SocialPlatforms
 
 	public partial class LocalUser : ILocalUser
 	{
-		public string id
-		{
-			get { return "local"; }
-		}
-
-		public string userName
-		{
-			get { return "Local User"; }
-		}
-
 		public bool authenticated
 		{
 			get { return true; }

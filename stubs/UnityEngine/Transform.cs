@@ -162,12 +162,12 @@ namespace UnityEngine
 
 		public Vector3 lossyScale
 		{
-			get { return (object)parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue); }
+			get { return (object)parentTransform == null ? localScaleValue : Multiply(parentTransform.lossyScale, localScaleValue); }
 		}
 
 		public Vector3 TransformPoint(Vector3 point)
 		{
-			Vector3 p = localPositionValue + localRotationValue * Vector3.Scale(localScaleValue, point);
+			Vector3 p = localPositionValue + localRotationValue * Multiply(localScaleValue, point);
 			return (object)parentTransform == null ? p : parentTransform.TransformPoint(p);
 		}
 
@@ -192,6 +192,11 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulerAngles)
 		{
 			localRotationValue = localRotationValue * Quaternion.Euler(eulerAngles);
+		}
+
+		static Vector3 Multiply(Vector3 a, Vector3 b)
+		{
+			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		}
 
 		static Vector3 Divide(Vector3 a, Vector3 b)

@@ -28,6 +28,7 @@ namespace UnityPlayer
 			Prefabs.Clear();
 			PlayerLoop.SceneLoader = Scenes.Loader;
 			PlayerLoop.PrefabLoader = Prefabs.Find;
+			PlayerLoop.ComponentProvider = Build.Provide;
 			if (scene != null)
 				PlayerLoop.LoadScene(scene);
 		}

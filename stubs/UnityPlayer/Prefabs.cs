@@ -31,6 +31,7 @@ namespace UnityPlayer
 			{ "MapPrefab", root => Build.Add(root, "Map") },
 			{ "GameplayUIPrefab", root => Build.Add(root, "GameplayUI") },
 			{ "DynamicallyLoadedPrefabs/NotificationPanel", root => Build.Add(root, "NotificationPanel") },
+			{ "ChallengesSubpanel.ItemPrefabObject", root => Build.Add(root, "ChallengesItem") },
 		};
 
 		static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
@@ -41,16 +42,21 @@ namespace UnityPlayer
 			built.Clear();
 		}
 
-		// The prefab of a field name or Resources path, built once; null when the table has none.
+		// The prefab of a field name ("Type.field" first, then "field") or Resources path, built once; null when there is none.
 		public static GameObject Find(string key)
+		{
+			return Find(key, true);
+		}
+
+		public static GameObject Find(string key, bool byDefault)
 		{
 			GameObject prefab;
 			if (built.TryGetValue(key, out prefab) && prefab != null)
 				return prefab;
-			string name = key.Substring(key.LastIndexOf('/') + 1);
+			string name = key.Substring(Math.Max(key.LastIndexOf('/'), key.LastIndexOf('.')) + 1);
 			Action<GameObject> fill;
 			if (!Table.TryGetValue(key, out fill))
-				fill = DefaultFor(name);
+				fill = byDefault ? DefaultFor(name) : null;
 			if (fill == null)
 				return null;
 			// Known before it is filled, so that a reference back to it inside finds it.

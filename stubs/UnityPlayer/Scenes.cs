@@ -39,6 +39,9 @@ namespace UnityPlayer
 					Build.Child(view, "PartnersPanel", "UIPanel", "PartnersPanel");
 					Build.Child(view, "CreditsPanel", "UIPanel", "Credits");
 					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel");
+					// The tabs start hidden but the first (OutTourView.Start shows it).
+					foreach (string tab in new string[] { "TeamPanel", "BikesPanel", "ChallengesPanel", "OptionsPanel", "TournamentPanel", "PartnersPanel", "CreditsPanel", "ShopPanel" })
+						view.transform.Find(tab).gameObject.SetActive(false);
 					Popups();
 				}
 			},

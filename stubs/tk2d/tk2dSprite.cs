@@ -28,15 +28,15 @@ public partial class tk2dBaseSprite : MonoBehaviour
 		MiddleCenter,
 	}
 
-	public tk2dSpriteCollectionData Collection;
-	public string spriteName;
+	tk2dSpriteCollectionData collection;
+	string spriteName;
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
 
 	// Selects the sprite; true when there is a collection to take it from.
 	public bool SetSprite(tk2dSpriteCollectionData newCollection, string name)
 	{
-		Collection = newCollection;
+		collection = newCollection;
 		spriteName = name;
 		return newCollection != null;
 	}
@@ -44,7 +44,7 @@ public partial class tk2dBaseSprite : MonoBehaviour
 	// Selects a sprite of the current collection.
 	public bool SetSprite(string name)
 	{
-		return SetSprite(Collection, name);
+		return SetSprite(collection, name);
 	}
 }
 

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityPlayer;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// A fresh world for each test: its own GAME_DATA_PATH, the player's scene table, the first scene loaded.
+public abstract class GameTest : IDisposable
+{
+	protected readonly string DataPath;
+
+	protected GameTest()
+	{
+		DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(DataPath);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+		PlayerLoop.LogToConsole = false;
+	}
+
+	// Starts the game as the player does and runs until the main menu is up.
+	protected void StartGame()
+	{
+		Player.Boot();
+		Assert.True(Player.Until("Msg welcome", 600) || Application.loadedLevelName == "OutTour");
+	}
+
+	// Starts the game again on the same saves, as after closing the app.
+	protected void Restart()
+	{
+		Player.Boot();
+		Player.Frames(60);
+	}
+
+	public virtual void Dispose()
+	{
+		PlayerLoop.Reset();
+		try { Directory.Delete(DataPath, true); } catch (IOException) { }
+	}
+}
