@@ -5,12 +5,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public partial class EventDelegate
 {
 	public delegate void Callback();
 
-	MonoBehaviour mTarget;
-	string mMethodName;
+	// Saved with the scene or prefab (a clone's delegate calls the clone's script).
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
 	Callback mCallback;
 
 	public EventDelegate(Callback call)

@@ -59,9 +59,22 @@ namespace UnityPlayer
 			return false;
 		}
 
-		// An active object by name or path "a/b/c".
+		// An active object by name or path "a/b/c"; "name#N" is the N-th active one of that name or path (from 1, in the
+		// order `show all` lists them), for the cards of a list that all bear their prefab's name.
 		public static GameObject Find(string name)
 		{
+			int hash = name.LastIndexOf('#');
+			int nth;
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+			{
+				string path = "/" + name.Substring(0, hash).TrimStart('/');
+				foreach (GameObject go in PlayerLoop.AllObjects())
+				{
+					if (go.activeInHierarchy && ("/" + PathOf(go)).EndsWith(path) && --nth == 0)
+						return go;
+				}
+				return null;
+			}
 			return PlayerLoop.FindActive(name);
 		}
 

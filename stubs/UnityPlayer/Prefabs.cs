@@ -32,7 +32,24 @@ namespace UnityPlayer
 			{ "GameplayUIPrefab", root => Build.Add(root, "GameplayUI") },
 			{ "DynamicallyLoadedPrefabs/NotificationPanel", root => Build.Add(root, "NotificationPanel") },
 			{ "ChallengesSubpanel.ItemPrefabObject", root => Build.Add(root, "ChallengesItem") },
+			{ "CyclistCardPrefab", root =>
+				{
+					Component card = Card(root, "CyclistCard");
+					Build.Input(card, "CyclistNameInput", "CyclistNameLabel", "NameChanged");
+					Build.OnClick(Build.Child(root, "AddEnergyButton", "UIImageButton"), card, "OnEnergyAddClick");
+				}
+			},
+			{ "JerseyCardPrefab", root => Card(root, "JerseyCard") },
+			{ "FlagCardPrefab", root => Card(root, "FlagCard") },
 		};
+
+		// A card of a list: the root takes the touch (its UIButton, which the card's ButtonComponent is) and calls CardClicked.
+		static Component Card(GameObject root, string type)
+		{
+			Component card = Build.Add(root, type);
+			Build.OnClick(Build.Add(root, "UIButton").gameObject, card, "CardClicked");
+			return card;
+		}
 
 		static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
 

@@ -55,7 +55,7 @@ namespace UnityPlayer
 					Build.Child(overview, "ChallengesPanel", "UIPanel", "ChallengesPanel");
 					Build.Child(overview, "BikesPanel", "UIPanel", "BikesUpgradePanel");
 					Build.Child(overview, "TeamPanel", "UIPanel", "TeamPanel");
-					GameObject etapes = Build.Child(overview, "EtapesPanel", "UIPanel", "EtapesList");
+					GameObject etapes = Build.Child(overview, "EtapesPanel", "UIPanel", "UIScrollView", "EtapesList");
 					GameObject details = Build.Child(overview, "EtapeDetails", "UIPanel", "EtapeDetailPanel");
 					Build.Child(overview, "ShopPanel", "UIPanel", "ShopPanel");
 					Component controller = Build.Get(menu, "MenuController");
@@ -67,6 +67,13 @@ namespace UnityPlayer
 						Build.Set(controller, "EtapeDetail", Build.Get(details, "UIPanel"));
 						Build.Set(controller, "ChallengesPanel", Build.Get(overview.transform.Find("ChallengesPanel").gameObject, "UIPanel"));
 					}
+					// The tabs start hidden (TeamOverviewPanel.Start shows the team or the subscreen asked for); the stages tab
+					// stays active, hidden by its alpha, as TeamOverviewPanel.SetCurrentPanel hides it.
+					foreach (string tab in new string[] { "RankingPanel", "ChallengesPanel", "BikesPanel", "TeamPanel", "EtapeDetails", "ShopPanel" })
+						overview.transform.Find(tab).gameObject.SetActive(false);
+					Component etapesPanel = Build.Get(etapes, "UIPanel");
+					if (etapesPanel != null)
+						Build.Set(etapesPanel, "alpha", 0f);
 					Popups();
 				}
 			},
@@ -75,14 +82,18 @@ namespace UnityPlayer
 					UIRoot();
 					GameObject controller = Build.Root("TournamentController", "TournamentController");
 					GameObject view = Build.Root("TournamentOverView", "UIPanel", "TournamentOverView");
-					Build.Child(view, "RewardsPanel", "UIPanel", "RewardsPanel");
-					Build.Child(view, "TournamentRankingPanel", "UIPanel", "TournamentRankingPanel");
-					Build.Child(view, "PlayPanel", "UIPanel", "TournamentPlayPanel");
-					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel");
+					Build.Child(view, "RewardsPanel", "UIPanel", "RewardsPanel").SetActive(false);
+					Build.Child(view, "TournamentRankingPanel", "UIPanel", "TournamentRankingPanel").SetActive(false);
+					GameObject play = Build.Child(view, "PlayPanel", "UIPanel", "TournamentPlayPanel");
+					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel").SetActive(false);
 					Build.Root("RewardPopupPanel", "RewardPopupPanel");
 					Component tournament = Build.Get(controller, "TournamentController");
 					if (tournament != null)
 						Build.Set(tournament, "MainPanel", Build.Get(view, "UIPanel"));
+					// The play tab is the one shown first.
+					Component overView = Build.Get(view, "TournamentOverView");
+					if (overView != null)
+						Build.Set(overView, "CurrentPanel", Build.Get(play, "UIPanel"));
 					Popups();
 				}
 			},
