@@ -98,6 +98,9 @@ namespace UnityPlayer
 			GameObject go = Find(name);
 			if (go == null)
 				return false;
+			// As NGUI's UICamera: the press, the release, then the click.
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			PlayerLoop.Frame();
 			return true;

@@ -68,13 +68,27 @@ namespace UnityPlayer
 						Build.Set(controller, "ChallengesPanel", Build.Get(overview.transform.Find("ChallengesPanel").gameObject, "UIPanel"));
 					}
 					// The tabs start hidden (TeamOverviewPanel.Start shows the team or the subscreen asked for); the stages tab
-					// stays active, hidden by its alpha, as TeamOverviewPanel.SetCurrentPanel hides it.
-					foreach (string tab in new string[] { "RankingPanel", "ChallengesPanel", "BikesPanel", "TeamPanel", "EtapeDetails", "ShopPanel" })
+					// stays active, hidden by its alpha, as TeamOverviewPanel.SetCurrentPanel hides it; so do the stage details
+					// (EtapeDetailPanel.Instance is set in its Awake and used before the details are first shown).
+					foreach (string tab in new string[] { "RankingPanel", "ChallengesPanel", "BikesPanel", "TeamPanel", "ShopPanel" })
 						overview.transform.Find(tab).gameObject.SetActive(false);
-					Component etapesPanel = Build.Get(etapes, "UIPanel");
-					if (etapesPanel != null)
-						Build.Set(etapesPanel, "alpha", 0f);
+					foreach (GameObject tab in new GameObject[] { etapes, details })
+					{
+						Component tabPanel = Build.Get(tab, "UIPanel");
+						if (tabPanel != null)
+							Build.Set(tabPanel, "alpha", 0f);
+					}
 					Popups();
+					// On the stage details, the stages tab button goes back to the list (its message is enabled there only).
+					Component overviewPanel = Build.Get(overview, "TeamOverviewPanel");
+					Build.Wire();
+					Component stagesToggle = overviewPanel == null ? null : (Component)Build.Get(overviewPanel, "StagesToggle");
+					if (stagesToggle != null)
+					{
+						Component message = Build.Add(stagesToggle.gameObject, "UIButtonMessage");
+						Build.Set(message, "target", overview);
+						Build.Set(message, "functionName", "BackFromEtapeDetails");
+					}
 				}
 			},
 			{ "Tournament", () =>
@@ -103,16 +117,25 @@ namespace UnityPlayer
 					GameObject controller = Build.Root("TourMapSceneController", "TourMapSceneController");
 					Component tourMap = Build.Get(controller, "TourMapSceneController");
 					if (tourMap != null)
+					{
 						Build.Set(tourMap, "UIRoot", Build.Get(root, "UIRoot"));
+						// The loading panel's start button (enabled once the race is ready) lets the race begin.
+						Build.Wire();
+						Component loadingPanel = (Component)Build.Get(tourMap, "LoadingPanel");
+						Component start = loadingPanel == null ? null : (Component)Build.Get(loadingPanel, "StartButton");
+						if (start != null)
+							Build.OnClick(start.gameObject, tourMap, "ActivateScene");
+					}
 				}
 			},
 			{ "Gameplay", () =>
 				{
 					GameObject controller = Build.Root("GameplayController", "GameplayController");
 					Background(controller);
-					Build.Child(controller, "RankingPanelReference", "UIPanel", "RankingPanel");
-					Build.Root("FriendsRankingPanel", "UIPanel", "FriendsRankingPanel");
-					Build.Root("TournamentResultsPanel", "UIPanel", "TournamentResultsPanel");
+					// The end-of-stage screens start hidden; the race shows them when it ends.
+					Build.Child(controller, "RankingPanelReference", "UIPanel", "RankingPanel").SetActive(false);
+					Build.Root("FriendsRankingPanel", "UIPanel", "FriendsRankingPanel").SetActive(false);
+					Build.Root("TournamentResultsPanel", "UIPanel", "TournamentResultsPanel").SetActive(false);
 				}
 			},
 			{ "Podium", () =>
@@ -140,7 +163,15 @@ namespace UnityPlayer
 		// The popups and helpers that the menu screens reach through their static Instance.
 		static void Popups()
 		{
-			Build.Root("HelpController", "HelpController");
+			GameObject help = Build.Root("HelpController", "HelpController");
+			// The help screens (HelpPanelEnum / the indices HelpController uses, 0..20), hidden until shown.
+			Component helpController = Build.Get(help, "HelpController");
+			if (helpController != null)
+			{
+				Build.Fill(helpController, "Panels", 21);
+				foreach (Transform panel in help.transform)
+					panel.gameObject.SetActive(false);
+			}
 			Build.Root("ConfirmationPopup", "ConfirmationPopup");
 			Build.Root("RateAppPopup", "RateAppPopup");
 			Build.Root("CoinAnimation", "CoinAnimation");
