@@ -98,11 +98,44 @@ namespace UnityPlayer
 			GameObject go = Find(name);
 			if (go == null)
 				return false;
+			// NGUI delivers nothing while its cameras take no input (UIHelper.EnableTouch(false)) or to a disabled button.
+			if (!AcceptsInput() || !IsEnabledButton(go))
+			{
+				Console.WriteLine("click: " + name + " takes no click now");
+				PlayerLoop.Frame();
+				return true;
+			}
 			// As NGUI's UICamera: the press, the release, then the click.
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			PlayerLoop.Frame();
+			return true;
+		}
+
+		static bool AcceptsInput()
+		{
+			bool any = false;
+			foreach (GameObject go in PlayerLoop.AllObjects())
+			{
+				Component camera = go.activeInHierarchy ? go.GetComponent("UICamera") : null;
+				if (camera == null)
+					continue;
+				any = true;
+				if (!false.Equals(Build.Get(camera, "useMouse")) || !false.Equals(Build.Get(camera, "useTouch")))
+					return true;
+			}
+			return !any;
+		}
+
+		static bool IsEnabledButton(GameObject go)
+		{
+			foreach (string type in new string[] { "UIButton", "UIImageButton" })
+			{
+				Component button = go.GetComponent(type);
+				if (button != null && false.Equals(Build.Get(button, "isEnabled")))
+					return false;
+			}
 			return true;
 		}
 

@@ -21,7 +21,7 @@ namespace UnityPlayer
 					GameObject animation = Build.Child(root, "Animation");
 					Build.Child(animation, "Main", "CyclistAnimationMain");
 					Build.Child(animation, "Jersey", "CyclistAnimationJersey", "Renderer");
-					Build.Child(animation, "Outline");
+					Build.Child(animation, "Outline", "tk2dSpriteAnimator");
 					Build.Child(Build.Child(root, "SelectionIndicator"), "Sprite", "Animation");
 					Build.Child(Build.Child(root, "Trail"), "Sprite", "tk2dSprite");
 					Build.Child(Build.Child(root, "Shadow"), "Sprite", "tk2dSprite");
@@ -29,9 +29,100 @@ namespace UnityPlayer
 				}
 			},
 			{ "MapPrefab", root => Build.Add(root, "Map") },
-			{ "GameplayUIPrefab", root => Build.Add(root, "GameplayUI") },
-			{ "DynamicallyLoadedPrefabs/NotificationPanel", root => Build.Add(root, "NotificationPanel") },
-			{ "ChallengesSubpanel.ItemPrefabObject", root => Build.Add(root, "ChallengesItem") },
+			{ "GameplayUIPrefab", root =>
+				{
+					// The race's interface is an NGUI root of its own, with its panel.
+					Build.Add(root, "UIRoot");
+					Build.Add(root, "UIPanel");
+					Component ui = Build.Add(root, "GameplayUI");
+					// Pause, fast-forward, the in-race ranking; the pause menu's resume, settings and quit.
+					Build.OnClick(Build.Child(root, "PauseButton", "UIButton"), ui, "OnPauseClick");
+					Build.OnClick(Build.Child(root, "FastForwardingButton", "UIButton"), ui, "OnFastForwardClick");
+					Build.OnClick(Build.Child(root, "RankingButton", "UIButton"), ui, "ShowIntermediateRanking");
+					Build.OnClick(Build.Child(root, "SettingsButton", "UIButton"), ui, "ShowSettings");
+					GameObject pause = Build.Child(root, "PausePanel");
+					Build.OnClick(Build.Child(pause, "ResumeButton", "UIButton"), ui, "OnPauseClick");
+					Build.OnClick(Build.Child(pause, "QuitButton", "UIButton"), ui, "OnQuitClick");
+					pause.SetActive(false);
+					// The action wheel's orders and its close buttons.
+					Component wheel = Build.Add(Build.Child(root, "ActionWheelUI"), "Actionwheel");
+					string[] orders = { "SlowPace", "SlowPaceClicked", "RideAlong", "RideAlongClicked", "FastPace", "FastPaceClicked", "Attack", "AttackClicked",
+						"TeamAttack", "TeamAttackClicked", "Sprint", "SprintClicked", "Water", "DrinkBottleClicked", "Gel", "EatGelClicked" };
+					for (int i = 0; i < orders.Length; i += 2)
+						Build.OnClick(Build.Child(wheel.gameObject, orders[i] + "Button", "UIButton"), wheel, orders[i + 1]);
+					for (int i = 1; i <= 4; i++)
+						Build.OnClick(Build.Child(wheel.gameObject, "CloseButton" + i), wheel, "OnCloseClick");
+					// The sprint's tap game: its two buttons and its cancel button.
+					Component qte = Build.Add(Build.Child(root, "QTEUI"), "QTEUI");
+					Build.OnClick(Build.Child(qte.gameObject, "LeftButton", "UIButton"), qte, "LeftButtonClicked");
+					Build.OnClick(Build.Child(qte.gameObject, "RightButton", "UIButton"), qte, "RightButtonClicked");
+					Build.OnClick(Build.Child(qte.gameObject, "CancelButton", "UIButton"), qte, "CancelQTE");
+					// The HUD's two tabs (the profile or the groups), one toggle group; the minimap's group boxes follow a group.
+					Component hud = Build.Add(Build.Child(root, "InGameHUD"), "IngameHUD");
+					foreach (string tab in new string[] { "ButtonMap", "ButtonGroups" })
+					{
+						Component toggle = Build.Add(Build.Child(hud.gameObject, tab), "UIToggle");
+						Build.Set(toggle, "group", 1000 + hud.GetInstanceID());
+						Build.Set(toggle, "value", tab == "ButtonMap");
+						Build.OnClick(toggle.gameObject, hud, "MinimapViewShouldChange");
+					}
+					Component minimap = Build.Add(Build.Child(hud.gameObject, "Minimap"), "MiniMap");
+					foreach (Transform group in minimap.transform)
+					{
+						if (group.name.StartsWith("Groups"))
+							Build.OnClick(group.gameObject, minimap, "GroupButtonPressed");
+					}
+					// The stage's rankings (in race and at the end), then the friends' ranking or the tournament's results: hidden
+					// until asked for.
+					GameObject ranking = Build.Child(root, "EndRankingPanel", "UIPanel", "RankingPanel");
+					GameObject friends = Build.Child(root, "FriendsRankingPanel", "UIPanel", "FriendsRankingPanel");
+					GameObject results = Build.Child(root, "TournamentResultsPanel", "UIPanel", "TournamentResultsPanel");
+					Build.Set(Build.Get(ranking, "RankingPanel"), "FBRankingPanel", Build.Get(friends, "UIPanel"));
+					Build.Set(Build.Get(ranking, "RankingPanel"), "TournamentResultsPanel", Build.Get(results, "UIPanel"));
+					Build.OnClick(Build.Child(ranking, "ContinueButton", "UIButton"), Build.Get(ranking, "RankingPanel"), "ContinueButtonClicked");
+					Build.OnClick(Build.Child(ranking, "BackButton", "UIButton"), ui, "BackFromRanking");
+					Build.OnClick(Build.Child(friends, "ContinueButton", "UIButton"), Build.Get(friends, "FriendsRankingPanel"), "ContinueButtonClicked");
+					ranking.SetActive(false);
+					friends.SetActive(false);
+					results.SetActive(false);
+				}
+			},
+			{ "CyclistBoxPrefab", root =>
+				{
+					// A player rider's box: tapping it calls Clicked; its heart's animation holds the two clips the box plays.
+					Component box = Build.Add(root, "CyclistBox");
+					Build.Add(root, "BoxCollider");
+					Build.OnClick(root, box, "Clicked");
+					Animation heart = (Animation)Build.Add(Build.Child(root, "HeartSprite", "UISprite"), "Animation");
+					Build.Set(box, "HeartSpriteAnimation", heart);
+					Build.Set(box, "HeartSpriteAnimationClipNormal", heart.GetClip("HeartPumping"));
+					Build.Set(box, "HeartSpriteAnimationClipRecovery", heart.GetClip("HeartRecovery"));
+				}
+			},
+			{ "MiniMap.PrefabGate", root =>
+				{
+					// A gate's icon on the minimap, with its pillar down to the profile.
+					Build.Add(root, "UISprite");
+					Build.Child(root, "Pillar", "UISprite");
+				}
+			},
+			{ "DynamicallyLoadedPrefabs/NotificationPanel", root =>
+				{
+					// The popup's button takes the reward (or closes it).
+					Component panel = Build.Add(root, "NotificationPanel");
+					Build.OnClick(Build.Child(root, "RewardButton", "UIButton"), panel, "RewardClicked");
+				}
+			},
+			{ "ChallengesSubpanel.ItemPrefabObject", ChallengesItem },
+			{ "ChallangesCompletedSubPanel.ItemPrefabObject", ChallengesItem },
+			{ "GatePolePrefab", root =>
+				{
+					// A gate's pole on the stage profile: its top icon and its dotted line are its first two children.
+					Build.Child(root, "topSprite", "UISprite");
+					Build.Child(root, "bottomSprite", "UISprite");
+					Build.Add(root, "EtapeDetailsGatePole");
+				}
+			},
 			{ "CyclistCardPrefab", root =>
 				{
 					Component card = Card(root, "CyclistCard");
@@ -40,8 +131,27 @@ namespace UnityPlayer
 				}
 			},
 			{ "JerseyCardPrefab", root => Card(root, "JerseyCard") },
+			{ "IAPContainerPrefab", root =>
+				{
+					// A pack of the shop: its stacks of coins and of gold (hidden until SetProduct shows them by the pack's rank,
+					// seven packs in all); a touch buys it.
+					Component container = Build.Add(root, "IAPContainer");
+					Build.Fill(container, "Coins", 4);
+					Build.Fill(container, "Golds", 3);
+					foreach (Transform stack in root.transform)
+						stack.gameObject.SetActive(false);
+					Build.OnClick(Build.Add(root, "UIButton").gameObject, container, "ProductClicked");
+				}
+			},
 			{ "FlagCardPrefab", root => Card(root, "FlagCard") },
 		};
+
+		// A row of the challenges list: its claim button claims the reward.
+		static void ChallengesItem(GameObject root)
+		{
+			Component item = Build.Add(root, "ChallengesItem");
+			Build.OnClick(Build.Child(root, "ClaimButton", "UIButton"), item, "OnClaimClick");
+		}
 
 		// A card of a list: the root takes the touch (its UIButton, which the card's ButtonComponent is) and calls CardClicked.
 		static Component Card(GameObject root, string type)

@@ -30,7 +30,13 @@ namespace UnityPlayer
 					UIRoot();
 					Build.Root("OutTourController", "OutTourController");
 					GameObject view = Build.Root("OutTourView", "OutTourView");
-					Build.Child(view, "OutTourPlayPanel", "UIPanel", "OutTourPlayPanel");
+					GameObject play = Build.Child(view, "OutTourPlayPanel", "UIPanel", "OutTourPlayPanel");
+					// The tiles: the tour's start and resume buttons, the tournament tile.
+					Component outTourView = Build.Get(view, "OutTourView");
+					GameObject tour = Build.Child(play, "OutTourTourButton", "OutTourTourButton");
+					Build.OnClick(Build.Child(tour, "StartParent", "UIButton"), outTourView, "TourSelected");
+					Build.OnClick(Build.Child(tour, "ResumeParent", "UIButton"), outTourView, "TourSelected");
+					Build.OnClick(Build.Child(play, "OutTourMultiplayerButton", "UIButton", "OutTourMultiplayerButton"), outTourView, "MultiplayerSelected");
 					Build.Child(view, "TeamPanel", "UIPanel", "TeamPanel");
 					Build.Child(view, "BikesPanel", "UIPanel", "BikesUpgradePanel");
 					Build.Child(view, "ChallengesPanel", "UIPanel", "ChallengesPanel");
@@ -39,6 +45,7 @@ namespace UnityPlayer
 					Build.Child(view, "PartnersPanel", "UIPanel", "PartnersPanel");
 					Build.Child(view, "CreditsPanel", "UIPanel", "Credits");
 					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel");
+					Build.Child(view, "InfiniteLoading", "InfiniteLoading");
 					// The tabs start hidden but the first (OutTourView.Start shows it).
 					foreach (string tab in new string[] { "TeamPanel", "BikesPanel", "ChallengesPanel", "OptionsPanel", "TournamentPanel", "PartnersPanel", "CreditsPanel", "ShopPanel" })
 						view.transform.Find(tab).gameObject.SetActive(false);
@@ -132,10 +139,7 @@ namespace UnityPlayer
 				{
 					GameObject controller = Build.Root("GameplayController", "GameplayController");
 					Background(controller);
-					// The end-of-stage screens start hidden; the race shows them when it ends.
-					Build.Child(controller, "RankingPanelReference", "UIPanel", "RankingPanel").SetActive(false);
-					Build.Root("FriendsRankingPanel", "UIPanel", "FriendsRankingPanel").SetActive(false);
-					Build.Root("TournamentResultsPanel", "UIPanel", "TournamentResultsPanel").SetActive(false);
+					// The end-of-stage screens are in the race's interface (GameplayUIPrefab).
 				}
 			},
 			{ "Podium", () =>
@@ -143,9 +147,26 @@ namespace UnityPlayer
 					UIRoot();
 					GameObject screen = Build.Root("PodiumScreen");
 					Background(screen);
-					Build.Child(screen, "PodiumPanel", "UIPanel", "PodiumPanel");
-					Build.Child(screen, "RankingPanel", "UIPanel", "RankingPanel");
-					Build.Child(screen, "ChallengesPanel", "UIPanel", "ChallengesPanel");
+					GameObject podium = Build.Child(screen, "PodiumPanel", "UIPanel", "PodiumPanel");
+					GameObject ranking = Build.Child(screen, "RankingPanel", "UIPanel", "RankingPanel");
+					GameObject challenges = Build.Child(screen, "ChallengesPanel", "UIPanel", "ChallengesPanel");
+					// The podium's final stats and challenges are its sibling panels; the stats start hidden.
+					Component podiumPanel = Build.Get(podium, "PodiumPanel");
+					if (podiumPanel != null)
+					{
+						Build.Set(podiumPanel, "RankingPanel", ranking);
+						Build.Set(podiumPanel, "ChallengesPanel", Build.Get(challenges, "UIPanel"));
+						// The back button and the top bar start hidden (FinalStatsClicked / EndOfTourClicked show them).
+						Build.Set(podiumPanel, "TopUI", Build.Child(podium, "TopUI"));
+						Build.Set(podiumPanel, "BackButton", Build.Child(podium, "BackButton"));
+						Build.Set(podiumPanel, "LeftChallengeBorder", Build.Child(podium, "LeftChallengeBorder"));
+						foreach (string hidden in new string[] { "TopUI", "BackButton", "LeftChallengeBorder" })
+							podium.transform.Find(hidden).gameObject.SetActive(false);
+						Build.OnClick(Build.Child(podium, "FinalStatsButton", "UIButton"), podiumPanel, "FinalStatsClicked");
+						Build.OnClick(podium.transform.Find("BackButton").gameObject, podiumPanel, "BackButtonClicked");
+						Build.OnClick(Build.Child(podium, "EndOfTourButton", "UIButton"), podiumPanel, "EndOfTourClicked");
+					}
+					ranking.SetActive(false);
 					Popups();
 				}
 			},

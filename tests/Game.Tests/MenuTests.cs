@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityPlayer;
+using Xunit;
+
+// The main menu ("OutTour") and the team screens, driven as the player drives them; results checked on the screen and in
+// the saved profile after a restart.
+public class MenuTests : GameTest
+{
+	static PlayerStateData Profile
+	{
+		get { return GameDataManager.Instance.PlayerStateData; }
+	}
+
+	// The main menu of a player past the first-run tutorial; setup changes the profile through the game's own API first.
+	void StartPastOnboarding(Action<PlayerStateData> setup = null)
+	{
+		StartGame();
+		Profile.OutgameTutorialOutTourFinished = true;
+		Profile.OutgameTutorialOutTourCurrentStep = OutTourController.TutorialOutTour_States.NONE;
+		if (setup != null)
+			setup(Profile);
+		Profile.SaveDynamicData();
+		Restart();
+	}
+
+	// The shown card (or other component) that pick chooses.
+	static T Shown<T>(Func<T, bool> pick) where T : Component
+	{
+		return PlayerLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<T>()).First(c => c != null && pick(c));
+	}
+
+	// A touch on the object, as the player's `click`.
+	static void Tap(Component c)
+	{
+		c.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Player.Frames(1);
+	}
+
+	static bool Showing(string text)
+	{
+		return Player.Texts().Any(t => t.Value == text);
+	}
+
+	static void TutorialSays(string id)
+	{
+		Assert.True(Player.Until(Localization.Localize(id), 200), id);
+	}
+
+	[Fact]
+	public void OnboardingNamesTheTeamPicksItsFlagAndJerseyThenStartsTheTour()
+	{
+		StartGame();
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_1");
+		Player.Send("InfoBoxWindow", "Clicked");
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_2");
+		Player.Click("YourTeamToggle");
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_3");
+		Player.Set("TeamNameInputComponent", "  Les Rapides ");
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_4");
+		Player.Send("TeamPanel", "TeamFlagClicked");
+		Tap(Shown<FlagCard>(f => f.CurrentNationality == Nationality.FRANCE));
+		Assert.False(Player.Find("FlagPickPopup") != null);
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_5");
+		Player.Send("InfoBoxWindow", "Clicked");
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_6");
+		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Tap(Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 0 && !j.AlreadyAssignedInfoParent.activeSelf));
+		int jersey = Profile.PlayerDefinedTeamJersey.JerseyDataId;
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_7");
+		Player.Send("InfoBoxWindow", "Clicked");
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_8");
+		Player.Send("InfoBoxWindow", "Clicked");
+		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_9");
+		Assert.Equal(5, PlayerLoop.AllObjects().Count(go => go.activeInHierarchy && go.GetComponent<CyclistCard>() != null));
+		Player.Send("InfoBoxWindow", "Clicked");
+		Player.Click("PlayToggle");
+		Player.Frames(5);
+		Player.Click("StartParent");
+		Assert.True(Player.Until("Go!", 300));
+		Assert.Equal("Tour", Application.loadedLevelName);
+		Assert.Empty(PlayerLoop.Exceptions);
+
+		Restart();
+		Assert.True(Profile.OutgameTutorialOutTourFinished);
+		Player.Click("YourTeamToggle");
+		Assert.True(Showing("Les Rapides"));
+		Assert.Equal(((int)Nationality.FRANCE).ToString(), Player.Find("TeamCountryFlagSprite").GetComponent<UISprite>().spriteName);
+		Assert.Equal("team_icon_" + jersey, Player.Find("TeamJerseySprite").GetComponent<UISprite>().spriteName);
+		Assert.True(GameDataManager.Instance.SingleplayerStateData.TourStarted);
+	}
+}

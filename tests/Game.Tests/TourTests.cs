@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityPlayer;
+using Xunit;
+
+// Issue 11: the tour screens (Tour, TourMap, Podium), from the main menu into a new tour. Where a job needs a finished
+// race, the test sets the tour state through the game's own state classes instead of racing.
+public class TourTests : GameTest
+{
+	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
+	static PlayerStateData Profile { get { return GameDataManager.Instance.PlayerStateData; } }
+
+	// Main menu, then a new tour (its state is set up by TourSelected); setup runs before the Tour scene loads.
+	void EnterTour(Action setup = null)
+	{
+		StartGame();
+		Assert.True(Player.Send("OutTourView", "TourSelected"));
+		if (setup != null)
+			setup();
+		Assert.True(Player.Until("nav_stages", 600));
+		Player.Frames(30);
+		Assert.Equal("Tour", Application.loadedLevelName);
+	}
+
+	// The four tutorial stages and the in-tour tutorials are behind: the tour stages are next.
+	static void TutorialsDone()
+	{
+		Tour.CurrentTutorialId = 4;
+		Profile.OutgameTutorialRestDayFeatureFinished = true;
+		Profile.OutgameTutorialEnergyDistributionFinished = true;
+		Profile.OutgameTutorialBikeFinished = true;
+		Profile.OutgameTutorialChallengesFinished = true;
+		Profile.OutgameTutorialEtapeDetailsFinished = true;
+		Profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
+	}
+
+	static string Text(string path)
+	{
+		GameObject go = Player.Find(path);
+		Assert.True(go != null, path + " not shown");
+		return go.GetComponent<UILabel>().text;
+	}
+
+	static bool Shown(string path)
+	{
+		return Player.Find(path) != null;
+	}
+
+	static void UntilScene(string scene, int frames)
+	{
+		for (int i = 0; i < frames && Application.loadedLevelName != scene; i++)
+			Player.Frames(1);
+		Assert.Equal(scene, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void StageListShowsTheStagesOfTheDataSetWithRestDays()
+	{
+		EnterTour();
+		Assert.Equal("BELLERIVE", Text("1/StartCity"));
+		Assert.Equal("Distance: 40km", Text("1/Distance"));
+		for (int i = 0; i < 4; i++)
+			Assert.True(Player.Click("RightArrow"));
+		Player.Frames(60);
+		Assert.Equal("Saturday", Text("5/Day"));
+		Assert.Equal("July 4", Text("5/Month"));
+		Assert.Equal("BREST", Text("5/StartCity"));
+		Assert.Equal("PORT-MARIS", Text("5/EndCity"));
+		Assert.Equal("Distance: 182km", Text("5/Distance"));
+		Assert.Equal("road", Player.Find("5/EtapeTypeIcon").GetComponent<UISprite>().spriteName);
+		// A rest day follows tour stages 5 and 8 (and the third tutorial); every stage is listed once.
+		EtapesList list = (EtapesList)Player.FindComponent("EtapesList");
+		List<string> names = list.GetComponentsInChildren<EtapePanel>(true).Select(p => p.name).ToList();
+		Assert.Equal(new[] { "1", "2", "3", "3.restDay", "4", "5", "6", "7", "8", "9", "9.restDay", "10", "11", "12", "12.restDay", "13", "14" }, names);
+	}
+
+	[Fact]
+	public void StageDetailsShowTheGatesAndTheStagesTabGoesBack()
+	{
+		EnterTour();
+		for (int i = 0; i < 4; i++)
+			Player.Click("RightArrow");
+		Player.Frames(60);
+		Assert.True(Player.Click("5/DetailsButton"));
+		Player.Frames(10);
+		Assert.Same(TeamOverviewPanel.Instance.EtapeDetails, TeamOverviewPanel.Instance.GetCurrentPanel());
+		Assert.Equal("Stage 1", Text("EtapeDetails/stageLabel"));
+		Assert.Equal("flat finish", Text("EtapeDetails/etapeTypeLabel"));
+		Assert.Equal("BREST", Text("00_Brest/Name"));
+		Assert.Equal("COTE DE VINAY", Text("02_Cote de Vinay/Name"));
+		Assert.Equal("4%", Text("02_Cote de Vinay/Percent"));
+		Assert.Equal("182km", Text("04_Port-Maris/Distance"));
+		Assert.True(Shown("MapWidget/2_gatePole"));
+		Assert.True(Player.Click("StagesToggle"));
+		Player.Frames(10);
+		Assert.Same(TeamOverviewPanel.Instance.EtapesPanel, TeamOverviewPanel.Instance.GetCurrentPanel());
+		Assert.False(Shown("EtapeDetails"));
+		// Escape goes back as well.
+		Player.Click("5/DetailsButton");
+		Player.Frames(10);
+		Player.Key("Escape");
+		Assert.Same(TeamOverviewPanel.Instance.EtapesPanel, TeamOverviewPanel.Instance.GetCurrentPanel());
+	}
+
+	[Fact]
+	public void StartingTheCurrentStageLoadsTheStageScreenAndTheRace()
+	{
+		EnterTour();
+		Assert.True(Player.Click("1/StartButton"));
+		UntilScene("TourMap", 300);
+		Player.Frames(10);
+		Assert.Equal(1, Tour.SelectedEtapeId);
+		Assert.Equal("BELLERIVE", Text("LoadingPanel/StartPoint"));
+		Assert.Equal("MONTCLAIR", Text("LoadingPanel/EndPoint"));
+		Assert.Equal("Pace", Text("LoadingPanel/TutorialTheme"));
+		Assert.NotNull(GameplayController.Instance);
+		Assert.True(TourMapSceneController.Instance.LoadingPanel.ProgressBar.value > 0f);
+	}
+
+	[Fact]
+	public void EnergyNotFullAsksToAssignItFirst()
+	{
+		EnterTour(() =>
+		{
+			TutorialsDone();
+			Tour.EnergyPointsAvailable = 5;
+		});
+		Assert.True(Player.Click("5/StartButton"));
+		Assert.True(Shown("EnergyPopup"));
+		Assert.True(Player.Click("EnergyPopup/AssignButton"));
+		Player.Frames(5);
+		Assert.False(Shown("EnergyPopup"));
+		Assert.Same(TeamOverviewPanel.Instance.TeamPanel, TeamOverviewPanel.Instance.GetCurrentPanel());
+		// Back on the stages, start anyway.
+		Player.Click("StagesToggle");
+		Player.Frames(30);
+		Player.Click("5/StartButton");
+		Assert.True(Player.Click("EnergyPopup/StartButton"));
+		UntilScene("TourMap", 300);
+		Assert.Equal(5, Tour.SelectedEtapeId);
+	}
+
+	[Fact]
+	public void RestDayEndsWhenItsButtonIsPressedAndUnlocksTheNextStage()
+	{
+		EnterTour(() =>
+		{
+			TutorialsDone();
+			Tour.CurrentEtapeId = 10;
+			Tour.RestDayEnabled = true;
+		});
+		Assert.Equal("Manage team", Text("9.restDay/StartButtonLabel"));
+		Assert.True(Shown("10/LockedSprite"));
+		Assert.True(Player.Click("9.restDay/StartButton"));
+		Player.Frames(5);
+		Assert.False(Tour.RestDayEnabled);
+		Assert.False(Shown("10/LockedSprite"));
+		Restart();
+		Assert.False(Tour.RestDayEnabled);
+	}
+
+	[Fact]
+	public void RankingTabsOrderRidersByTimeAndByPoints()
+	{
+		CyclistData fastest = null, sprinter = null;
+		EnterTour(() =>
+		{
+			List<CyclistData> riders = Tour.TourCyclists;
+			for (int i = 0; i < riders.Count; i++)
+			{
+				riders[i].TotalTime = 20000 + (i * 37) % 101;
+				riders[i].GreenPoints = (i * 13) % 29;
+			}
+			fastest = riders[40];
+			fastest.TotalTime = 19000;
+			sprinter = riders[60];
+			sprinter.GreenPoints = 90;
+		});
+		Assert.True(Player.Click("RankingToggle"));
+		Player.Frames(30);
+		Assert.Equal(fastest.StaticData.FullName, Text("00000/Rider"));
+		Assert.Equal("5h16m40s", Text("00000/TimeLabel"));
+		List<CyclistData> byTime = Tour.TourCyclists.OrderBy(c => c.TotalTime).ToList();
+		Assert.Equal(byTime[1].StaticData.FullName, Text("00001/Rider"));
+		Assert.Equal("+16'40''", Text("00001/Gap"));
+		Assert.True(Player.Click("GreenToggle"));
+		Player.Frames(5);
+		Assert.Equal(sprinter.StaticData.FullName, Text("00000/Rider"));
+		Assert.Equal("90", Text("00000/TimeLabel"));
+		Assert.Equal("Points", Text("TimeContainer/TimeLabel"));
+		// The team filter keeps the player's five riders.
+		Assert.True(Player.Click("SelectionToggle"));
+		Player.Frames(5);
+		RankingList list = ((RankingPanel)Player.FindComponent("RankingPanel")).Ranking;
+		Assert.Equal(5, list.ActiveCells.Count);
+		Assert.True(Player.Click("PodiumToggle"));
+		Player.Frames(5);
+		Assert.True(Shown("PodiumView"));
+		Assert.False(Shown("RankingList"));
+	}
+
+	[Fact]
+	public void CompletedChallengeIsNotifiedClaimedOnceAndTheMoneySaved()
+	{
+		EnterTour(TutorialsDone);
+		ChallengeManager manager = Profile.ChallengeManager;
+		Challenge challenge = manager.ChallengesList.First(c => manager.ChallengesList.Count(o => o.ChallengeStaticData.ChallengeType == c.ChallengeStaticData.ChallengeType) == 1 && c.ChallengeStaticData.CashReward > 0);
+		int money = Profile.Money;
+		manager.AchieveChallenge(challenge.ChallengeStaticData.ChallengeType);
+		Assert.True(challenge.IsAchieved());
+		Assert.True(Player.Until(challenge.ChallengeStaticData.TitlePrepared, 60));
+		Assert.True(Player.Click("ChallengesToggle"));
+		Player.Frames(30);
+		Assert.True(Player.Click("ClaimButton#1"));
+		Player.Frames(200);
+		Assert.True(challenge.IsClaimed());
+		Assert.Equal(money + challenge.ChallengeStaticData.CashReward, Profile.Money);
+		Assert.False(Shown("challengesSub/Grid/ItemPrefabObject(Clone)/ClaimButton"));
+		ChallengesItem item = Player.Find("completedSub/Grid/ItemPrefabObject(Clone)").GetComponent<ChallengesItem>();
+		Assert.Same(challenge, item.Challange);
+		item.OnClaimClick();
+		Player.Frames(200);
+		Assert.Equal(money + challenge.ChallengeStaticData.CashReward, Profile.Money);
+		Restart();
+		Assert.Equal(money + challenge.ChallengeStaticData.CashReward, Profile.Money);
+		Assert.True(Profile.ChallengeManager.ChallengesList.Single(c => c.ChallengeStaticData.ChallengeType == challenge.ChallengeStaticData.ChallengeType).IsClaimed());
+	}
+
+	[Fact]
+	public void ChallengeIsClaimedOnlyOnceAndOnlyWhenAchieved()
+	{
+		StartGame();
+		Challenge challenge = Profile.ChallengeManager.ChallengesList[0];
+		challenge.Claim();
+		Assert.False(challenge.IsClaimed());
+		Profile.ChallengeManager.AchieveChallenge(challenge.ChallengeStaticData.ChallengeType);
+		challenge.Claim();
+		Assert.True(challenge.IsClaimed());
+		// All the tour objectives achieved completes the objectives challenges.
+		Tour.InitializeWithTeam(GameDataManager.Instance.MultiplayerStateData.PlayerTeam);
+		foreach (TourObjective objective in Tour.TourObjectivesManager.TourObjectives)
+			objective.Achieved = true;
+		Profile.ChallengeManager.CheckChallengesRelatedToTourObjectives(Tour.TourObjectivesManager.TourObjectives);
+		Assert.True(Profile.ChallengeManager.ChallengesList.Single(c => c.ChallengeStaticData.ChallengeType == ChallengeType.FILL_ALL_BONUS_OBJECTIVE_IN_A_TOUR).IsAchieved());
+	}
+
+	[Theory]
+	[InlineData(300f, 0)]
+	[InlineData(420f, 416)]
+	[InlineData(470f, 462)]
+	public void TourObjectivesAreChosenByTeamValue(float teamValue, int bucket)
+	{
+		StartGame();
+		Tour.InitializeWithTeam(GameDataManager.Instance.MultiplayerStateData.PlayerTeam);
+		Tour.PlayerTeam.SetOverridenTeamValue(teamValue);
+		Tour.TourObjectivesManager.AssignTourObjectives();
+		List<TourObjective> objectives = Tour.TourObjectivesManager.TourObjectives;
+		Assert.Equal(5, objectives.Count);
+		Assert.Equal(PlayerObjectiveCategory.PRIMARY, objectives[0].TourObjectiveStaticData.Category);
+		Assert.Equal(PlayerObjectiveCategory.SECONDARY, objectives[1].TourObjectiveStaticData.Category);
+		Assert.Equal(bucket, Mathf.CeilToInt(objectives[0].TourObjectiveStaticData.MinimumTeamValue));
+		Assert.Equal(bucket, Mathf.CeilToInt(objectives[1].TourObjectiveStaticData.MinimumTeamValue));
+		// Three bonus stages, apart from each other.
+		List<int> stages = objectives.Skip(2).Select(o => o.ChosenEtapeNumber).ToList();
+		Assert.All(objectives.Skip(2), o => Assert.Equal(PlayerObjectiveCategory.BONUS, o.TourObjectiveStaticData.Category));
+		Assert.True(stages[1] > stages[0] + 1 && stages[2] > stages[1] + 1);
+	}
+
+	[Fact]
+	public void AfterTheLastStageThePodiumShowsTheWinnersAndTheObjectivesAreClaimed()
+	{
+		CyclistData winner = null;
+		EnterTour(() =>
+		{
+			TutorialsDone();
+			Tour.CurrentEtapeId = 15;
+			winner = Tour.TourCyclists[30];
+			winner.TotalTime = -1;
+			Tour.TourObjectivesManager.TourObjectives[0].Achieved = true;
+			Tour.TourObjectivesManager.TourObjectives[2].Achieved = true;
+		});
+		int money = Profile.Money;
+		int reward = Tour.TourObjectivesManager.TourObjectives[0].TourObjectiveStaticData.CashReward + Tour.TourObjectivesManager.TourObjectives[2].TourObjectiveStaticData.CashReward;
+		// After the race of the last stage, the ranking's continue goes on to the podium.
+		Player.Click("RankingToggle");
+		Player.Frames(5);
+		Assert.True(Player.Send("RankingPanel", "GoToTourScene"));
+		UntilScene("Podium", 300);
+		Player.Frames(10);
+		Assert.Equal(winner.StaticData.FullName, Text("YellowRiderName"));
+		Assert.True(Player.Click("FinalStatsButton"));
+		Player.Frames(30);
+		Assert.Equal(winner.StaticData.FullName, Text("00000/Rider"));
+		Assert.True(Player.Click("BackButton"));
+		Assert.False(Shown("RankingPanel"));
+		Assert.True(Player.Click("EndOfTourButton"));
+		Player.Frames(5);
+		Assert.Equal(reward.ToString(), Text("PodiumBottomBar/RewardLabel"));
+		Assert.True(Player.Click("ClaimButton"));
+		UntilScene("OutTour", 900);
+		Assert.Equal(money + reward, Profile.Money);
+		Assert.True(Tour.TourObjectivesManager.TourObjectives[0].Claimed);
+	}
+
+	[Fact]
+	public void RestDayTutorialGuidesToTheTeamScreen()
+	{
+		EnterTour(() => Tour.CurrentTutorialId = 3);
+		Assert.True(MenuController.Instance.IsOutgameTutorialRunning);
+		Assert.Equal(MenuController.TutorialTour_States.REST_DAY_START_MSG, Profile.OutgameTutorialInTourCurrentStep);
+		int money = Profile.Money;
+		Assert.True(Player.Click("InfoBoxWindow"));
+		Assert.Equal(MenuController.TutorialTour_States.REST_DAY_START_GO_TO_TEAM_SCREEN, Profile.OutgameTutorialInTourCurrentStep);
+		Assert.Equal(money + 375250, Profile.Money);
+		Assert.True(Shown("TutorialGlowTeamButton"));
+		Assert.True(Player.Click("TeamsToggle"));
+		Player.Frames(5);
+		Assert.Equal(MenuController.TutorialTour_States.REST_DAY_PRESS_5TH_RIDER, Profile.OutgameTutorialInTourCurrentStep);
+	}
+
+	[Fact]
+	public void BackLeavesTheTourForTheMainMenu()
+	{
+		EnterTour(TutorialsDone);
+		Player.Key("Escape");
+		UntilScene("OutTour", 600);
+		Assert.True(Tour.TourStarted);
+	}
+}
