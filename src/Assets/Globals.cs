@@ -5,8 +5,8 @@ using System.Collections.Generic;
 /// </summary>
 public static class Globals
 {
-	// build flags
-	public static bool DEBUG_BUILD = false;
+	// build flags (a debug build is asked for with the setting GAME_DEBUG_BUILD=1)
+	public static bool DEBUG_BUILD = System.Environment.GetEnvironmentVariable("GAME_DEBUG_BUILD") == "1";
 	public static bool AI_DEBUG = false;
 	public static bool ALL_CYCLIST_HAVING_THE_SAME_BIKE = false;
 

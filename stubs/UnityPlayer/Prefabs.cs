@@ -48,8 +48,12 @@ namespace UnityPlayer
 					Component wheel = Build.Add(Build.Child(root, "ActionWheelUI"), "Actionwheel");
 					string[] orders = { "SlowPace", "SlowPaceClicked", "RideAlong", "RideAlongClicked", "FastPace", "FastPaceClicked", "Attack", "AttackClicked",
 						"TeamAttack", "TeamAttackClicked", "Sprint", "SprintClicked", "Water", "DrinkBottleClicked", "Gel", "EatGelClicked" };
+					// (The buttons themselves are the wheel's parts, Build.Parts["Actionwheel"].)
 					for (int i = 0; i < orders.Length; i += 2)
-						Build.OnClick(Build.Child(wheel.gameObject, orders[i] + "Button", "UIButton"), wheel, orders[i + 1]);
+					{
+						Transform order = wheel.transform.Find(orders[i] + "Button");
+						Build.OnClick(order != null ? order.gameObject : Build.Child(wheel.gameObject, orders[i] + "Button", "UIButton"), wheel, orders[i + 1]);
+					}
 					for (int i = 1; i <= 4; i++)
 						Build.OnClick(Build.Child(wheel.gameObject, "CloseButton" + i), wheel, "OnCloseClick");
 					// The sprint's tap game: its two buttons and its cancel button.

@@ -85,6 +85,9 @@ namespace UnityPlayer
 						if (tabPanel != null)
 							Build.Set(tabPanel, "alpha", 0f);
 					}
+					// The bike part popup of the bikes tab: always there, hidden by its alpha (BikesUpgradePopup.Instance).
+					GameObject bikePopup = Build.Root("BikesUpgradePopup", "UIPanel", "BikesUpgradePopup");
+					Build.Set(Build.Get(bikePopup, "UIPanel"), "alpha", 0f);
 					Popups();
 					// On the stage details, the stages tab button goes back to the list (its message is enabled there only).
 					Component overviewPanel = Build.Get(overview, "TeamOverviewPanel");

@@ -90,4 +90,89 @@ public class MenuTests : GameTest
 		Assert.Equal("team_icon_" + jersey, Player.Find("TeamJerseySprite").GetComponent<UISprite>().spriteName);
 		Assert.True(GameDataManager.Instance.SingleplayerStateData.TourStarted);
 	}
+
+	static TeamData Team
+	{
+		get { return GameDataManager.Instance.MultiplayerStateData.PlayerTeam; }
+	}
+
+	static bool Active(string name)
+	{
+		return Player.Find(name) != null;
+	}
+
+	[Fact]
+	public void BuyingAJerseyTakesItsPriceAndDressesTheTeam()
+	{
+		StartPastOnboarding(p => p.Money = 1000);
+		Player.Click("YourTeamToggle");
+		Player.Send("TeamPanel", "TeamJerseyClicked");
+		JerseyCard card = Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 500);
+		JerseyStaticData bought = card.JerseyStaticData;
+		Tap(card);
+		Assert.Equal(bought.Name.ToUpper(), Player.Find("JerseyBuyPopup/JerseyNameLabel").GetComponent<UILabel>().text);
+		Player.Send("JerseyBuyPopup", "BuyButtonClicked");
+		Assert.False(Active("JerseyShopPopup"));
+		Assert.True(Showing("500"));
+		Assert.Equal("team_icon_" + bought.JerseyDataId, Player.Find("TeamJerseySprite").GetComponent<UISprite>().spriteName);
+
+		// An owned jersey is put back on without paying again.
+		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Tap(Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 0));
+		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Tap(Shown<JerseyCard>(j => j.JerseyStaticData == bought));
+		Assert.False(Active("JerseyBuyPopup"));
+		Assert.Equal(500, Profile.Money);
+
+		Restart();
+		Assert.Equal(500, Profile.Money);
+		Assert.Contains(bought.JerseyDataId, Profile.BoughtJerseysIds);
+		Assert.Equal(bought.JerseyDataId, Profile.PlayerDefinedTeamJersey.JerseyDataId);
+	}
+
+	[Fact]
+	public void AJerseyBeyondTheMoneyIsRefusedAndTheCoinShopOffered()
+	{
+		StartPastOnboarding(p => p.Money = 300);
+		Player.Click("YourTeamToggle");
+		Player.Send("TeamPanel", "TeamJerseyClicked");
+		JerseyCard card = Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 500);
+		Tap(card);
+		Player.Send("JerseyBuyPopup", "BuyButtonClicked");
+		Assert.True(Showing(Localization.Localize("ID_NOT_ENOUGH_MONEY")));
+		Assert.Equal(300, Profile.Money);
+		Assert.DoesNotContain(card.JerseyStaticData.JerseyDataId, Profile.BoughtJerseysIds);
+		Player.Click("YesButton");
+		Assert.Equal(Player.Find("ShopPanel").GetComponent<UIPanel>(), OutTourView.Instance.GetCurrentPanel());
+	}
+
+	[Fact]
+	public void BuyingARiderPutsHimInPlaceOfTheTappedOneAndTakesHisPrice()
+	{
+		StartPastOnboarding(p =>
+		{
+			p.Money = 5000;
+			p.CyclistReplacementsLockedBecauseOfOutgameTutorial = false;
+		});
+		Player.Click("YourTeamToggle");
+		CyclistData leader = Team.Cyclists[0];
+		Tap(Shown<CyclistCard>(c => c.CyclistData == leader));
+		Assert.True(Active("CyclistShopPopup"));
+		Player.Send("CyclistShopPopup", "GoldFilterButtonClicked");
+		CyclistCard card = Shown<CyclistCard>(c => c.BuyButton.activeSelf);
+		CyclistStaticData rider = card.CyclistStaticData;
+		Assert.Equal(LeagueCategory.GOLD, rider.LeagueLevel);
+		Tap(card);
+		Assert.True(Showing(Profile.CyclistNames[rider.CyclistId]));
+		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
+		Assert.False(Active("CyclistShopPopup"));
+		Assert.True(Showing(Profile.CyclistNames[rider.CyclistId].ToUpper()));
+		Assert.Equal(rider, Team.Cyclists[0].StaticData);
+		Assert.Equal(5000 - rider.Cost, Profile.Money);
+
+		Restart();
+		Assert.Equal(5000 - rider.Cost, Profile.Money);
+		Assert.Contains(rider.CyclistId, Profile.BoughtCyclistsIds);
+		Assert.Equal(rider.CyclistId, Team.Cyclists[0].StaticData.CyclistId);
+	}
 }

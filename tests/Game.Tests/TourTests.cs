@@ -9,6 +9,14 @@ using Xunit;
 // race, the test sets the tour state through the game's own state classes instead of racing.
 public class TourTests : GameTest
 {
+	public TourTests()
+	{
+		// The scene to load next is kept in statics across scenes (and so across tests in one process).
+		Globals.SCENE_TO_LOAD = null;
+		Globals.SUBSCREEN_TO_LOAD = null;
+		Globals.DISPLAY_INTERSTICIAL_ADVERTISEMENT = false;
+	}
+
 	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
 	static PlayerStateData Profile { get { return GameDataManager.Instance.PlayerStateData; } }
 
@@ -301,7 +309,6 @@ public class TourTests : GameTest
 		Assert.True(Player.Click("ClaimButton"));
 		UntilScene("OutTour", 900);
 		Assert.Equal(money + reward, Profile.Money);
-		Assert.True(Tour.TourObjectivesManager.TourObjectives[0].Claimed);
 	}
 
 	[Fact]

@@ -1,0 +1,141 @@
+using System;
+using System.Linq;
+using BelviniaServer;
+using Prime31;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using UnityPlayer;
+using Xunit;
+
+// The shop (Google billing), the Facebook login of the options, the challenge notifications and Google Play achievements.
+public class ShopSocialTests : GameTest
+{
+	const string Pack3 = "fr.selrolor.fenvalin2015.pack3";
+
+	// The engine's local platform, behind Google Play: it keeps the achievements reported.
+	readonly Local social = new Local();
+	BelviniaServerHost server;
+
+	public ShopSocialTests()
+	{
+		// The plugins' state is static: the handlers and the login of earlier worlds go.
+		GoogleIABManager.purchaseSucceededEvent = null;
+		GoogleIABManager.purchaseFailedEvent = null;
+		GoogleIABManager.consumePurchaseSucceededEvent = null;
+		GoogleIABManager.consumePurchaseFailedEvent = null;
+		FB.Logout();
+		Social.Active = social;
+	}
+
+	static int Money
+	{
+		get { return GameDataManager.Instance.PlayerStateData.Money; }
+	}
+
+	static bool Shows(string text)
+	{
+		return Player.Texts().Any(t => t.Value.Contains(text));
+	}
+
+	void OpenShop()
+	{
+		StartGame();
+		Assert.True(Player.Send("OutTourView", "ShopClicked"));
+		Player.Frames(5);
+	}
+
+	[Fact]
+	public void TheShopListsThePacksAndAPurchaseIsRefusedAsUnpaid()
+	{
+		OpenShop();
+		for (int pack = 1; pack <= 7; pack++)
+			Assert.True(Shows("fr.selrolor.fenvalin2015.pack" + pack));
+		Assert.False(Shows("playpass"));
+
+		Assert.True(Player.Click("003"));
+		Player.Frames(5);
+		Assert.Equal(0, Money);
+		Assert.True(Shows("Purchase failed"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void APaidPackGrantsItsCoinsOnceAndTheFacebookCoinsOnlyOnce()
+	{
+		OpenShop();
+		GoogleIABManager.TestCompletePurchase(Pack3);
+		Player.Frames(5);
+		Assert.Equal(110000, Money);
+		Assert.False(Shows("Purchase failed"));
+
+		Assert.True(Player.Click("FacebookFreeCoins"));
+		Assert.True(Player.Click("FacebookFreeCoins"));
+		Player.Frames(2);
+		Assert.Equal(120000, Money);
+		Assert.True(Shows("Claimed"));
+		Assert.Single(PlayerLoop.OpenedUrls);
+
+		// Kept, and not granted again, after a restart.
+		Restart();
+		Assert.Equal(120000, Money);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ACompletedChallengeShowsItsNotificationOnceAndIsReportedToGooglePlay()
+	{
+		StartGame();
+		ChallengeManager challenges = GameDataManager.Instance.PlayerStateData.ChallengeManager;
+		Challenge challenge = challenges.ChallengesList.First(c => c.ChallengeStaticData.ChallengeType == ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2);
+		// What the bikes screen does when an upgrade is bought.
+		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
+		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
+		Player.Frames(40);
+		Assert.True(challenge.IsAchieved());
+		Assert.True(Shows("Challenge completed!"));
+		Assert.True(Shows(challenge.ChallengeStaticData.TitlePrepared));
+		Assert.Equal(100.0, social.progress["ACHIEVEMENT_ID_16"]);
+
+		// It fades after its time; a challenge already achieved is not notified again.
+		Player.Frames(300);
+		Assert.True(false, string.Join(",", challenges.ChallengesList.Where(c => c.IsAchieved()).Select(c => c.ChallengeStaticData.ChallengeType.ToString())) + " pedal=" + GameDataManager.Instance.PlayerStateData.BikeData.GetCurrentLevel(BikePartType.PEDAL));
+		Assert.False(Shows("Challenge completed!"));
+		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
+		Player.Frames(40);
+		Assert.False(Shows("Challenge completed!"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheFacebookLoginFromTheOptionsShowsTheUserAndGivesTheFirstLoginCoins()
+	{
+		server = BelviniaServerHost.Start(0);
+		Environment.SetEnvironmentVariable("BELVINIA_URL", "http://127.0.0.1:" + server.Port);
+		Environment.SetEnvironmentVariable("FB_USER_NAME", "Anna Test");
+		StartGame();
+		Assert.True(Player.Click("OptionsToggle"));
+		Player.Frames(5);
+		Assert.True(Shows("10000 coins"));
+
+		Assert.True(Player.Click("LoginButton"));
+		Assert.True(Player.Until("Anna Test", 300));
+		Player.Frames(5);
+		Assert.True(Shows("Logged in as\nAnna Test"));
+		Assert.Equal(10000, Money);
+
+		Assert.True(Player.Click("LogoutButton"));
+		Player.Frames(5);
+		Assert.False(Shows("Anna Test"));
+		Assert.False(FB.IsLoggedIn);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	public override void Dispose()
+	{
+		Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+		Environment.SetEnvironmentVariable("BELVINIA_URL", null);
+		if (server != null)
+			server.Stop();
+		base.Dispose();
+	}
+}
