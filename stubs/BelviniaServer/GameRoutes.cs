@@ -87,9 +87,15 @@ namespace BelviniaServer
 		// GET /tournament/info: where the tournament file is and its MD5 (lower-case hex of its UTF-8 bytes)
 		private Reply GetTournamentInfo(Request r)
 		{
+			return Ok(TournamentFile());
+		}
+
+		// also in the game data (tournaments_file), where BelviniaManager reads it through TurnBasedGameServices.GetTournament
+		private JsonObject TournamentFile()
+		{
 			byte[] file = Encoding.UTF8.GetBytes(Tournaments().ToJsonString());
 			string md5 = Convert.ToHexString(MD5.HashData(file)).ToLowerInvariant();
-			return Ok(new JsonObject { ["file_url"] = "/tournament/config", ["md5"] = md5 });
+			return new JsonObject { ["file_url"] = "/tournament/config", ["md5"] = md5 };
 		}
 
 		private static JsonObject Difficulty(int rank, int top, int bottom, int above, int below, int yellow, int green, int polka, int white)
@@ -150,7 +156,7 @@ namespace BelviniaServer
 			return Ok(true);
 		}
 
-		// GET /tbg/gamedata/get: the tournaments, numbered
+		// GET /tbg/gamedata/get: the tournaments, numbered, and the tournament file (address and MD5)
 		private Reply GetGameData(Request r)
 		{
 			JsonArray list = new JsonArray();
@@ -166,7 +172,7 @@ namespace BelviniaServer
 					["etape_id"] = tournaments[i]["etape_id"].DeepClone()
 				});
 			}
-			return Ok(new JsonObject { ["tournaments"] = list });
+			return Ok(new JsonObject { ["tournaments"] = list, ["tournaments_file"] = TournamentFile() });
 		}
 
 		private JsonObject ProfileData(Account account)

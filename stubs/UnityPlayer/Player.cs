@@ -23,7 +23,7 @@ namespace UnityPlayer
 		// A fresh world: everything before is dropped, the hooks are set and the scene (by default "Loading") is loaded.
 		public static void Boot(string scene = FirstScene)
 		{
-			Assembly.Load("Game");
+			ResetStatics(Assembly.Load("Game"));
 			PlayerLoop.Reset();
 			Prefabs.Clear();
 			PlayerLoop.SceneLoader = Scenes.Loader;
@@ -31,6 +31,39 @@ namespace UnityPlayer
 			PlayerLoop.ComponentProvider = Build.Provide;
 			if (scene != null)
 				PlayerLoop.LoadScene(scene);
+		}
+
+		// The game's static fields as they were before the first start, by field.
+		static Dictionary<FieldInfo, object> firstStatics;
+
+		// As in a new process, the game's static fields start from their first values again (a tour picked before a restart,
+		// Globals.SCENE_TO_LOAD, is not loaded after it). The first start notes them.
+		static void ResetStatics(Assembly game)
+		{
+			if (firstStatics != null)
+			{
+				foreach (KeyValuePair<FieldInfo, object> field in firstStatics)
+					field.Key.SetValue(null, field.Value);
+				return;
+			}
+			firstStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type t in game.GetTypes())
+			{
+				if (t.ContainsGenericParameters)
+					continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsLiteral || f.IsInitOnly)
+						continue;
+					try
+					{
+						firstStatics[f] = f.GetValue(null);
+					}
+					catch (TypeInitializationException)
+					{
+					}
+				}
+			}
 		}
 
 		public static void Frames(int count)

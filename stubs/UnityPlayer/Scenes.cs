@@ -46,6 +46,8 @@ namespace UnityPlayer
 					Build.Child(view, "CreditsPanel", "UIPanel", "Credits");
 					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel");
 					Build.Child(view, "InfiniteLoading", "InfiniteLoading");
+					// The coins counter's button opens the shop.
+					Build.OnClick(Build.Child(view, "ShopButton", "UIButton"), Build.Get(view, "OutTourView"), "ShopClicked");
 					// The tabs start hidden but the first (OutTourView.Start shows it).
 					foreach (string tab in new string[] { "TeamPanel", "BikesPanel", "ChallengesPanel", "OptionsPanel", "TournamentPanel", "PartnersPanel", "CreditsPanel", "ShopPanel" })
 						view.transform.Find(tab).gameObject.SetActive(false);
@@ -79,7 +81,8 @@ namespace UnityPlayer
 					// (EtapeDetailPanel.Instance is set in its Awake and used before the details are first shown).
 					foreach (string tab in new string[] { "RankingPanel", "ChallengesPanel", "BikesPanel", "TeamPanel", "ShopPanel" })
 						overview.transform.Find(tab).gameObject.SetActive(false);
-					foreach (GameObject tab in new GameObject[] { etapes, details })
+					// The whole screen fades in from transparent (MenuController.Start, then ReadyToInteract).
+					foreach (GameObject tab in new GameObject[] { overview, etapes, details })
 					{
 						Component tabPanel = Build.Get(tab, "UIPanel");
 						if (tabPanel != null)

@@ -41,7 +41,16 @@ public class RaceModesTests : GameTest
 		Player.Click("CyclistBoxPrefab(Clone)");
 		Player.Frames(30);
 		Player.Click("RideAlongButton");
-		for (int i = 0; i < 10; i++) { Player.Frames(300); output.WriteLine("step " + t.Step + " x " + t.ControlledCyclist.Position.x + " frame " + Time.frameCount); }
+		Player.Frames(600);
+		output.WriteLine("step " + t.Step + " id " + GameDataManager.Instance.SingleplayerStateData.CurrentTutorialId);
+		Player.Click("InfoBoxButton"); Player.Frames(30);
+		output.WriteLine("step " + t.Step);
+		Player.Click("InfoBoxButton"); Player.Frames(30);
+		output.WriteLine("step " + t.Step);
+		for (int i = 0; i < 10 && Application.loadedLevelName != "Tour"; i++) { Player.Frames(100); output.WriteLine("step " + t.Step + " x " + t.ControlledCyclist.Position.x + " level " + Application.loadedLevelName); }
+		output.WriteLine("id " + GameDataManager.Instance.SingleplayerStateData.CurrentTutorialId + " level " + Application.loadedLevelName);
+		Player.Frames(100);
+		output.WriteLine(Player.Show());
 		foreach (Exception e in PlayerLoop.Exceptions) output.WriteLine(e.ToString());
 	}
 }

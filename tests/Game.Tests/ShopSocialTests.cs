@@ -87,8 +87,7 @@ public class ShopSocialTests : GameTest
 		StartGame();
 		ChallengeManager challenges = GameDataManager.Instance.PlayerStateData.ChallengeManager;
 		Challenge challenge = challenges.ChallengesList.First(c => c.ChallengeStaticData.ChallengeType == ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2);
-		// What the bikes screen does when an upgrade is bought.
-		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
+		// What the bikes screen does when an upgrade is bought: the pedals go from level 1 to 2.
 		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
 		Player.Frames(40);
 		Assert.True(challenge.IsAchieved());
@@ -96,11 +95,10 @@ public class ShopSocialTests : GameTest
 		Assert.True(Shows(challenge.ChallengeStaticData.TitlePrepared));
 		Assert.Equal(100.0, social.progress["ACHIEVEMENT_ID_16"]);
 
-		// It fades after its time; a challenge already achieved is not notified again.
+		// It fades after its time; the challenge already achieved is not notified again by another part at level 2.
 		Player.Frames(300);
-		Assert.True(false, string.Join(",", challenges.ChallengesList.Where(c => c.IsAchieved()).Select(c => c.ChallengeStaticData.ChallengeType.ToString())) + " pedal=" + GameDataManager.Instance.PlayerStateData.BikeData.GetCurrentLevel(BikePartType.PEDAL));
 		Assert.False(Shows("Challenge completed!"));
-		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
+		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.WHEEL);
 		Player.Frames(40);
 		Assert.False(Shows("Challenge completed!"));
 		Assert.Empty(PlayerLoop.Exceptions);

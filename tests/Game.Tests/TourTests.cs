@@ -134,6 +134,7 @@ public class TourTests : GameTest
 		{
 			TutorialsDone();
 			Tour.EnergyPointsAvailable = 5;
+			Tour.PlayerTeam.Cyclists[0].Energy = 5000;
 		});
 		Assert.True(Player.Click("5/StartButton"));
 		Assert.True(Shown("EnergyPopup"));
