@@ -6,6 +6,7 @@ public class GUITest : MonoBehaviour {
     public static string HttpHostString = ServiceManager.BaseURL;
 
     public static string WebServiceString = "/version";
+    public static string AccountIDString, LeaderboardIDString;
 
     private void Start() {
         if (GetComponent("WWWRequest") == null) {
@@ -31,8 +32,8 @@ public class GUITest : MonoBehaviour {
                     Debug.Log("error: " + response.ToString());
                     ResultString = "error: " + response.ToString();
                 },
-                "player@mail.example",
-                "PASSWORD_PLACEHOLDER"
+                "tester2@test.com",
+                "secret"
                 );
         }
 
@@ -118,12 +119,13 @@ public class GUITest : MonoBehaviour {
                 (s, response) => {
                     Debug.Log("success: " + response.ToString());
                     ResultString = "success: " + response.ToString();
+                    AccountIDString = response.AccountID;
                 },
                 (s, response) => {
                     Debug.Log("error: " + response.ToString());
                     ResultString = "error: " + response.ToString();
                 },
-                "APPLICATION_ID_3_PLACEHOLDER",
+                ServiceManager.Instance.CurrentSession.AccountID,
                 0
                 );
         }
@@ -357,6 +359,7 @@ public class GUITest : MonoBehaviour {
                     (s, response) => {
                         Debug.Log("success: " + response.ToString());
                         ResultString = "success: " + response.ToString();
+                        LeaderboardIDString = response.LeaderboardID;
                     },
                     (s, response) => {
                         Debug.Log("error: " + response.ToString());
@@ -385,7 +388,7 @@ public class GUITest : MonoBehaviour {
                     Debug.Log("error: " + response.ToString());
                     ResultString = "error: " + response.ToString();
                 },
-                "008d77867d6911e19e7d12313b050c9b",
+                LeaderboardIDString,
                 1
                 );
         }
@@ -423,7 +426,7 @@ public class GUITest : MonoBehaviour {
                     Debug.Log("error: " + response.ToString());
                     ResultString = "error: " + response.ToString();
                 },
-                "008d77867d6911e19e7d12313b050c9b",
+                LeaderboardIDString,
                 null,
                 -1,
                 -1
@@ -518,7 +521,7 @@ public class GUITest : MonoBehaviour {
         if (GUI.Button(new Rect(330, 500, 100, 25), "Do Friend Req.")) {
             OutgoingFriendRequest[] reqs = new OutgoingFriendRequest[1];
             reqs[0] = new OutgoingFriendRequest() {
-                Account_id = "9ee5edcc0df211e2b1fb12313b0048b2",
+                Account_id = AccountIDString,
                 List_id = null,
                 Message = "Hello, please be my friend",
                 Privacy_level = "friends"
@@ -543,7 +546,7 @@ public class GUITest : MonoBehaviour {
         if (GUI.Button(new Rect(440, 500, 100, 25), "Accept Req.")) {
             AcceptedFriendRequest[] reqs = new AcceptedFriendRequest[1];
             reqs[0] = new AcceptedFriendRequest() {
-                Account_id = "APPLICATION_ID_3_PLACEHOLDER",
+                Account_id = AccountIDString,
                 List_id = null,
                 Privacy_level = "friends"
             };
@@ -603,7 +606,7 @@ public class GUITest : MonoBehaviour {
                       Debug.Log("error: " + response.ToString());
                       ResultString = "error: " + response.ToString();
                   }
-                , "global"
+                , "Test"
                 );
         }
 

@@ -73,11 +73,12 @@ namespace BelviniaServer
 						new JsonObject { ["rank"] = 2, ["higher_rank"] = 2, ["lower_rank"] = 10, ["reward_amount"] = 20000 },
 						new JsonObject { ["rank"] = 3, ["higher_rank"] = 11, ["lower_rank"] = 100, ["reward_amount"] = 5000 }
 					},
+					// hard, medium, easy: difficulty_rank 1, 2, 3 (TournamentMatchmakingPanel.SetDifficulty)
 					["difficulty_matchmaking_levels"] = new JsonArray
 					{
-						Difficulty(0, 0, 10, 10, 0, 1500, 800, 800, 500),
-						Difficulty(1, 10, 50, 10, 10, 1000, 500, 500, 300),
-						Difficulty(2, 50, 100, 0, 10, 500, 250, 250, 150)
+						Difficulty(1, 0, 10, 10, 0, 1500, 800, 800, 500),
+						Difficulty(2, 10, 50, 10, 10, 1000, 500, 500, 300),
+						Difficulty(3, 50, 100, 0, 10, 500, 250, 250, 150)
 					}
 				});
 			}

@@ -83,9 +83,14 @@ namespace UnityPlayer
 					GameObject results = Build.Child(root, "TournamentResultsPanel", "UIPanel", "TournamentResultsPanel");
 					Build.Set(Build.Get(ranking, "RankingPanel"), "FBRankingPanel", Build.Get(friends, "UIPanel"));
 					Build.Set(Build.Get(ranking, "RankingPanel"), "TournamentResultsPanel", Build.Get(results, "UIPanel"));
+					// The rankings tutorial's info box (a field hidden in the inspector, kept in the saved prefab), in tutorial mode.
+					Component tutorialBox = Build.Add(Build.Child(ranking, "TutorialInfoBox"), "InfoBox");
+					Build.Set(tutorialBox, "IsTutorialInfoBox", true);
+					Build.Set(Build.Get(ranking, "RankingPanel"), "TutorialInfoBox", tutorialBox);
 					Build.OnClick(Build.Child(ranking, "ContinueButton", "UIButton"), Build.Get(ranking, "RankingPanel"), "ContinueButtonClicked");
 					Build.OnClick(Build.Child(ranking, "BackButton", "UIButton"), ui, "BackFromRanking");
 					Build.OnClick(Build.Child(friends, "ContinueButton", "UIButton"), Build.Get(friends, "FriendsRankingPanel"), "ContinueButtonClicked");
+					Build.OnClick(Build.Child(results, "OkButton", "UIButton"), Build.Get(results, "TournamentResultsPanel"), "OkButtonClicked");
 					ranking.SetActive(false);
 					friends.SetActive(false);
 					results.SetActive(false);

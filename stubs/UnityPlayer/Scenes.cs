@@ -51,6 +51,8 @@ namespace UnityPlayer
 					// The tabs start hidden but the first (OutTourView.Start shows it).
 					foreach (string tab in new string[] { "TeamPanel", "BikesPanel", "ChallengesPanel", "OptionsPanel", "TournamentPanel", "PartnersPanel", "CreditsPanel", "ShopPanel" })
 						view.transform.Find(tab).gameObject.SetActive(false);
+					// The bike part popup of the bikes tab: always there, hidden by its alpha (BikesUpgradePopup.Instance).
+					Build.Set(Build.Get(Build.Root("BikesUpgradePopup", "UIPanel", "BikesUpgradePopup"), "UIPanel"), "alpha", 0f);
 					Popups();
 				}
 			},

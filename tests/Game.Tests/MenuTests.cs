@@ -175,4 +175,108 @@ public class MenuTests : GameTest
 		Assert.Contains(rider.CyclistId, Profile.BoughtCyclistsIds);
 		Assert.Equal(rider.CyclistId, Team.Cyclists[0].StaticData.CyclistId);
 	}
+
+	void StartWithRidersUnlocked(int money)
+	{
+		StartPastOnboarding(p =>
+		{
+			p.Money = money;
+			p.CyclistReplacementsLockedBecauseOfOutgameTutorial = false;
+		});
+		Player.Click("YourTeamToggle");
+	}
+
+	[Fact]
+	public void ARiderBeyondTheMoneyIsRefusedAndAnOwnedOneSwapsPlacesForFree()
+	{
+		StartWithRidersUnlocked(100);
+		CyclistData leader = Team.Cyclists[0];
+		CyclistData fifth = Team.Cyclists[4];
+		Tap(Shown<CyclistCard>(c => c.CyclistData == leader));
+		CyclistCard dear = Shown<CyclistCard>(c => c.BuyButton.activeSelf && c.CyclistStaticData.Cost > 100);
+		Tap(dear);
+		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
+		Assert.True(Showing(Localization.Localize("ID_NOT_ENOUGH_MONEY")));
+		Assert.Equal(100, Profile.Money);
+		Assert.DoesNotContain(dear.CyclistStaticData.CyclistId, Profile.BoughtCyclistsIds);
+		Player.Click("NoButton");
+		Player.Send("CyclistReplacePopup", "CloseButtonClicked");
+
+		// The owned riders: a teammate's card swaps him with the tapped one.
+		Player.Send("CyclistShopPopup", "OwnedFilterButtonClicked");
+		Assert.All(PlayerLoop.AllObjects().Where(go => go.activeInHierarchy && go.GetComponent<CyclistCard>() != null && go.transform.parent.name != "CyclistsCardsParent"), go => Assert.Contains(go.GetComponent<CyclistCard>().CyclistStaticData.CyclistId, Profile.BoughtCyclistsIds));
+		Tap(Shown<CyclistCard>(c => c.CyclistData == null && c.CyclistStaticData == fifth.StaticData));
+		Assert.Equal(fifth, Team.Cyclists[0]);
+		Assert.Equal(leader, Team.Cyclists[4]);
+		Assert.Equal(100, Profile.Money);
+		Restart();
+		Assert.Equal(fifth.StaticData.CyclistId, Team.Cyclists[0].StaticData.CyclistId);
+	}
+
+	[Fact]
+	public void RenamingARiderOnHisCardIsSaved()
+	{
+		StartWithRidersUnlocked(0);
+		CyclistData rider = Team.Cyclists[1];
+		CyclistCard card = Shown<CyclistCard>(c => c.CyclistData == rider);
+		Player.Set(Player.PathOf(card.CyclistNameInput.gameObject) + "#2", "Eddy");
+		Assert.True(Showing("Eddy"));
+		Restart();
+		Assert.Equal("Eddy", Profile.CyclistNames[rider.StaticData.CyclistId]);
+		Player.Click("YourTeamToggle");
+		Assert.True(Showing("EDDY"));
+	}
+
+	static SingleplayerStateData Tour
+	{
+		get { return GameDataManager.Instance.SingleplayerStateData; }
+	}
+
+	// The team screen inside a started tour, past the tour's tutorial, with the tour's state set by setup.
+	void StartTourTeamScreen(Action<SingleplayerStateData> setup)
+	{
+		StartPastOnboarding(p =>
+		{
+			p.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
+			p.OutgameTutorialRestDayFeatureFinished = true;
+			p.CyclistReplacementsLockedBecauseOfOutgameTutorial = false;
+			p.Money = 5000;
+		});
+		Player.Click("StartParent");
+		Assert.True(Player.Until("Go!", 300));
+		Player.Frames(60);
+		setup(Tour);
+		Player.Click("TeamsToggle");
+		Assert.True(Active("TeamOverviewPanel/TeamPanel"));
+	}
+
+	[Fact]
+	public void EnergyPointsGoToTheTappedRiderThenToTheWeakestUntilNoneIsLeft()
+	{
+		// Five riders short of 3, 3, 1, 1 and 0 points of energy (1000 each), and 7 points to give.
+		StartTourTeamScreen(t =>
+		{
+			t.EnergyPointsAvailable = 7;
+			float[] energy = { 7000f, 7000f, 9000f, 9000f, 10000f };
+			for (int i = 0; i < 5; i++)
+				t.PlayerTeam.Cyclists[i].Energy = energy[i];
+		});
+		CyclistData full = Tour.PlayerTeam.Cyclists[4];
+		foreach (var cc in PlayerLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<CyclistCard>()).Where(c => c != null)) Console.WriteLine("DBG " + (cc.CyclistData == null ? "null" : cc.CyclistData.Energy.ToString()) + " " + cc.AddEnergyButton.isEnabled + " " + cc.AddEnergyButton.gameObject.activeInHierarchy);
+		Tap(Shown<CyclistCard>(c => c.CyclistData == full).AddEnergyButton);
+		Assert.Equal(7, Tour.EnergyPointsAvailable);
+		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[2]).AddEnergyButton);
+		Assert.Equal(10000f, Tour.PlayerTeam.Cyclists[2].Energy);
+		foreach (var e in PlayerLoop.Exceptions) Console.WriteLine("DBG " + e);
+		Assert.Equal(6, Tour.EnergyPointsAvailable);
+		Player.Send("TeamPanel", "OnAutoAssignClick");
+		Assert.Equal(new float[] { 10000f, 10000f, 10000f, 10000f, 10000f }, Tour.PlayerTeam.Cyclists.Select(c => c.Energy).ToArray());
+		Assert.Equal(0, Tour.EnergyPointsAvailable);
+		Assert.False(Player.Find("TeamOverviewPanel/TeamPanel").GetComponent<TeamPanel>().AutoAssignButton.isEnabled);
+		Player.Frames(60);
+		Assert.Equal("0", Player.Find("TeamOverviewPanel/TeamPanel/EnergyPointsLabel").GetComponent<UILabel>().text);
+		Restart();
+		Assert.Equal(0, Tour.EnergyPointsAvailable);
+		Assert.Equal(10000f, Tour.PlayerTeam.Cyclists[0].Energy);
+	}
 }

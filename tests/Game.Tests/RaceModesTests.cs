@@ -15,42 +15,53 @@ public class RaceModesTests : GameTest
 		this.output = output;
 	}
 
-	[Fact]
-	public void Scratch()
+	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
+
+	void Start(int etapeId, Action setup)
 	{
 		StartGame();
 		Player.Send("OutTourView", "TourSelected");
-		Player.Frames(60);
-		Player.Send("1", "StartEtape", "1");
-		Player.Frames(150);
-		Player.Send("TourMapSceneController", "ActivateScene");
-		Player.Until("first race", 400);
-		GameplayControllerHandlerTutorial1 t = (GameplayControllerHandlerTutorial1)GameplayController.Instance.GetAdaptee();
-		for (int i = 0; i < 3; i++) { Player.Click("InfoBoxButton"); Player.Frames(30); }
-		output.WriteLine("step " + t.Step + " ts " + Time.timeScale);
-		Player.Click("CyclistBoxPrefab(Clone)");
+		if (setup != null) setup();
+		Player.Until("nav_stages", 600);
 		Player.Frames(30);
-		output.WriteLine("step " + t.Step + " alpha " + GameplayUI.Instance.ActionWheelUI.ActionWheelPanel.alpha + " fast " + GameplayUI.Instance.ActionWheelUI.FastPaceButton.isEnabled);
-		Player.Click("FastPaceButton");
-		Player.Frames(200);
-		Player.Click("CyclistBoxPrefab(Clone)");
-		Player.Frames(30);
-		Player.Click("SlowPaceButton");
-		Player.Frames(300);
-		output.WriteLine("step " + t.Step + " x " + t.ControlledCyclist.Position.x + " o " + t.OtherCyclist.Position.x + " len " + GameplayController.Instance.Map.LengthInSceneValue);
-		Player.Click("CyclistBoxPrefab(Clone)");
-		Player.Frames(30);
-		Player.Click("RideAlongButton");
-		Player.Frames(600);
-		output.WriteLine("step " + t.Step + " id " + GameDataManager.Instance.SingleplayerStateData.CurrentTutorialId);
-		Player.Click("InfoBoxButton"); Player.Frames(30);
-		output.WriteLine("step " + t.Step);
-		Player.Click("InfoBoxButton"); Player.Frames(30);
-		output.WriteLine("step " + t.Step);
-		for (int i = 0; i < 10 && Application.loadedLevelName != "Tour"; i++) { Player.Frames(100); output.WriteLine("step " + t.Step + " x " + t.ControlledCyclist.Position.x + " level " + Application.loadedLevelName); }
-		output.WriteLine("id " + GameDataManager.Instance.SingleplayerStateData.CurrentTutorialId + " level " + Application.loadedLevelName);
-		Player.Frames(100);
-		output.WriteLine(Player.Show());
+		output.WriteLine("click " + Player.Click(etapeId + "/StartButton"));
+		output.WriteLine("ready " + Player.Until("Let's ride", 600));
+		output.WriteLine("start " + Player.Click("LoadingPanel/StartButton"));
+	}
+
+	// The player does what the tutorial asks: the glowing button or rider box, else the info box's button.
+	static string Follow()
+	{
+		GameObject glow = PlayerLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name.EndsWith("ButtonGlow") || g.name == "GlowOpened"));
+		if (glow != null)
+		{
+			GameObject target = glow.name == "GlowOpened" ? glow.transform.parent.gameObject : glow.transform.parent.Find(glow.name.Substring(0, glow.name.Length - 4)).gameObject;
+			string path = Player.PathOf(target);
+			int nth = PlayerLoop.AllObjects().Where(g => g.activeInHierarchy && Player.PathOf(g) == path).ToList().IndexOf(target) + 1;
+			return Player.Click(path + "#" + nth) ? path + "#" + nth : null;
+		}
+		if (Player.Click("InfoBoxButton"))
+			return "InfoBoxButton";
+		Player.Frames(1);
+		return null;
+	}
+
+	[Theory]
+	[InlineData(3)]
+	[InlineData(4)]
+	public void Scratch(int n)
+	{
+		Start(n, () => Tour.CurrentTutorialId = n - 1);
+		object t = GameplayController.Instance.GetAdaptee();
+		string last = "";
+		for (int f = 0; f < 3000 && Application.loadedLevelName != "Tour"; f++)
+		{
+			string c = Follow();
+			if (c != null && !c.Contains("ActionWheel")) output.WriteLine(Time.frameCount + " click " + c);
+			string s = t.GetType().GetField("Step").GetValue(t).ToString();
+			if (s != last) { output.WriteLine(Time.frameCount + " " + s + " | " + GameplayUI.Instance?.InfoBox.InfoBoxMessageLabel.text); last = s; f = 0; }
+		}
+		output.WriteLine(Application.loadedLevelName + " " + Tour.CurrentTutorialId);
 		foreach (Exception e in PlayerLoop.Exceptions) output.WriteLine(e.ToString());
 	}
 }

@@ -40,7 +40,7 @@ public class ShopSocialTests : GameTest
 	void OpenShop()
 	{
 		StartGame();
-		Assert.True(Player.Send("OutTourView", "ShopClicked"));
+		Assert.True(Player.Click("ShopButton"));
 		Player.Frames(5);
 	}
 
@@ -82,22 +82,30 @@ public class ShopSocialTests : GameTest
 	}
 
 	[Fact]
-	public void ACompletedChallengeShowsItsNotificationOnceAndIsReportedToGooglePlay()
+	public void ACompletedChallengeIsNotifiedOnceReportedToGooglePlayAndClaimedFromItsNotification()
 	{
 		StartGame();
-		ChallengeManager challenges = GameDataManager.Instance.PlayerStateData.ChallengeManager;
-		Challenge challenge = challenges.ChallengesList.First(c => c.ChallengeStaticData.ChallengeType == ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2);
+		GameDataManager.Instance.PlayerStateData.OutgameTutorialChallengesFinished = true;
+		Challenge challenge = GameDataManager.Instance.PlayerStateData.ChallengeManager.ChallengesList.First(c => c.ChallengeStaticData.ChallengeType == ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2);
 		// What the bikes screen does when an upgrade is bought: the pedals go from level 1 to 2.
 		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
 		Player.Frames(40);
-		Assert.True(challenge.IsAchieved());
 		Assert.True(Shows("Challenge completed!"));
 		Assert.True(Shows(challenge.ChallengeStaticData.TitlePrepared));
 		Assert.Equal(100.0, social.progress["ACHIEVEMENT_ID_16"]);
 
-		// It fades after its time; the challenge already achieved is not notified again by another part at level 2.
-		Player.Frames(300);
+		// The notification's button opens the challenges, where its reward is claimed once.
+		Assert.True(Player.Click("RewardButton"));
+		Player.Frames(20);
 		Assert.False(Shows("Challenge completed!"));
+		Assert.True(Shows(challenge.ChallengeStaticData.DescriptionPrepared));
+		Assert.True(Player.Click("ClaimButton"));
+		Player.Click("ClaimButton");
+		Player.Frames(60);
+		Assert.True(challenge.IsClaimed());
+		Assert.Equal(challenge.ChallengeStaticData.CashReward, Money);
+
+		// Another part at level 2: the challenge already achieved is not notified again.
 		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.WHEEL);
 		Player.Frames(40);
 		Assert.False(Shows("Challenge completed!"));
@@ -119,6 +127,7 @@ public class ShopSocialTests : GameTest
 		Assert.True(Player.Until("Anna Test", 300));
 		Player.Frames(5);
 		Assert.True(Shows("Logged in as\nAnna Test"));
+		Assert.NotNull(Player.Find("FB_LoggedIn_ProfilePhoto").GetComponent<UITexture>().mainTexture);
 		Assert.Equal(10000, Money);
 
 		Assert.True(Player.Click("LogoutButton"));

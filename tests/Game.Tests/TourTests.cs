@@ -9,14 +9,6 @@ using Xunit;
 // race, the test sets the tour state through the game's own state classes instead of racing.
 public class TourTests : GameTest
 {
-	public TourTests()
-	{
-		// The scene to load next is kept in statics across scenes (and so across tests in one process).
-		Globals.SCENE_TO_LOAD = null;
-		Globals.SUBSCREEN_TO_LOAD = null;
-		Globals.DISPLAY_INTERSTICIAL_ADVERTISEMENT = false;
-	}
-
 	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
 	static PlayerStateData Profile { get { return GameDataManager.Instance.PlayerStateData; } }
 
@@ -124,7 +116,12 @@ public class TourTests : GameTest
 		Assert.Equal("MONTCLAIR", Text("LoadingPanel/EndPoint"));
 		Assert.Equal("Pace", Text("LoadingPanel/TutorialTheme"));
 		Assert.NotNull(GameplayController.Instance);
-		Assert.True(TourMapSceneController.Instance.LoadingPanel.ProgressBar.value > 0f);
+		// Once the race is ready, the screen's button lets it begin.
+		Assert.True(Player.Until("Let's ride!", 600));
+		Assert.Equal(1f, TourMapSceneController.Instance.LoadingPanel.ProgressBar.value);
+		Assert.True(Player.Click("LoadingPanel/StartButton"));
+		Assert.Null(TourMapSceneController.Instance);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
@@ -220,8 +217,13 @@ public class TourTests : GameTest
 		manager.AchieveChallenge(challenge.ChallengeStaticData.ChallengeType);
 		Assert.True(challenge.IsAchieved());
 		Assert.True(Player.Until(challenge.ChallengeStaticData.TitlePrepared, 60));
-		Assert.True(Player.Click("ChallengesToggle"));
+		Assert.Equal(challenge.ChallengeStaticData.TitlePrepared, ((NotificationPanel)Player.FindComponent("NotificationPanel")).DescriptionLabel.text);
+		// The notification's button opens the challenges tab.
+		for (int i = 0; i < 120 && !Shown("RewardButton"); i++)
+			Player.Frames(1);
+		Assert.True(Player.Click("RewardButton"));
 		Player.Frames(30);
+		Assert.Same(TeamOverviewPanel.Instance.ChallengesPanel, TeamOverviewPanel.Instance.GetCurrentPanel());
 		Assert.True(Player.Click("ClaimButton#1"));
 		Player.Frames(200);
 		Assert.True(challenge.IsClaimed());
@@ -230,7 +232,7 @@ public class TourTests : GameTest
 		ChallengesItem item = Player.Find("completedSub/Grid/ItemPrefabObject(Clone)").GetComponent<ChallengesItem>();
 		Assert.Same(challenge, item.Challange);
 		item.OnClaimClick();
-		Player.Frames(200);
+		Player.Frames(10);
 		Assert.Equal(money + challenge.ChallengeStaticData.CashReward, Profile.Money);
 		Restart();
 		Assert.Equal(money + challenge.ChallengeStaticData.CashReward, Profile.Money);
