@@ -69,6 +69,10 @@ namespace UnityPlayer
 						Build.Set(toggle, "group", 1000 + hud.GetInstanceID());
 						Build.Set(toggle, "value", tab == "ButtonMap");
 						Build.OnClick(toggle.gameObject, hud, "MinimapViewShouldChange");
+						// The race's interface hears of the switch too (the fourth tutorial waits for it).
+						Component message = Build.Add(toggle.gameObject, "UIButtonMessage");
+						Build.Set(message, "target", root);
+						Build.Set(message, "functionName", tab == "ButtonMap" ? "MinimapButtonClicked" : "GroupsButtonClicked");
 					}
 					Component minimap = Build.Add(Build.Child(hud.gameObject, "Minimap"), "MiniMap");
 					foreach (Transform group in minimap.transform)
@@ -87,6 +91,8 @@ namespace UnityPlayer
 					Component tutorialBox = Build.Add(Build.Child(ranking, "TutorialInfoBox"), "InfoBox");
 					Build.Set(tutorialBox, "IsTutorialInfoBox", true);
 					Build.Set(Build.Get(ranking, "RankingPanel"), "TutorialInfoBox", tutorialBox);
+					// The "my team only" check box (the tutorial's second step).
+					Build.OnClick(Build.Child(ranking, "SelectionToggle", "UIToggle"), Build.Get(ranking, "RankingPanel"), "SelectionButtonClicked");
 					Build.OnClick(Build.Child(ranking, "ContinueButton", "UIButton"), Build.Get(ranking, "RankingPanel"), "ContinueButtonClicked");
 					Build.OnClick(Build.Child(ranking, "BackButton", "UIButton"), ui, "BackFromRanking");
 					Build.OnClick(Build.Child(friends, "ContinueButton", "UIButton"), Build.Get(friends, "FriendsRankingPanel"), "ContinueButtonClicked");
@@ -139,6 +145,8 @@ namespace UnityPlayer
 					Build.OnClick(Build.Child(root, "AddEnergyButton", "UIImageButton"), card, "OnEnergyAddClick");
 				}
 			},
+			// The light that carries an energy point from the team's counter to a rider's card.
+			{ "TeamPanel.LightPointPrefab", root => Build.Add(root, "EnergyLightAnimation") },
 			{ "JerseyCardPrefab", root => Card(root, "JerseyCard") },
 			{ "IAPContainerPrefab", root =>
 				{

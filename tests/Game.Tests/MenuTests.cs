@@ -253,22 +253,20 @@ public class MenuTests : GameTest
 	[Fact]
 	public void EnergyPointsGoToTheTappedRiderThenToTheWeakestUntilNoneIsLeft()
 	{
-		// Five riders short of 3, 3, 1, 1 and 0 points of energy (1000 each), and 7 points to give.
+		// Five riders short of 3, 3, 1, 1 and 0 points of energy (1000 each), and 8 points to give.
 		StartTourTeamScreen(t =>
 		{
-			t.EnergyPointsAvailable = 7;
+			t.EnergyPointsAvailable = 8;
 			float[] energy = { 7000f, 7000f, 9000f, 9000f, 10000f };
 			for (int i = 0; i < 5; i++)
 				t.PlayerTeam.Cyclists[i].Energy = energy[i];
 		});
 		CyclistData full = Tour.PlayerTeam.Cyclists[4];
-		foreach (var cc in PlayerLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<CyclistCard>()).Where(c => c != null)) Console.WriteLine("DBG " + (cc.CyclistData == null ? "null" : cc.CyclistData.Energy.ToString()) + " " + cc.AddEnergyButton.isEnabled + " " + cc.AddEnergyButton.gameObject.activeInHierarchy);
 		Tap(Shown<CyclistCard>(c => c.CyclistData == full).AddEnergyButton);
-		Assert.Equal(7, Tour.EnergyPointsAvailable);
+		Assert.Equal(8, Tour.EnergyPointsAvailable);
 		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[2]).AddEnergyButton);
 		Assert.Equal(10000f, Tour.PlayerTeam.Cyclists[2].Energy);
-		foreach (var e in PlayerLoop.Exceptions) Console.WriteLine("DBG " + e);
-		Assert.Equal(6, Tour.EnergyPointsAvailable);
+		Assert.Equal(7, Tour.EnergyPointsAvailable);
 		Player.Send("TeamPanel", "OnAutoAssignClick");
 		Assert.Equal(new float[] { 10000f, 10000f, 10000f, 10000f, 10000f }, Tour.PlayerTeam.Cyclists.Select(c => c.Energy).ToArray());
 		Assert.Equal(0, Tour.EnergyPointsAvailable);
@@ -278,5 +276,168 @@ public class MenuTests : GameTest
 		Restart();
 		Assert.Equal(0, Tour.EnergyPointsAvailable);
 		Assert.Equal(10000f, Tour.PlayerTeam.Cyclists[0].Energy);
+	}
+
+	[Fact]
+	public void ReplacementsInTheTourWaitForARestDayAndAreCounted()
+	{
+		StartTourTeamScreen(t => t.ReplacementsCounter = 1);
+		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[0]));
+		Assert.True(Showing(Localization.Localize("ID_TEAM_TOUR_REPLACEMENTS_NOT_AVAILABLE_NOW_POPUP_TITLE")));
+		Assert.False(Active("CyclistShopPopup"));
+		Player.Click("NoButton");
+
+		// On a rest day: one rider bought in, then the counter is spent.
+		Tour.RestDayEnabled = true;
+		CyclistData replaced = Tour.PlayerTeam.Cyclists[0];
+		Tap(Shown<CyclistCard>(c => c.CyclistData == replaced));
+		Tap(Shown<CyclistCard>(c => c.BuyButton.activeSelf && c.CyclistStaticData.Cost <= 5000));
+		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
+		Assert.Equal(0, Tour.ReplacementsCounter);
+		Assert.Contains(replaced.StaticData.CyclistId, Tour.ReplacedCyclistsIds);
+		Assert.Equal(replaced.Energy, Tour.PlayerTeam.Cyclists[0].Energy);
+		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[1]));
+		Tap(Shown<CyclistCard>(c => c.BuyButton.activeSelf));
+		Assert.True(Showing(Localization.Localize("ID_TEAM_CYCLIST_REPLACE_UNAVAILABLE_DUE_TO_COUNTER_TITLE")));
+		Assert.False(Active("CyclistReplacePopup"));
+		Restart();
+		Assert.Equal(0, Tour.ReplacementsCounter);
+	}
+
+	[Fact]
+	public void ABikePartIsBoughtLevelByLevelRefusedWhenShortAndFullyUpgradedAtAQuarterOff()
+	{
+		StartPastOnboarding(p =>
+		{
+			p.Money = 200;
+			p.OutgameTutorialBikeFinished = true;
+		});
+		BikeStaticData bikes = GameDataManager.Instance.BikeStaticData;
+		Player.Click("BikesToggle");
+		Player.Send("BikesPanel", "BikeButtonPressed", "BikeButtons1");
+		Player.Frames(30);
+		for (int level = 1; level <= 2; level++)
+		{
+			int price = bikes.GetNextPart(BikePartType.WHEEL, level - 1).Price;
+			int money = Profile.Money;
+			Player.Send("BikesPanel", "ButtonBuyClicked");
+			Assert.Equal(price.ToString(), Player.Find("BikesUpgradePopup/CostLabel").GetComponent<UILabel>().text);
+			Player.Send("BikesUpgradePopup", "BuyButtonClicked");
+			Assert.Equal(level, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
+			Assert.Equal(money - price, Profile.Money);
+			Assert.True(Showing(level + "/" + bikes.GetBikeParts(BikePartType.WHEEL).Count));
+		}
+		int left = Profile.Money;
+		Assert.True(bikes.GetNextPart(BikePartType.WHEEL, 2).Price > left);
+		Player.Send("BikesPanel", "ButtonBuyClicked");
+		Assert.True(Showing(Localization.Localize("ID_NOT_ENOUGH_MONEY")));
+		Player.Click("NoButton");
+		Assert.Equal(2, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
+		Restart();
+		Assert.Equal(2, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
+		Assert.Equal(left, Profile.Money);
+
+		int cost = bikes.GetFullUpgradeValue(Profile.BikeData);
+		Profile.Money = cost;
+		Player.Click("BikesToggle");
+		Player.Send("BikesPanel", "FullUpgradeButtonClicked");
+		Player.Click("YesButton");
+		Assert.Equal(0, Profile.Money);
+		Assert.Equal(0, bikes.GetNumberOfRemainingParts(Profile.BikeData));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void OptionsTogglesTurnedOffStayOffAfterARestart()
+	{
+		StartPastOnboarding();
+		Player.Click("OptionsToggle");
+		Player.Click("MusicToggle");
+		Player.Click("SFXToggle");
+		Player.Click("PushToggle");
+		Player.Frames(20);
+		Assert.False(Profile.MusicOn || Profile.SoundOn || Profile.PushNotificationsOn);
+		Restart();
+		Assert.False(Profile.MusicOn || Profile.SoundOn || Profile.PushNotificationsOn);
+		Player.Click("OptionsToggle");
+		Player.Frames(20);
+		Assert.True(Player.Find("MusicToggle/Switch").transform.localPosition.x < 0);
+		Player.Click("MusicToggle");
+		Assert.True(Profile.MusicOn);
+	}
+
+	[Fact]
+	public void EscapeAsksBeforeQuittingAndBacksOutOfCreditsAndPartners()
+	{
+		StartPastOnboarding();
+		Player.Click("OptionsToggle");
+		Player.Send("OutTourView", "CreditsClicked");
+		Player.Frames(10);
+		Assert.True(Showing(Localization.Localize("ID_CREDITS_BIG_LABEL")));
+		Player.Key("Escape");
+		Assert.Equal(Player.Find("OptionsPanel").GetComponent<UIPanel>(), OutTourView.Instance.GetCurrentPanel());
+		Player.Send("OutTourView", "PartnersClicked");
+		Player.Send("PartnersPanel", "VisitFestinaSite");
+		Assert.Contains("http://www.festina.com/", PlayerLoop.OpenedUrls);
+		Player.Key("Escape");
+		Player.Key("Escape");
+		Assert.True(Showing(Localization.Localize("ID_QUIT_GAME_CONFIRMATION")));
+		Player.Key("Escape");
+		Assert.False(Active("ConfirmationPopup"));
+		Assert.False(PlayerLoop.QuitRequested);
+		Player.Key("Escape");
+		Player.Click("YesButton");
+		Assert.True(PlayerLoop.QuitRequested);
+	}
+
+	[Fact]
+	public void HelpShowsTheScreensPagesOneTapAfterTheOther()
+	{
+		StartPastOnboarding();
+		Player.Click("YourTeamToggle");
+		Player.Send("OutTourView", "ShowHelp");
+		Assert.True(HelpController.Instance.HelpEnabled);
+		Assert.True(Active("HelpController/Panels5"));
+		Player.Click("Panels5");
+		Assert.True(Active("HelpController/Panels6"));
+		Player.Key("Escape");
+		Assert.False(Active("ConfirmationPopup"));
+		Player.Click("Panels6");
+		Assert.False(HelpController.Instance.HelpEnabled);
+		Assert.False(Active("HelpController/Panels7"));
+	}
+
+	[Fact]
+	public void TheRateAppPopupComesOnceAtTheFifteenthLaunchAndItsRateButtonOpensTheStore()
+	{
+		StartPastOnboarding(p => p.RateAppPopupLaunchCount = 13);
+		Assert.Equal(0f, Player.Find("RateAppPopup").GetComponent<UIPanel>().alpha);
+		Restart();
+		Assert.Equal(1f, Player.Find("RateAppPopup").GetComponent<UIPanel>().alpha);
+		Player.Click("RateButton");
+		Assert.Contains(Globals.RATE_APP_LINK, PlayerLoop.OpenedUrls);
+		Player.Frames(30);
+		Assert.Equal(0f, Player.Find("RateAppPopup").GetComponent<UIPanel>().alpha);
+		Restart();
+		Assert.Equal(0f, Player.Find("RateAppPopup").GetComponent<UIPanel>().alpha);
+	}
+
+	[Fact]
+	public void RestartingTheTourAfterTheConfirmStartsItAfresh()
+	{
+		StartPastOnboarding();
+		Player.Click("StartParent");
+		Assert.True(Player.Until("Go!", 300));
+		Restart();
+		Assert.True(Active("ResumeParent"));
+		Player.Send("OutTourView", "ResetTourClicked");
+		Player.Click("NoButton");
+		Assert.True(GameDataManager.Instance.SingleplayerStateData.TourStarted);
+		Player.Send("OutTourView", "ResetTourClicked");
+		Player.Click("YesButton");
+		Assert.False(GameDataManager.Instance.SingleplayerStateData.TourStarted);
+		Assert.True(Active("StartParent"));
+		Restart();
+		Assert.False(GameDataManager.Instance.SingleplayerStateData.TourStarted);
 	}
 }

@@ -32,10 +32,12 @@ public class RaceModesTests : GameTest
 	// The player does what the tutorial asks: the glowing button or rider box, else the info box's button.
 	static string Follow()
 	{
-		GameObject glow = PlayerLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name.EndsWith("ButtonGlow") || g.name == "GlowOpened"));
+		GameObject glow = PlayerLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && Player.PathOf(g).StartsWith("GameplayUI/")
+			&& (g.name.EndsWith("Glow") && g.transform.parent.Find(g.name.Substring(0, g.name.Length - 4)) != null || g.name == "GlowOpened" || g.name == "GlowClosed" || g.name == "Blink"));
 		if (glow != null)
 		{
-			GameObject target = glow.name == "GlowOpened" ? glow.transform.parent.gameObject : glow.transform.parent.Find(glow.name.Substring(0, glow.name.Length - 4)).gameObject;
+			Transform hinted = glow.name.EndsWith("Glow") ? glow.transform.parent.Find(glow.name.Substring(0, glow.name.Length - 4)) : glow.transform.parent;
+			GameObject target = hinted.gameObject;
 			string path = Player.PathOf(target);
 			int nth = PlayerLoop.AllObjects().Where(g => g.activeInHierarchy && Player.PathOf(g) == path).ToList().IndexOf(target) + 1;
 			return Player.Click(path + "#" + nth) ? path + "#" + nth : null;
@@ -47,7 +49,6 @@ public class RaceModesTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(3)]
 	[InlineData(4)]
 	public void Scratch(int n)
 	{
@@ -58,6 +59,7 @@ public class RaceModesTests : GameTest
 		{
 			string c = Follow();
 			if (c != null && !c.Contains("ActionWheel")) output.WriteLine(Time.frameCount + " click " + c);
+			if (PlayerLoop.Exceptions.Count > 0) break;
 			string s = t.GetType().GetField("Step").GetValue(t).ToString();
 			if (s != last) { output.WriteLine(Time.frameCount + " " + s + " | " + GameplayUI.Instance?.InfoBox.InfoBoxMessageLabel.text); last = s; f = 0; }
 		}

@@ -22,6 +22,7 @@ public class ServiceTests : GameTest
 	public override void Dispose()
 	{
 		Environment.SetEnvironmentVariable("BELVINIA_URL", null);
+		ServiceManager.Instance.CurrentSession = null;
 		server.Stop();
 		base.Dispose();
 	}
@@ -215,12 +216,13 @@ public class ServiceTests : GameTest
 		Assert.Contains("IsSucceed=True", Press("Create l.board"));
 		Assert.StartsWith("success", Press("Post score"));
 
-		// A second player, logged in by the game: its score, and its friend request to the first one.
+		// A second player logs in (through AccountServices): its score, and its friend request to the account read last.
 		SignUp("kim");
 		Assert.StartsWith("success", Press("Post score"));
 		Assert.StartsWith("success", Press("Do Friend Req."));
 		Assert.Contains("AccountName=kim, Rank=2", Press("Get l.b. scores"));
 		Assert.Contains("kim", Press("Get acc. info"));
+		// The first player accepts the request of the account read last.
 		Assert.StartsWith("success", Press("Login"));
 		Assert.Contains("IsSucceed=True", Press("Accept Req."));
 		Assert.Contains("Fullname=kim", Press("Get Friends"));

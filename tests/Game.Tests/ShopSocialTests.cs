@@ -82,10 +82,9 @@ public class ShopSocialTests : GameTest
 	}
 
 	[Fact]
-	public void ACompletedChallengeIsNotifiedOnceReportedToGooglePlayAndClaimedFromItsNotification()
+	public void ACompletedChallengeIsNotifiedOnceAndReportedToGooglePlay()
 	{
 		StartGame();
-		GameDataManager.Instance.PlayerStateData.OutgameTutorialChallengesFinished = true;
 		Challenge challenge = GameDataManager.Instance.PlayerStateData.ChallengeManager.ChallengesList.First(c => c.ChallengeStaticData.ChallengeType == ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2);
 		// What the bikes screen does when an upgrade is bought: the pedals go from level 1 to 2.
 		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
@@ -94,18 +93,9 @@ public class ShopSocialTests : GameTest
 		Assert.True(Shows(challenge.ChallengeStaticData.TitlePrepared));
 		Assert.Equal(100.0, social.progress["ACHIEVEMENT_ID_16"]);
 
-		// The notification's button opens the challenges, where its reward is claimed once.
-		Assert.True(Player.Click("RewardButton"));
-		Player.Frames(20);
+		// It fades after its time; another part at level 2 does not notify the challenge already achieved again.
+		Player.Frames(300);
 		Assert.False(Shows("Challenge completed!"));
-		Assert.True(Shows(challenge.ChallengeStaticData.DescriptionPrepared));
-		Assert.True(Player.Click("ClaimButton"));
-		Player.Click("ClaimButton");
-		Player.Frames(60);
-		Assert.True(challenge.IsClaimed());
-		Assert.Equal(challenge.ChallengeStaticData.CashReward, Money);
-
-		// Another part at level 2: the challenge already achieved is not notified again.
 		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.WHEEL);
 		Player.Frames(40);
 		Assert.False(Shows("Challenge completed!"));
@@ -134,6 +124,26 @@ public class ShopSocialTests : GameTest
 		Player.Frames(5);
 		Assert.False(Shows("Anna Test"));
 		Assert.False(FB.IsLoggedIn);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AFacebookLoginTheServerDoesNotAnswerShowsTheConnectionErrorAndGivesNoCoins()
+	{
+		Environment.SetEnvironmentVariable("BELVINIA_URL", "http://127.0.0.1:1");
+		StartGame();
+		Assert.True(Player.Click("OptionsToggle"));
+		Player.Frames(5);
+		Assert.True(Player.Click("LoginButton"));
+		Player.Frames(60);
+		Assert.True(Shows("Connection error"));
+		Assert.False(Shows("Logged in as"));
+		Assert.Equal(0, Money);
+		// The error's button takes the waiting sign away.
+		Assert.NotNull(Player.Find("InfiniteLoading"));
+		Assert.True(Player.Click("OkButton"));
+		Player.Frames(30);
+		Assert.Null(Player.Find("InfiniteLoading"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

@@ -72,8 +72,11 @@ public class TourTests : GameTest
 		Assert.Equal("road", Player.Find("5/EtapeTypeIcon").GetComponent<UISprite>().spriteName);
 		// A rest day follows tour stages 5 and 8 (and the third tutorial); every stage is listed once.
 		EtapesList list = (EtapesList)Player.FindComponent("EtapesList");
-		List<string> names = list.GetComponentsInChildren<EtapePanel>(true).Select(p => p.name).ToList();
-		Assert.Equal(new[] { "1", "2", "3", "3.restDay", "4", "5", "6", "7", "8", "9", "9.restDay", "10", "11", "12", "12.restDay", "13", "14" }, names);
+		EtapePanel[] panels = list.GetComponentsInChildren<EtapePanel>(true);
+		Assert.Equal(new[] { "1", "2", "3", "3.restDay", "4", "5", "6", "7", "8", "9", "9.restDay", "10", "11", "12", "12.restDay", "13", "14" }, panels.Select(p => p.name));
+		// The time trials show a clock.
+		Assert.Equal("clock", panels.Single(p => p.name == "7").EtapeTypeIcon.spriteName);
+		Assert.Equal("clock", panels.Single(p => p.name == "12").EtapeTypeIcon.spriteName);
 	}
 
 	[Fact]
