@@ -115,7 +115,23 @@ namespace UnityPlayer
 					Build.Child(view, "TournamentRankingPanel", "UIPanel", "TournamentRankingPanel").SetActive(false);
 					GameObject play = Build.Child(view, "PlayPanel", "UIPanel", "TournamentPlayPanel");
 					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel").SetActive(false);
-					Build.Root("RewardPopupPanel", "RewardPopupPanel");
+					// The play tab: the difficulties (shown first); the matched opponents with the Go button, and the play pass
+					// offer (out of passes), hidden until chosen.
+					Component playPanel = Build.Get(play, "TournamentPlayPanel");
+					GameObject difficulties = Build.Child(play, "DifficultySelection");
+					foreach (string difficulty in new string[] { "Easy", "Medium", "Hard" })
+						Build.OnClick(Build.Child(difficulties, difficulty + "Button", "UIButton"), playPanel, difficulty + "ButtonClicked");
+					GameObject matchmaking = Build.Child(play, "TournamentMatchmakingPanel", "TournamentMatchmakingPanel");
+					Build.OnClick(Build.Child(matchmaking, "GoButton", "UIButton"), playPanel, "GoClicked");
+					GameObject refill = Build.Child(play, "PlayPassRefill");
+					Build.OnClick(Build.Child(refill, "BuyButton", "UIButton"), playPanel, "BuyButtonClicked");
+					Build.OnClick(Build.Child(refill, "WaitButton", "UIButton"), playPanel, "WaitButtonClicked");
+					matchmaking.SetActive(false);
+					refill.SetActive(false);
+					// The prize popup of a finished tournament, hidden by its alpha; its button takes the prize.
+					GameObject popup = Build.Root("RewardPopupPanel", "UIPanel", "RewardPopupPanel");
+					Build.Set(Build.Get(popup, "UIPanel"), "alpha", 0f);
+					Build.OnClick(Build.Child(popup, "Button", "UIButton"), Build.Get(popup, "RewardPopupPanel"), "ButtonClicked");
 					Component tournament = Build.Get(controller, "TournamentController");
 					if (tournament != null)
 						Build.Set(tournament, "MainPanel", Build.Get(view, "UIPanel"));

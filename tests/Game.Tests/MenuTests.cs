@@ -283,6 +283,7 @@ public class MenuTests : GameTest
 	{
 		StartTourTeamScreen(t => t.ReplacementsCounter = 1);
 		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[0]));
+		Console.WriteLine("DBG " + Player.Show()); foreach (var e in PlayerLoop.Exceptions) Console.WriteLine("DBG " + e);
 		Assert.True(Showing(Localization.Localize("ID_TEAM_TOUR_REPLACEMENTS_NOT_AVAILABLE_NOW_POPUP_TITLE")));
 		Assert.False(Active("CyclistShopPopup"));
 		Player.Click("NoButton");
@@ -400,6 +401,7 @@ public class MenuTests : GameTest
 		Assert.True(Active("HelpController/Panels5"));
 		Player.Click("Panels5");
 		Assert.True(Active("HelpController/Panels6"));
+		Assert.True(HelpController.Instance.HelpEnabled);
 		Player.Key("Escape");
 		Assert.False(Active("ConfirmationPopup"));
 		Player.Click("Panels6");

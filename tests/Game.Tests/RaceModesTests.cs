@@ -60,6 +60,7 @@ public class RaceModesTests : GameTest
 			string c = Follow();
 			if (c != null && !c.Contains("ActionWheel")) output.WriteLine(Time.frameCount + " click " + c);
 			if (PlayerLoop.Exceptions.Count > 0) break;
+			if (c != null && c.Contains("Groups1")) { GameObject g1 = Player.Find(c); output.WriteLine(string.Join(",", PlayerLoop.ComponentsOf(g1).Select(x => x.GetType().Name + ":" + ((x is Behaviour) ? ((Behaviour)x).enabled.ToString() : ""))) + " follow " + GameplayController.Instance.GameCamera.CameraFollowedCyclist.name + " group " + g1.GetComponent<MiniMapGroup>().Group); break; }
 			string s = t.GetType().GetField("Step").GetValue(t).ToString();
 			if (s != last) { output.WriteLine(Time.frameCount + " " + s + " | " + GameplayUI.Instance?.InfoBox.InfoBoxMessageLabel.text); last = s; f = 0; }
 		}

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using BelviniaServer;
 using UnityEngine;
@@ -7,7 +7,7 @@ using UnityPlayer;
 using Xunit;
 
 // The online tournaments: the login from the main menu, the tournament file, the play passes, the multiplayer race and
-// its score in the tournament's ranking, with the server stand-in in-process.
+// its score in the tournament's ranking, the prize of a finished tournament; with the server stand-in in-process.
 public class TournamentTests : GameTest
 {
 	readonly BelviniaServerHost server = BelviniaServerHost.Start(0);
@@ -15,8 +15,6 @@ public class TournamentTests : GameTest
 	public TournamentTests()
 	{
 		Environment.SetEnvironmentVariable("BELVINIA_URL", "http://127.0.0.1:" + server.Port);
-		Environment.SetEnvironmentVariable("FB_USER_ID", null);
-		Environment.SetEnvironmentVariable("FB_USER_NAME", null);
 		FB.Logout();
 	}
 
@@ -31,9 +29,21 @@ public class TournamentTests : GameTest
 		get { return GameDataManager.Instance.MultiplayerStateData; }
 	}
 
-	static string Text(string name)
+	static BelviniaManager Belvinia
 	{
-		return Player.Texts().Where(t => t.Key.EndsWith(name)).Select(t => t.Value).FirstOrDefault();
+		get { return BelviniaManager.Instance; }
+	}
+
+	// The text shown by the active object at the end of that path, or null.
+	static string Text(string path)
+	{
+		return Player.Texts().Where(t => t.Key.EndsWith(path)).Select(t => t.Value).FirstOrDefault();
+	}
+
+	// The names shown by the rows of a ranking list, from the top.
+	static string[] Rows(string list)
+	{
+		return Player.Texts().Where(t => t.Key.Contains(list + "/Grid/") && t.Key.EndsWith("/Rider")).OrderBy(t => t.Key).Select(t => t.Value).ToArray();
 	}
 
 	// Runs frames until the call's callback has run.
@@ -46,44 +56,81 @@ public class TournamentTests : GameTest
 		Assert.True(done);
 	}
 
-	// From the main menu's tournament tile, the Facebook login, into the Tournament scene with the file downloaded.
+	// From the main menu's tournament tile, the Facebook login, then the Tournament scene once the file is downloaded.
 	void LogIn()
 	{
 		StartGame();
 		Assert.True(Player.Send("OutTourView", "MultiplayerSelected"));
 		Player.Frames(5);
 		Assert.True(Player.Send("TournamentPanel", "LoginButtonClicked"));
-		Assert.True(Player.Until("Tournament", 300));
 		Assert.True(Player.Until("GetTournamentInfo successed", 300));
-		Player.Frames(30);
+		Assert.True(Player.Until("Weekly Cup", 300));
+		Player.Frames(10);
+	}
+
+	// Another player of the tournament, made on the server through the game's services as its own device would: its
+	// Facebook account and name, its participation (with its team) and its score; then our session again.
+	static void AddPlayer(string facebookId, string name, int score)
+	{
+		Session mine = ServiceManager.Instance.CurrentSession;
+		string token = "token-" + facebookId;
+		Await(done => AccountServices.RegisterWithFacebook((s, e) => done(), null, token, facebookId));
+		Await(done => AccountServices.ConnectWithFacebook((s, e) => done(), null, token, facebookId));
+		Await(done => ProfileServices.UpdateProfile((s, e) => done(), null, new Profile[] { new Profile("player", new KeyValue[] { new KeyValue("name", name) }) }));
+		Await(done => Belvinia.SendParticipation(1, Multiplayer.CurrentTournament.LeaderboardTag, done, null));
+		Await(done => Belvinia.PostTournamentScore(score, done, null));
+		ServiceManager.Instance.CurrentSession = mine;
 	}
 
 	[Fact]
-	public void Debug()
+	public void ATournamentRaceFromTheMenuIsScoredAndRankedAmongThePlayers()
 	{
 		LogIn();
-		GameObject prefab = Prefabs.Find("GameplayUIPrefab");
-		RankingPanel rp = prefab.transform.Find("EndRankingPanel").GetComponent<RankingPanel>();
-		Console.Error.WriteLine("PREFAB TIB " + (rp.TutorialInfoBox == null) + " " + (object)rp.TutorialInfoBox);
-		Assert.True(Player.Send("TournamentPlayPanel", "EasyButtonClicked"));
-		Player.Frames(30);
-		Assert.True(Player.Send("TournamentPlayPanel", "GoClicked"));
-		Player.Frames(200);
+		Assert.Equal("Tournament", Application.loadedLevelName);
+		Assert.Equal(10000, GameDataManager.Instance.PlayerStateData.Money);
+		Assert.Equal("Local Player", Text("PlayPanel/RiderNameLabel"));
+		Assert.EndsWith("left", Text("PlayPanel/TournamentTimeLeftLabel"));
+		Assert.True(Player.Click("RewardsToggle"));
+		Assert.Equal("50000", Text("RewardsPanel/RewardPrize1"));
+		AddPlayer("200000000000001", "Anna Fast", 5000);
+		AddPlayer("200000000000002", "Bert Slow", 100);
+
+		// Easy: the lower half of the ranking, the player first, then the fake players up to 21.
+		Assert.True(Player.Click("PlayToggle"));
+		Assert.True(Player.Click("InfoBoxWindow/InfoBoxButton"));
+		Assert.True(Player.Click("EasyButton"));
+		Player.Frames(20);
+		Assert.Equal("Easy", Text("TournamentMatchmakingPanel/DifficultyLabel"));
+		string[] opponents = Rows("TournamentMatchmakingPanel/Ranking");
+		Assert.Equal(new[] { "Local Player", "Bert Slow" }, opponents.Take(2));
+		Assert.Equal(21, Multiplayer.CurrentMultiplayerOpponents.Count);
+
+		// Go spends a play pass and a participation, then the race of the tournament's stage.
+		Assert.True(Player.Click("GoButton"));
+		Assert.True(Player.Until("Let's ride", 300));
+		Assert.Equal(2, Multiplayer.PlayPassAvailable);
+		Assert.Equal(1, Multiplayer.TournamentParticipation);
 		Assert.True(Player.Send("TourMapSceneController", "ActivateScene"));
 		Assert.True(Player.Until("ShowMultiplayerEndRanking", 4000));
-		Console.Error.WriteLine("RPR " + GameplayController.Instance.RankingPanelReference);
-		Console.Error.WriteLine("TIB " + (GameplayController.Instance.RankingPanelReference.TutorialInfoBox == null));
-		Player.Frames(30);
+		Assert.Equal("Tournament", Globals.SCENE_TO_LOAD);
+
+		// The rankings tutorial, then the tournament's results: the points of the four jerseys, posted as the score.
 		Assert.True(Player.Click("TutorialInfoBox/InfoBoxButton"));
 		Assert.True(Player.Click("EndRankingPanel/SelectionToggle"));
-		Player.Frames(10);
 		Assert.True(Player.Click("EndRankingPanel/ContinueButton"));
-		Player.Frames(200);
-		Console.Error.WriteLine(Player.Show());
+		Player.Frames(150);
+		int score = int.Parse(Text("TournamentResultsPanel/TotalPointsLabel"));
+		Assert.True(score > 100 && score < 5000);
 		Assert.True(Player.Click("TournamentResultsPanel/OkButton"));
-		Player.Frames(200);
-		Console.Error.WriteLine(Player.Show());
-		Console.Error.WriteLine(string.Join("\n", PlayerLoop.Exceptions.Select(e => e.ToString())));
-		Console.Error.WriteLine(Player.Show());
+		Assert.True(Player.Until("Weekly Cup", 300));
+		Player.Frames(10);
+		Assert.Equal("2", Text("PlayPanel/RankLabel"));
+		Assert.Equal(score.ToString(), Text("PlayPanel/ScoreLabel"));
+
+		// The tournament's ranking: the score among the others'.
+		Assert.True(Player.Click("RankingToggle"));
+		Player.Frames(10);
+		Assert.Equal(new[] { "Anna Fast", "Local Player", "Bert Slow" }, Rows("TournamentRankingPanel/Ranking"));
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
