@@ -5,9 +5,9 @@ using System.Collections.Generic;
 /// </summary>
 public static class Globals
 {
-	// build flags (a debug build is asked for with the setting GAME_DEBUG_BUILD=1)
+	// build flags (a debug build is asked for with the setting GAME_DEBUG_BUILD=1, the AI's debugging with GAME_AI_DEBUG=1)
 	public static bool DEBUG_BUILD = System.Environment.GetEnvironmentVariable("GAME_DEBUG_BUILD") == "1";
-	public static bool AI_DEBUG = false;
+	public static bool AI_DEBUG = System.Environment.GetEnvironmentVariable("GAME_AI_DEBUG") == "1";
 	public static bool ALL_CYCLIST_HAVING_THE_SAME_BIKE = false;
 
 	// the scene the Loading scene loads next (null: "OutTour") and the sub-screen it opens on

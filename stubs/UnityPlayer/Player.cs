@@ -23,7 +23,7 @@ namespace UnityPlayer
 		// A fresh world: everything before is dropped, the hooks are set and the scene (by default "Loading") is loaded.
 		public static void Boot(string scene = FirstScene)
 		{
-			ResetStatics(Assembly.Load("Game"));
+			NoteStatics();
 			PlayerLoop.Reset();
 			Prefabs.Clear();
 			PlayerLoop.SceneLoader = Scenes.Loader;
@@ -33,21 +33,15 @@ namespace UnityPlayer
 				PlayerLoop.LoadScene(scene);
 		}
 
-		// The game's static fields as they were before the first start, by field.
+		// The game's static fields as the process began, by field (noted once, before the game's code changes them).
 		static Dictionary<FieldInfo, object> firstStatics;
 
-		// As in a new process, the game's static fields start from their first values again (a tour picked before a restart,
-		// Globals.SCENE_TO_LOAD, is not loaded after it). The first start notes them.
-		static void ResetStatics(Assembly game)
+		public static void NoteStatics()
 		{
 			if (firstStatics != null)
-			{
-				foreach (KeyValuePair<FieldInfo, object> field in firstStatics)
-					field.Key.SetValue(null, field.Value);
 				return;
-			}
 			firstStatics = new Dictionary<FieldInfo, object>();
-			foreach (Type t in game.GetTypes())
+			foreach (Type t in Assembly.Load("Game").GetTypes())
 			{
 				if (t.ContainsGenericParameters)
 					continue;
@@ -64,6 +58,15 @@ namespace UnityPlayer
 					}
 				}
 			}
+		}
+
+		// As in a new process, the game's static fields take their first values again (a tour picked before closing the app,
+		// Globals.SCENE_TO_LOAD, is not loaded at the next start).
+		public static void ResetStatics()
+		{
+			NoteStatics();
+			foreach (KeyValuePair<FieldInfo, object> field in firstStatics)
+				field.Key.SetValue(null, field.Value);
 		}
 
 		public static void Frames(int count)
@@ -129,8 +132,13 @@ namespace UnityPlayer
 		public static bool Click(string name)
 		{
 			GameObject go = Find(name);
-			if (go == null)
-				return false;
+			return go != null && Click(go);
+		}
+
+		// The same on an object a test holds (one card of a list).
+		public static bool Click(GameObject go)
+		{
+			string name = go.name;
 			// NGUI delivers nothing while its cameras take no input (UIHelper.EnableTouch(false)) or to a disabled button.
 			if (!AcceptsInput() || !IsEnabledButton(go))
 			{

@@ -35,6 +35,8 @@ namespace UnityPlayer
 					Build.Add(root, "UIRoot");
 					Build.Add(root, "UIPanel");
 					Component ui = Build.Add(root, "GameplayUI");
+					// A tap on the commentary box opens or closes it.
+					Build.OnClick(root.transform.Find("InfoBox").gameObject, ui, "InfoBoxTapped");
 					// Pause, fast-forward, the in-race ranking; the pause menu's resume, settings and quit.
 					Build.OnClick(Build.Child(root, "PauseButton", "UIButton"), ui, "OnPauseClick");
 					Build.OnClick(Build.Child(root, "FastForwardingButton", "UIButton"), ui, "OnFastForwardClick");
@@ -44,6 +46,22 @@ namespace UnityPlayer
 					Build.OnClick(Build.Child(pause, "ResumeButton", "UIButton"), ui, "OnPauseClick");
 					Build.OnClick(Build.Child(pause, "QuitButton", "UIButton"), ui, "OnQuitClick");
 					pause.SetActive(false);
+					// The race's own confirmation popup (quitting the stage) and its settings panel (shown by the settings button or
+					// Escape; its close button, its help button).
+					Build.Add(Build.Child(root, "ConfirmationPopup", "UIPanel"), "ConfirmationPopup");
+					GameObject settings = Build.Child(root, "SettingsPanel", "UIPanel");
+					Build.OnClick(Build.Child(settings, "CloseButton", "UIButton"), ui, "HideSettings");
+					Build.OnClick(Build.Child(settings, "HelpButton", "UIButton"), ui, "ShowHelp");
+					settings.SetActive(false);
+					// The AI's debugging (a debug build with the AI's debugging on): its button opens the window; the window's rider field.
+					Build.OnClick(Build.Child(Build.Child(root, "AIMainUI"), "AIButton", "UIButton"), ui, "ShowHideAIWindow");
+					Component aiWindow = Build.Add(Build.Child(root, "AIDebugWindow"), "AIDebugWindow");
+					Build.Input(aiWindow, "Input", "InputLabel", "onInputSubmit");
+					// The race's help screens: the paces, the attacks, food and water (one group, a tap shows the next), the results.
+					Component help = Build.Add(Build.Child(root, "HelpPanelsContainer"), "HelpController");
+					System.Collections.IList helpPanels = (System.Collections.IList)Build.Get((object)help, "Panels");
+					for (int i = 0; i < 4; i++)
+						Build.Set(helpPanels[i], "GroupIndex", i < 3 ? 0 : 3);
 					// The action wheel's orders and its close buttons.
 					Component wheel = Build.Add(Build.Child(root, "ActionWheelUI"), "Actionwheel");
 					string[] orders = { "SlowPace", "SlowPaceClicked", "RideAlong", "RideAlongClicked", "FastPace", "FastPaceClicked", "Attack", "AttackClicked",
@@ -56,6 +74,7 @@ namespace UnityPlayer
 					}
 					for (int i = 1; i <= 4; i++)
 						Build.OnClick(Build.Child(wheel.gameObject, "CloseButton" + i), wheel, "OnCloseClick");
+					Build.OnClick(Build.Child(wheel.gameObject, "HelpButton", "UIButton"), ui, "ShowHelp");
 					// The sprint's tap game: its two buttons and its cancel button.
 					Component qte = Build.Add(Build.Child(root, "QTEUI"), "QTEUI");
 					Build.OnClick(Build.Child(qte.gameObject, "LeftButton", "UIButton"), qte, "LeftButtonClicked");
@@ -96,6 +115,21 @@ namespace UnityPlayer
 					Build.OnClick(Build.Child(ranking, "ContinueButton", "UIButton"), Build.Get(ranking, "RankingPanel"), "ContinueButtonClicked");
 					Build.OnClick(Build.Child(ranking, "BackButton", "UIButton"), ui, "BackFromRanking");
 					Build.OnClick(Build.Child(friends, "ContinueButton", "UIButton"), Build.Get(friends, "FriendsRankingPanel"), "ContinueButtonClicked");
+					// The friends' stage times have their own list; of the boxes logged in (invite), logged out (login, with the
+					// first login's reward) and coming soon, Start shows one.
+					Component friendsPanel = Build.Get(friends, "FriendsRankingPanel");
+					Build.Child(friends, "Ranking", "RankingList");
+					GameObject loggedIn = Build.Child(friends, "PanelLoggedIn", "UIPanel");
+					Build.OnClick(Build.Child(loggedIn, "InviteButton", "UIButton"), friendsPanel, "InviteButtonClicked");
+					GameObject loggedOut = Build.Child(friends, "PanelLoggedOut", "UIPanel");
+					Build.OnClick(Build.Child(loggedOut, "LoginButton", "UIButton"), friendsPanel, "LoginButtonClicked");
+					GameObject loggedOutReward = Build.Child(friends, "PanelLoggedOutReward", "UIPanel");
+					Build.OnClick(Build.Child(loggedOutReward, "LoginButton", "UIButton"), friendsPanel, "LoginButtonClicked");
+					Build.Set(friendsPanel, "LabelReward1", Build.Add(Build.Child(loggedOutReward, "LabelReward1"), "UILabel"));
+					Build.Set(friendsPanel, "LabelReward2", Build.Add(Build.Child(loggedOutReward, "LabelReward2"), "UILabel"));
+					GameObject comingSoon = Build.Child(friends, "PanelComingSoon", "UIPanel");
+					foreach (GameObject box in new GameObject[] { loggedIn, loggedOut, loggedOutReward, comingSoon })
+						box.SetActive(false);
 					Build.OnClick(Build.Child(results, "OkButton", "UIButton"), Build.Get(results, "TournamentResultsPanel"), "OkButtonClicked");
 					ranking.SetActive(false);
 					friends.SetActive(false);
@@ -148,6 +182,13 @@ namespace UnityPlayer
 			// The light that carries an energy point from the team's counter to a rider's card.
 			{ "TeamPanel.LightPointPrefab", root => Build.Add(root, "EnergyLightAnimation") },
 			{ "JerseyCardPrefab", root => Card(root, "JerseyCard") },
+			// A stage of the tour's list: its Google Play button shows the stage's leaderboard.
+			{ "EtapePanelPrefab", root =>
+				{
+					Component panel = Build.Add(root, "EtapePanel");
+					Build.OnClick(Build.Child(root, "GameCenterButton", "UISprite", "UIButton"), panel, "OnGameCenterButtonClick");
+				}
+			},
 			{ "IAPContainerPrefab", root =>
 				{
 					// A pack of the shop: its stacks of coins and of gold (hidden until SetProduct shows them by the pack's rank,

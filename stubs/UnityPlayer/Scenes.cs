@@ -41,7 +41,9 @@ namespace UnityPlayer
 					Build.Child(view, "BikesPanel", "UIPanel", "BikesUpgradePanel");
 					Build.Child(view, "ChallengesPanel", "UIPanel", "ChallengesPanel");
 					Build.Child(view, "OptionsPanel", "UIPanel", "SettingsPanel");
-					Build.Child(view, "TournamentPanel", "UIPanel", "TournamentPanel");
+					// The tournaments' login (Facebook, then the game's server).
+					GameObject tournaments = Build.Child(view, "TournamentPanel", "UIPanel", "TournamentPanel");
+					Build.OnClick(Build.Child(tournaments, "LoginButton", "UIButton"), Build.Get(tournaments, "TournamentPanel"), "LoginButtonClicked");
 					Build.Child(view, "PartnersPanel", "UIPanel", "PartnersPanel");
 					Build.Child(view, "CreditsPanel", "UIPanel", "Credits");
 					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel");
@@ -69,6 +71,8 @@ namespace UnityPlayer
 					GameObject etapes = Build.Child(overview, "EtapesPanel", "UIPanel", "UIScrollView", "EtapesList");
 					GameObject details = Build.Child(overview, "EtapeDetails", "UIPanel", "EtapeDetailPanel");
 					Build.Child(overview, "ShopPanel", "UIPanel", "ShopPanel");
+					// The coins counter's button opens the shop.
+					Build.OnClick(Build.Child(overview, "ShopButton", "UIButton"), Build.Get(overview, "TeamOverviewPanel"), "ShopClicked");
 					Component controller = Build.Get(menu, "MenuController");
 					if (controller != null)
 					{
@@ -112,9 +116,13 @@ namespace UnityPlayer
 					GameObject controller = Build.Root("TournamentController", "TournamentController");
 					GameObject view = Build.Root("TournamentOverView", "UIPanel", "TournamentOverView");
 					Build.Child(view, "RewardsPanel", "UIPanel", "RewardsPanel").SetActive(false);
-					Build.Child(view, "TournamentRankingPanel", "UIPanel", "TournamentRankingPanel").SetActive(false);
+					// The ranking tab and the matched opponents each show their own list.
+					GameObject rankingTab = Build.Child(view, "TournamentRankingPanel", "UIPanel", "TournamentRankingPanel");
+					Build.Child(rankingTab, "Ranking", "RankingList");
+					rankingTab.SetActive(false);
 					GameObject play = Build.Child(view, "PlayPanel", "UIPanel", "TournamentPlayPanel");
 					Build.Child(view, "ShopPanel", "UIPanel", "ShopPanel").SetActive(false);
+					Build.OnClick(Build.Child(view, "ShopButton", "UIButton"), Build.Get(view, "TournamentOverView"), "ShopClicked");
 					// The play tab: the difficulties (shown first); the matched opponents with the Go button, and the play pass
 					// offer (out of passes), hidden until chosen.
 					Component playPanel = Build.Get(play, "TournamentPlayPanel");
@@ -123,6 +131,7 @@ namespace UnityPlayer
 						Build.OnClick(Build.Child(difficulties, difficulty + "Button", "UIButton"), playPanel, difficulty + "ButtonClicked");
 					GameObject matchmaking = Build.Child(play, "TournamentMatchmakingPanel", "TournamentMatchmakingPanel");
 					Build.OnClick(Build.Child(matchmaking, "GoButton", "UIButton"), playPanel, "GoClicked");
+					Build.Child(matchmaking, "Ranking", "RankingList");
 					GameObject refill = Build.Child(play, "PlayPassRefill");
 					Build.OnClick(Build.Child(refill, "BuyButton", "UIButton"), playPanel, "BuyButtonClicked");
 					Build.OnClick(Build.Child(refill, "WaitButton", "UIButton"), playPanel, "WaitButtonClicked");
@@ -208,15 +217,8 @@ namespace UnityPlayer
 		// The popups and helpers that the menu screens reach through their static Instance.
 		static void Popups()
 		{
-			GameObject help = Build.Root("HelpController", "HelpController");
-			// The help screens (HelpPanelEnum / the indices HelpController uses, 0..20), hidden until shown.
-			Component helpController = Build.Get(help, "HelpController");
-			if (helpController != null)
-			{
-				Build.Fill(helpController, "Panels", 21);
-				foreach (Transform panel in help.transform)
-					panel.gameObject.SetActive(false);
-			}
+			// With its help screens (HelpPanelEnum / the indices HelpController uses, 0..20), hidden until shown: see Build.Parts.
+			Build.Root("HelpController", "HelpController");
 			Build.Root("ConfirmationPopup", "ConfirmationPopup");
 			Build.Root("RateAppPopup", "RateAppPopup");
 			Build.Root("CoinAnimation", "CoinAnimation");

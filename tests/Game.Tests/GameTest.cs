@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(DataPath);
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
 		PlayerLoop.LogToConsole = false;
+		Player.NoteStatics();
 	}
 
 	// Starts the game as the player does and runs until the main menu is up.
@@ -29,6 +30,7 @@ public abstract class GameTest : IDisposable
 	// Starts the game again on the same saves, as after closing the app.
 	protected void Restart()
 	{
+		Player.ResetStatics();
 		Player.Boot();
 		Player.Frames(60);
 	}
@@ -36,6 +38,7 @@ public abstract class GameTest : IDisposable
 	public virtual void Dispose()
 	{
 		PlayerLoop.Reset();
+		Player.ResetStatics();
 		try { Directory.Delete(DataPath, true); } catch (IOException) { }
 	}
 }

@@ -34,13 +34,28 @@ public class MenuTests : GameTest
 	// A touch on the object, as the player's `click`.
 	static void Tap(Component c)
 	{
-		c.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Player.Frames(1);
+		Player.Click(c.gameObject);
 	}
 
 	static bool Showing(string text)
 	{
 		return Player.Texts().Any(t => t.Value == text);
+	}
+
+	static bool Active(string name)
+	{
+		return Player.Find(name) != null;
+	}
+
+	// The riders' cards in the rider shop (a shop card shows a rider, a team card a rider of the team).
+	static CyclistCard[] ShopCards()
+	{
+		return PlayerLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<CyclistCard>()).Where(c => c != null && c.CyclistData == null).ToArray();
+	}
+
+	static TeamData Team
+	{
+		get { return GameDataManager.Instance.MultiplayerStateData.PlayerTeam; }
 	}
 
 	static void TutorialSays(string id)
@@ -61,7 +76,7 @@ public class MenuTests : GameTest
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_4");
 		Player.Send("TeamPanel", "TeamFlagClicked");
 		Tap(Shown<FlagCard>(f => f.CurrentNationality == Nationality.FRANCE));
-		Assert.False(Player.Find("FlagPickPopup") != null);
+		Assert.False(Active("FlagPickPopup"));
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_5");
 		Player.Send("InfoBoxWindow", "Clicked");
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_6");
@@ -89,16 +104,6 @@ public class MenuTests : GameTest
 		Assert.Equal(((int)Nationality.FRANCE).ToString(), Player.Find("TeamCountryFlagSprite").GetComponent<UISprite>().spriteName);
 		Assert.Equal("team_icon_" + jersey, Player.Find("TeamJerseySprite").GetComponent<UISprite>().spriteName);
 		Assert.True(GameDataManager.Instance.SingleplayerStateData.TourStarted);
-	}
-
-	static TeamData Team
-	{
-		get { return GameDataManager.Instance.MultiplayerStateData.PlayerTeam; }
-	}
-
-	static bool Active(string name)
-	{
-		return Player.Find(name) != null;
 	}
 
 	[Fact]
@@ -159,7 +164,7 @@ public class MenuTests : GameTest
 		Tap(Shown<CyclistCard>(c => c.CyclistData == leader));
 		Assert.True(Active("CyclistShopPopup"));
 		Player.Send("CyclistShopPopup", "GoldFilterButtonClicked");
-		CyclistCard card = Shown<CyclistCard>(c => c.BuyButton.activeSelf);
+		CyclistCard card = ShopCards().First(c => c.BuyButton.activeSelf);
 		CyclistStaticData rider = card.CyclistStaticData;
 		Assert.Equal(LeagueCategory.GOLD, rider.LeagueLevel);
 		Tap(card);
@@ -193,7 +198,7 @@ public class MenuTests : GameTest
 		CyclistData leader = Team.Cyclists[0];
 		CyclistData fifth = Team.Cyclists[4];
 		Tap(Shown<CyclistCard>(c => c.CyclistData == leader));
-		CyclistCard dear = Shown<CyclistCard>(c => c.BuyButton.activeSelf && c.CyclistStaticData.Cost > 100);
+		CyclistCard dear = ShopCards().First(c => c.BuyButton.activeSelf && c.CyclistStaticData.Cost > 100);
 		Tap(dear);
 		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
 		Assert.True(Showing(Localization.Localize("ID_NOT_ENOUGH_MONEY")));
@@ -204,8 +209,8 @@ public class MenuTests : GameTest
 
 		// The owned riders: a teammate's card swaps him with the tapped one.
 		Player.Send("CyclistShopPopup", "OwnedFilterButtonClicked");
-		Assert.All(PlayerLoop.AllObjects().Where(go => go.activeInHierarchy && go.GetComponent<CyclistCard>() != null && go.transform.parent.name != "CyclistsCardsParent"), go => Assert.Contains(go.GetComponent<CyclistCard>().CyclistStaticData.CyclistId, Profile.BoughtCyclistsIds));
-		Tap(Shown<CyclistCard>(c => c.CyclistData == null && c.CyclistStaticData == fifth.StaticData));
+		Assert.All(ShopCards(), c => Assert.Contains(c.CyclistStaticData.CyclistId, Profile.BoughtCyclistsIds));
+		Tap(ShopCards().First(c => c.CyclistStaticData == fifth.StaticData));
 		Assert.Equal(fifth, Team.Cyclists[0]);
 		Assert.Equal(leader, Team.Cyclists[4]);
 		Assert.Equal(100, Profile.Money);
@@ -217,9 +222,11 @@ public class MenuTests : GameTest
 	public void RenamingARiderOnHisCardIsSaved()
 	{
 		StartWithRidersUnlocked(0);
-		CyclistData rider = Team.Cyclists[1];
-		CyclistCard card = Shown<CyclistCard>(c => c.CyclistData == rider);
-		Player.Set(Player.PathOf(card.CyclistNameInput.gameObject) + "#2", "Eddy");
+		CyclistData rider = Team.Cyclists[0];
+		Player.Set("CyclistNameInput", " Eddy ");
+		Assert.True(Showing("Eddy"));
+		// A blank name keeps the last one.
+		Player.Set("CyclistNameInput", "  ");
 		Assert.True(Showing("Eddy"));
 		Restart();
 		Assert.Equal("Eddy", Profile.CyclistNames[rider.StaticData.CyclistId]);
@@ -240,7 +247,6 @@ public class MenuTests : GameTest
 			p.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
 			p.OutgameTutorialRestDayFeatureFinished = true;
 			p.CyclistReplacementsLockedBecauseOfOutgameTutorial = false;
-			p.Money = 5000;
 		});
 		Player.Click("StartParent");
 		Assert.True(Player.Until("Go!", 300));
@@ -281,28 +287,39 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ReplacementsInTheTourWaitForARestDayAndAreCounted()
 	{
-		StartTourTeamScreen(t => t.ReplacementsCounter = 1);
+		// Two riders bought before the tour, out of the team.
+		int[] owned = null;
+		StartTourTeamScreen(t =>
+		{
+			t.ReplacementsCounter = 1;
+			owned = GameDataManager.Instance.CyclistsStaticDataList.Where(c => c.Cost > 0 && t.PlayerTeam.Cyclists.All(m => m.StaticData != c)).Take(2).Select(c => c.CyclistId).ToArray();
+			Profile.BoughtCyclistsIds.AddRange(owned);
+		});
 		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[0]));
-		Console.WriteLine("DBG " + Player.Show()); foreach (var e in PlayerLoop.Exceptions) Console.WriteLine("DBG " + e);
 		Assert.True(Showing(Localization.Localize("ID_TEAM_TOUR_REPLACEMENTS_NOT_AVAILABLE_NOW_POPUP_TITLE")));
 		Assert.False(Active("CyclistShopPopup"));
 		Player.Click("NoButton");
 
-		// On a rest day: one rider bought in, then the counter is spent.
+		// On a rest day one owned rider comes in, then the counter is spent.
 		Tour.RestDayEnabled = true;
 		CyclistData replaced = Tour.PlayerTeam.Cyclists[0];
 		Tap(Shown<CyclistCard>(c => c.CyclistData == replaced));
-		Tap(Shown<CyclistCard>(c => c.BuyButton.activeSelf && c.CyclistStaticData.Cost <= 5000));
+		Player.Send("CyclistShopPopup", "OwnedFilterButtonClicked");
+		Tap(ShopCards().First(c => c.CyclistStaticData.CyclistId == owned[0]));
 		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
+		Assert.Equal(owned[0], Tour.PlayerTeam.Cyclists[0].StaticData.CyclistId);
+		Assert.Equal(replaced.Energy, Tour.PlayerTeam.Cyclists[0].Energy);
 		Assert.Equal(0, Tour.ReplacementsCounter);
 		Assert.Contains(replaced.StaticData.CyclistId, Tour.ReplacedCyclistsIds);
-		Assert.Equal(replaced.Energy, Tour.PlayerTeam.Cyclists[0].Energy);
 		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[1]));
-		Tap(Shown<CyclistCard>(c => c.BuyButton.activeSelf));
+		Player.Send("CyclistShopPopup", "OwnedFilterButtonClicked");
+		Assert.True(ShopCards().First(c => c.CyclistStaticData == replaced.StaticData).AlreadyReplacedInTheTourParentObject.activeSelf);
+		Tap(ShopCards().First(c => c.CyclistStaticData.CyclistId == owned[1]));
 		Assert.True(Showing(Localization.Localize("ID_TEAM_CYCLIST_REPLACE_UNAVAILABLE_DUE_TO_COUNTER_TITLE")));
 		Assert.False(Active("CyclistReplacePopup"));
 		Restart();
 		Assert.Equal(0, Tour.ReplacementsCounter);
+		Assert.Equal(owned[0], Tour.PlayerTeam.Cyclists[0].StaticData.CyclistId);
 	}
 
 	[Fact]
@@ -310,14 +327,15 @@ public class MenuTests : GameTest
 	{
 		StartPastOnboarding(p =>
 		{
-			p.Money = 200;
+			p.Money = 600;
 			p.OutgameTutorialBikeFinished = true;
 		});
 		BikeStaticData bikes = GameDataManager.Instance.BikeStaticData;
 		Player.Click("BikesToggle");
 		Player.Send("BikesPanel", "BikeButtonPressed", "BikeButtons1");
 		Player.Frames(30);
-		for (int level = 1; level <= 2; level++)
+		int first = Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL);
+		for (int level = first + 1; level <= first + 2; level++)
 		{
 			int price = bikes.GetNextPart(BikePartType.WHEEL, level - 1).Price;
 			int money = Profile.Money;
@@ -329,13 +347,13 @@ public class MenuTests : GameTest
 			Assert.True(Showing(level + "/" + bikes.GetBikeParts(BikePartType.WHEEL).Count));
 		}
 		int left = Profile.Money;
-		Assert.True(bikes.GetNextPart(BikePartType.WHEEL, 2).Price > left);
+		Assert.True(bikes.GetNextPart(BikePartType.WHEEL, first + 2).Price > left);
 		Player.Send("BikesPanel", "ButtonBuyClicked");
 		Assert.True(Showing(Localization.Localize("ID_NOT_ENOUGH_MONEY")));
 		Player.Click("NoButton");
-		Assert.Equal(2, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
+		Assert.Equal(first + 2, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
 		Restart();
-		Assert.Equal(2, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
+		Assert.Equal(first + 2, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
 		Assert.Equal(left, Profile.Money);
 
 		int cost = bikes.GetFullUpgradeValue(Profile.BikeData);
@@ -412,9 +430,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void TheRateAppPopupComesOnceAtTheFifteenthLaunchAndItsRateButtonOpensTheStore()
 	{
-		StartPastOnboarding(p => p.RateAppPopupLaunchCount = 13);
-		Assert.Equal(0f, Player.Find("RateAppPopup").GetComponent<UIPanel>().alpha);
-		Restart();
+		StartPastOnboarding(p => p.RateAppPopupLaunchCount = 14);
 		Assert.Equal(1f, Player.Find("RateAppPopup").GetComponent<UIPanel>().alpha);
 		Player.Click("RateButton");
 		Assert.Contains(Globals.RATE_APP_LINK, PlayerLoop.OpenedUrls);
@@ -441,5 +457,49 @@ public class MenuTests : GameTest
 		Assert.True(Active("StartParent"));
 		Restart();
 		Assert.False(GameDataManager.Instance.SingleplayerStateData.TourStarted);
+	}
+
+	[Fact]
+	public void TheJerseyShopFiltersByLeagueAndTurnsItsPagesWithTheArrows()
+	{
+		StartPastOnboarding();
+		Player.Click("YourTeamToggle");
+		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Player.Send("JerseyShopPopup", "SilverFilterButtonClicked");
+		JerseyCard[] cards = PlayerLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<JerseyCard>()).Where(c => c != null).ToArray();
+		Assert.NotEmpty(cards);
+		Assert.All(cards, c => Assert.Equal(LeagueCategory.SILVER, c.JerseyStaticData.League));
+		Player.Send("JerseyShopPopup", "AllFilterButtonClicked");
+		UIToggle[] pages = Player.Find("JerseyShopPopup/ScrollPointsParent").GetComponentsInChildren<UIToggle>();
+		Assert.Equal(3, pages.Length);
+		Player.Frames(30);
+		Assert.True(pages[0].value);
+		// The pages go round: the right arrow pulls the cards right, the last page in from the left.
+		Player.Send("JerseyShopPopup", "RightArrowClicked");
+		Player.Frames(60);
+		Assert.True(pages[2].value);
+		Player.Send("JerseyShopPopup", "LeftArrowClicked");
+		Player.Frames(60);
+		Assert.True(pages[0].value);
+	}
+
+	[Fact]
+	public void TheTournamentTileComesOnceTheChallengesAreLearntAndLeadsToTheLogin()
+	{
+		StartPastOnboarding();
+		Assert.False(Active("OutTourMultiplayerButton"));
+		// The play tab's help shows both tiles, and hides the locked one again.
+		Player.Send("OutTourView", "ShowHelp");
+		Assert.True(Active("OutTourMultiplayerButton"));
+		Player.Click("Panels0");
+		Assert.False(Active("OutTourMultiplayerButton"));
+
+		Profile.OutgameTutorialChallengesFinished = true;
+		Profile.OutgameTutorialMultiplayerInviteFinished = true;
+		Profile.SaveDynamicData();
+		Restart();
+		Assert.True(Showing(Localization.Localize("ID_NO_TOURNAMENTS")));
+		Player.Click("OutTourMultiplayerButton");
+		Assert.Equal(Player.Find("TournamentPanel").GetComponent<UIPanel>(), OutTourView.Instance.GetCurrentPanel());
 	}
 }

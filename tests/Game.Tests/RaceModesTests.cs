@@ -1,70 +1,243 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityPlayer;
 using Xunit;
-using Xunit.Abstractions;
 
-// Issue 9: the race's other modes, each through its own handler: the time trials, the four tutorial stages, quitting.
+// Issue 9: the race's other modes, each through its own handler from the tour's stage list: the four tutorial stages, the
+// time trials, quitting a stage from the pause menu, the in-race settings and help, the AI's debug window. A later stage is
+// reached by setting the tour's state (the tutorials done, the current stage) through the game's own state classes.
 public class RaceModesTests : GameTest
 {
-	readonly ITestOutputHelper output;
+	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
+	static PlayerStateData Profile { get { return GameDataManager.Instance.PlayerStateData; } }
 
-	public RaceModesTests(ITestOutputHelper output)
+	static void TutorialsDone(int currentEtapeId)
 	{
-		this.output = output;
+		Tour.CurrentTutorialId = 4;
+		Tour.CurrentEtapeId = currentEtapeId;
+		Profile.OutgameTutorialRestDayFeatureFinished = true;
+		Profile.OutgameTutorialEnergyDistributionFinished = true;
+		Profile.OutgameTutorialBikeFinished = true;
+		Profile.OutgameTutorialChallengesFinished = true;
+		Profile.OutgameTutorialEtapeDetailsFinished = true;
+		Profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
 	}
 
-	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
-
-	void Start(int etapeId, Action setup)
+	// Main menu, a new tour (setup runs before the Tour scene), the stage's start button, its loading screen, "Let's ride!".
+	void Race(int etapeId, Action setup, Action onStageList = null)
 	{
 		StartGame();
-		Player.Send("OutTourView", "TourSelected");
-		if (setup != null) setup();
-		Player.Until("nav_stages", 600);
+		Assert.True(Player.Send("OutTourView", "TourSelected"));
+		setup();
+		Assert.True(Player.Until("nav_stages", 600));
 		Player.Frames(30);
-		output.WriteLine("click " + Player.Click(etapeId + "/StartButton"));
-		output.WriteLine("ready " + Player.Until("Let's ride", 600));
-		output.WriteLine("start " + Player.Click("LoadingPanel/StartButton"));
+		if (onStageList != null)
+			onStageList();
+		Assert.True(Player.Click(etapeId + "/StartButton"));
+		Assert.True(Player.Until("Let's ride", 600));
+		Assert.True(Player.Click("LoadingPanel/StartButton"));
+		Assert.Equal(etapeId, GameplayController.Instance.Map.EtapeData.StaticData.EtapeId);
 	}
 
-	// The player does what the tutorial asks: the glowing button or rider box, else the info box's button.
-	static string Follow()
+	static void UntilScene(string scene, int frames)
 	{
-		GameObject glow = PlayerLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && Player.PathOf(g).StartsWith("GameplayUI/")
-			&& (g.name.EndsWith("Glow") && g.transform.parent.Find(g.name.Substring(0, g.name.Length - 4)) != null || g.name == "GlowOpened" || g.name == "GlowClosed" || g.name == "Blink"));
-		if (glow != null)
+		for (int i = 0; i < frames && Application.loadedLevelName != scene; i++)
+			Player.Frames(1);
+		Assert.Equal(scene, Application.loadedLevelName);
+	}
+
+	static bool Shown(string path)
+	{
+		return Player.Find(path) != null;
+	}
+
+	// The player does what the tutorial asks: presses the button or rider box that glows (a blinking group box asks for
+	// the peloton's), else the info box's button; else waits a frame.
+	static void Follow()
+	{
+		GameObject hint = PlayerLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && Player.PathOf(g).StartsWith("GameplayUI/")
+			&& (g.name == "GlowOpened" || g.name == "GlowClosed" || g.name == "Blink"
+				|| g.name.EndsWith("Glow") && g.transform.parent.Find(g.name.Substring(0, g.name.Length - 4)) != null));
+		if (hint == null)
 		{
-			Transform hinted = glow.name.EndsWith("Glow") ? glow.transform.parent.Find(glow.name.Substring(0, glow.name.Length - 4)) : glow.transform.parent;
-			GameObject target = hinted.gameObject;
-			string path = Player.PathOf(target);
-			int nth = PlayerLoop.AllObjects().Where(g => g.activeInHierarchy && Player.PathOf(g) == path).ToList().IndexOf(target) + 1;
-			return Player.Click(path + "#" + nth) ? path + "#" + nth : null;
+			if (!Player.Click("InfoBoxButton"))
+				Player.Frames(1);
+			return;
 		}
-		if (Player.Click("InfoBoxButton"))
-			return "InfoBoxButton";
-		Player.Frames(1);
-		return null;
+		GameObject target = hint.name.EndsWith("Glow") ? hint.transform.parent.Find(hint.name.Substring(0, hint.name.Length - 4)).gameObject : hint.transform.parent.gameObject;
+		if (hint.name == "Blink")
+			target = target.transform.parent.GetComponentsInChildren<MiniMapGroup>().First(g => g.Group != null && g.Group.Type == GroupType.PELOTON).gameObject;
+		// Boxes of one kind share their path: the n-th of them.
+		string path = Player.PathOf(target);
+		int nth = PlayerLoop.AllObjects().Where(g => g.activeInHierarchy && Player.PathOf(g) == path).ToList().IndexOf(target) + 1;
+		Assert.True(Player.Click(path + "#" + nth));
 	}
 
 	[Theory]
-	[InlineData(4)]
-	public void Scratch(int n)
+	[InlineData(1, "2/LockedSprite")]
+	[InlineData(2, "3/LockedSprite")]
+	[InlineData(3, "3.restDay/LockedSprite")]
+	[InlineData(4, null)]
+	public void TutorialIsPlayedThroughItsStepsThenTheNextStageIsUnlocked(int tutorial, string nextLock)
 	{
-		Start(n, () => Tour.CurrentTutorialId = n - 1);
-		object t = GameplayController.Instance.GetAdaptee();
-		string last = "";
-		for (int f = 0; f < 3000 && Application.loadedLevelName != "Tour"; f++)
+		// The next one is locked until this one is done (after the last, the tour's stages are open anyway).
+		Race(tutorial, () => Tour.CurrentTutorialId = tutorial - 1, () => Assert.True(nextLock == null || Shown(nextLock)));
+		object handler = GameplayController.Instance.GetAdaptee();
+		Assert.Equal("GameplayControllerHandlerTutorial" + tutorial, handler.GetType().Name);
+		Func<int> step = () => (int)handler.GetType().GetField("Step").GetValue(handler);
+		// Its steps, in their order, to the fade out; the race is then left for the stage list.
+		List<int> steps = new List<int>();
+		for (int i = 0; i < 3000 && Application.loadedLevelName == "TourMap"; i++)
 		{
-			string c = Follow();
-			if (c != null && !c.Contains("ActionWheel")) output.WriteLine(Time.frameCount + " click " + c);
-			if (PlayerLoop.Exceptions.Count > 0) break;
-			if (c != null && c.Contains("Groups1")) { GameObject g1 = Player.Find(c); output.WriteLine(string.Join(",", PlayerLoop.ComponentsOf(g1).Select(x => x.GetType().Name + ":" + ((x is Behaviour) ? ((Behaviour)x).enabled.ToString() : ""))) + " follow " + GameplayController.Instance.GameCamera.CameraFollowedCyclist.name + " group " + g1.GetComponent<MiniMapGroup>().Group); break; }
-			string s = t.GetType().GetField("Step").GetValue(t).ToString();
-			if (s != last) { output.WriteLine(Time.frameCount + " " + s + " | " + GameplayUI.Instance?.InfoBox.InfoBoxMessageLabel.text); last = s; f = 0; }
+			if (steps.Count == 0 || steps[steps.Count - 1] != step())
+				steps.Add(step());
+			Follow();
 		}
-		output.WriteLine(Application.loadedLevelName + " " + Tour.CurrentTutorialId);
-		foreach (Exception e in PlayerLoop.Exceptions) output.WriteLine(e.ToString());
+		Assert.Empty(PlayerLoop.Exceptions);
+		Assert.Equal(1000, steps[0]);
+		steps.RemoveAt(0);
+		Assert.Equal(steps.OrderBy(s => s), steps);
+		Assert.Equal("FADE_OUT", Enum.GetName(handler.GetType().GetField("Step").FieldType, steps.Last()));
+		Assert.True(steps.Count >= 8);
+		UntilScene("Tour", 300);
+		Player.Frames(60);
+		Assert.Equal(tutorial, Tour.CurrentTutorialId);
+		Assert.True(Shown(tutorial + "/CompletedTutorialContainer"));
+		Assert.True(nextLock == null || Shown(nextLock.Replace("LockedSprite", "StartButton")) && !Shown(nextLock));
+		// Saved: after a restart the tutorial is still done.
+		Restart();
+		Assert.Equal(tutorial, Tour.CurrentTutorialId);
+	}
+
+	[Fact]
+	public void TimeTrialRacesTheBestRiderAloneAndTimesEveryOtherRider()
+	{
+		// Stage 8 of the tour (EtapeId 12) is the time trial.
+		Race(12, () =>
+		{
+			TutorialsDone(12);
+			Profile.OutgameTutorialRankingsFinished = true;
+		});
+		Assert.IsType<GameplayControllerHandlerTimetrial>(GameplayController.Instance.GetAdaptee());
+		Cyclist rider = Assert.Single(GameplayController.Instance.Cyclists);
+		Assert.Equal(Tour.PlayerTeam.Cyclists.Max(c => c.StaticData.CardioParam + c.StaticData.StaminaParam + c.StaticData.SpeedParam + c.StaticData.StrengthParam),
+			rider.data.StaticData.CardioParam + rider.data.StaticData.StaminaParam + rider.data.StaticData.SpeedParam + rider.data.StaticData.StrengthParam);
+		EtapeGateData finish = GameplayController.Instance.Map.EtapeData.EtapeGateDataDictionary.Values.Last();
+		int money = Profile.Money;
+		int gates = GameplayController.Instance.Map.EtapeData.EtapeGateDataDictionary.Values.Count(g => g.StaticData.Type != EtapeGateType.GATE_TYPE_START_LINE && g.StaticData.Type != EtapeGateType.GATE_TYPE_RESTOCK);
+		// The points won at the sprint rise over the rider.
+		Assert.True(Player.Until(" PTS", 1500));
+		Assert.True(Player.Until("STAGE RESULTS", 1500));
+		Player.Frames(30);
+		Assert.Empty(PlayerLoop.Exceptions);
+		// Alone on the road, the rider is first at each gate: 50 coins each, flown to the coins counter.
+		Assert.Equal(money + 50 * gates, Profile.Money);
+		Assert.Equal(Profile.Money.ToString(), GameplayUI.Instance.ConinsLabel.text);
+		// Every rider of the tour has a time at the finish, the fastest first; the jerseys follow the new standings.
+		Assert.Equal(Tour.TourCyclists.Count, finish.Ranking.Distinct().Count());
+		Assert.Equal(finish.CyclistsTime.OrderBy(t => t), finish.CyclistsTime);
+		Assert.Equal(Tour.TourCyclists.OrderBy(c => c.TotalTime).First(), Assert.Single(Tour.TourCyclists, c => c.IsYellowJersey));
+		Assert.Single(Tour.TourCyclists, c => c.IsGreenJersey);
+		Assert.Equal(Tour.TourCyclists[finish.Ranking[0]].StaticData.FullName, Player.Find("EndRankingPanel/RankingList/Grid/00000/Rider").GetComponent<UILabel>().text);
+		// On to the next stage.
+		Assert.True(Player.Click("EndRankingPanel/ContinueButton"));
+		Assert.True(Player.Click("FriendsRankingPanel/ContinueButton"));
+		UntilScene("Tour", 300);
+		Assert.Equal(13, Tour.CurrentEtapeId);
+	}
+
+	[Fact]
+	public void TeamTimeTrialGivesEachTeamItsSlowestRidersTimeThenTheRankingsTutorial()
+	{
+		// Stage 3 of the tour (EtapeId 7) is the team time trial; the rankings tutorial is not done yet.
+		Race(7, () => TutorialsDone(7));
+		Assert.IsType<GameplayControllerHandlerTimetrial>(GameplayController.Instance.GetAdaptee());
+		Assert.Equal(5, GameplayController.Instance.Cyclists.Count);
+		Assert.All(GameplayController.Instance.Cyclists, c => Assert.True(c.data.TeamData.IsPlayerTeam));
+		EtapeGateData finish = GameplayController.Instance.Map.EtapeData.EtapeGateDataDictionary.Values.Last();
+		Assert.True(Player.Until("STAGE RESULTS", 1500));
+		Player.Frames(30);
+		Assert.Empty(PlayerLoop.Exceptions);
+		// At the finish the riders of a team share one time (the first three less their bonus of 10, 6 and 4 seconds).
+		Assert.Equal(Tour.TourCyclists.Count, finish.Ranking.Count);
+		float[] bonus = { 10f, 6f, 4f };
+		var teamTimes = finish.Ranking.Select((id, i) => new { Team = Tour.TourCyclists[id].TeamData, Time = finish.CyclistsTime[i] + (i < 3 ? bonus[i] : 0f) - (i + 1) / 1000f });
+		Assert.All(teamTimes.GroupBy(t => t.Team), team => Assert.True(team.Max(t => t.Time) - team.Min(t => t.Time) < 0.01f));
+		Assert.Equal(Tour.TourTeams.Count, teamTimes.Select(t => t.Team).Distinct().Count());
+		// The rankings tutorial: its message, the "my team only" filter, then the continue button.
+		Assert.Equal("Next", Player.Find("TutorialInfoBox/InfoBoxButtonLabel").GetComponent<UILabel>().text);
+		Assert.False(Shown("EndRankingPanel/ContinueButton"));
+		Assert.True(Player.Click("TutorialInfoBox/InfoBoxButton"));
+		Assert.True(Shown("Tutorial_TeammatesButtonGlow"));
+		Assert.True(Player.Click("SelectionToggle"));
+		Assert.True(Shown("Tutorial_ContinueButtonGlow"));
+		Assert.True(Player.Click("EndRankingPanel/ContinueButton"));
+		Assert.True(Profile.OutgameTutorialRankingsFinished);
+		Assert.True(Player.Click("FriendsRankingPanel/ContinueButton"));
+		UntilScene("Tour", 300);
+		Assert.Equal(8, Tour.CurrentEtapeId);
+	}
+
+	[Fact]
+	public void SettingsAndHelpPauseTheRaceThenQuittingFromThePauseMenuLeavesTheStandingsUnchanged()
+	{
+		Race(5, () => TutorialsDone(5));
+		Dictionary<CyclistData, float> times = Tour.TourCyclists.ToDictionary(c => c, c => c.TotalTime);
+		Player.Frames(150);
+		// Escape opens the settings (paused); their help button shows the three race help screens, a tap each.
+		Player.Key("Escape");
+		Assert.True(Shown("GameplayUI/SettingsPanel"));
+		Assert.True(GameplayController.Instance.IsPaused());
+		Assert.True(Player.Click("SettingsPanel/HelpButton"));
+		for (int i = 0; i < 3; i++)
+		{
+			Player.Frames(5);
+			Assert.True(Shown("Panels" + i));
+			Assert.True(Player.Click("Panels" + i));
+		}
+		Assert.False(GameplayUI.Instance.IsHelpVisible());
+		Assert.True(Player.Click("SettingsPanel/CloseButton"));
+		Assert.False(GameplayController.Instance.IsPaused());
+		// The pause menu's quit asks first; No keeps racing.
+		Assert.True(Player.Click("PauseButton"));
+		Assert.True(Shown("PausePanel"));
+		Assert.True(Player.Click("QuitButton"));
+		Assert.Equal("Quit this stage?", Player.Find("ConfirmationPopup/LabelMsg").GetComponent<UILabel>().text);
+		Assert.True(Player.Click("NoButton"));
+		Assert.Equal("TourMap", Application.loadedLevelName);
+		Assert.True(Player.Click("QuitButton"));
+		Assert.True(Player.Click("YesButton"));
+		UntilScene("Tour", 300);
+		Assert.Empty(PlayerLoop.Exceptions);
+		// The race is gone and the saved tour is back: the same stage to race, no time gained or lost.
+		Assert.Null(GameplayController.Instance);
+		Assert.Equal(5, Tour.CurrentEtapeId);
+		Assert.All(Tour.TourCyclists, c => Assert.Equal(times.First(t => t.Key.StaticData.CyclistId == c.StaticData.CyclistId).Value, c.TotalTime));
+	}
+
+	[Fact]
+	public void AIDebugWindowShowsAnAIRiderInADebugBuild()
+	{
+		Race(5, () =>
+		{
+			TutorialsDone(5);
+			Globals.DEBUG_BUILD = true;
+			Globals.AI_DEBUG = true;
+		});
+		Player.Frames(60);
+		Assert.True(Player.Click("AIMainUI/AIButton"));
+		Assert.True(Shown("GameplayUI/AIDebugWindow"));
+		Assert.False(Shown("GameplayUI/InfoBox"));
+		Cyclist npc = GameplayController.Instance.Cyclists.First(c => c is CyclistNPC);
+		Assert.True(Player.Set("AIDebugWindow/Input", npc.data.StaticData.FullName));
+		Player.Frames(5);
+		Assert.Same(npc, GameplayController.Instance.GameCamera.CameraFollowedCyclist);
+		Assert.EndsWith(npc.data.StaticData.FullName + " #" + (GameplayController.Instance.Cyclists.IndexOf(npc) + 1), Player.Find("AIDebugWindow/LabelName").GetComponent<UILabel>().text);
+		Assert.True(Player.Click("AIMainUI/AIButton"));
+		Assert.False(Shown("GameplayUI/AIDebugWindow"));
+		Assert.True(Shown("GameplayUI/InfoBox"));
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using BelviniaServer;
 using Prime31;
 using UnityEngine;
@@ -145,6 +147,51 @@ public class ShopSocialTests : GameTest
 		Player.Frames(30);
 		Assert.Null(Player.Find("InfiniteLoading"));
 		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void PushRegistrationFollowsTheOptionsSwitchAndTheNextStart()
+	{
+		StartGame();
+		Assert.Contains("Upsight.registerForPushNotifications", PlayerLoop.LogLines);
+		Assert.True(Player.Click("OptionsToggle"));
+		Player.Frames(20);
+		Assert.True(Player.Click("PushToggle"));
+		Player.Frames(20);
+		Assert.Contains("Upsight.deregisterForPushNotifications", PlayerLoop.LogLines);
+
+		Restart();
+		Assert.DoesNotContain("Upsight.registerForPushNotifications", PlayerLoop.LogLines);
+		Assert.True(Player.Click("OptionsToggle"));
+		Player.Frames(20);
+		Assert.True(Player.Click("PushToggle"));
+		Player.Frames(20);
+		Assert.Contains("Upsight.registerForPushNotifications", PlayerLoop.LogLines);
+	}
+
+	[Fact]
+	public void TheDebugConsoleOfADebugBuildWritesItsLogToAFile()
+	{
+		// A debug build: the console's flag, once its class has set it from the build's.
+		RuntimeHelpers.RunClassConstructor(typeof(DebugConsole).TypeHandle);
+		DebugConsole.ENABLE_CONSOLE = true;
+		try
+		{
+			StartGame();
+			Player.Gui("Debug");
+			Player.Frames(2);
+			Assert.True(Player.Click("ShopButton"));
+			Player.Gui("Debug");
+			Player.Frames(2);
+		}
+		finally
+		{
+			DebugConsole.ENABLE_CONSOLE = false;
+		}
+		string log = File.ReadAllText(Directory.GetFiles(DataPath, "ConsoleLog__*__1.txt").Single());
+		Assert.Contains("Log || ", log);
+		Assert.Contains("nav_shop", log);
+		Assert.Contains("StopDebug", log);
 	}
 
 	public override void Dispose()

@@ -22,6 +22,8 @@ public class TournamentTests : GameTest
 	{
 		base.Dispose();
 		server.Stop();
+		Environment.SetEnvironmentVariable("BELVINIA_URL", null);
+		FB.Logout();
 	}
 
 	static MultiplayerStateData Multiplayer
@@ -62,7 +64,7 @@ public class TournamentTests : GameTest
 		StartGame();
 		Assert.True(Player.Send("OutTourView", "MultiplayerSelected"));
 		Player.Frames(5);
-		Assert.True(Player.Send("TournamentPanel", "LoginButtonClicked"));
+		Assert.True(Player.Click("TournamentPanel/LoginButton"));
 		Assert.True(Player.Until("GetTournamentInfo successed", 300));
 		Assert.True(Player.Until("Weekly Cup", 300));
 		Player.Frames(10);
@@ -99,7 +101,7 @@ public class TournamentTests : GameTest
 		Assert.True(Player.Click("PlayToggle"));
 		Assert.True(Player.Click("InfoBoxWindow/InfoBoxButton"));
 		Assert.True(Player.Click("EasyButton"));
-		Player.Frames(20);
+		Assert.True(Player.Until("Bert Slow", 300));
 		Assert.Equal("Easy", Text("TournamentMatchmakingPanel/DifficultyLabel"));
 		string[] opponents = Rows("TournamentMatchmakingPanel/Ranking");
 		Assert.Equal(new[] { "Local Player", "Bert Slow" }, opponents.Take(2));
@@ -113,24 +115,135 @@ public class TournamentTests : GameTest
 		Assert.True(Player.Send("TourMapSceneController", "ActivateScene"));
 		Assert.True(Player.Until("ShowMultiplayerEndRanking", 4000));
 		Assert.Equal("Tournament", Globals.SCENE_TO_LOAD);
+		Player.Frames(5);
 
 		// The rankings tutorial, then the tournament's results: the points of the four jerseys, posted as the score.
 		Assert.True(Player.Click("TutorialInfoBox/InfoBoxButton"));
 		Assert.True(Player.Click("EndRankingPanel/SelectionToggle"));
+		Player.Frames(5);
 		Assert.True(Player.Click("EndRankingPanel/ContinueButton"));
 		Player.Frames(150);
 		int score = int.Parse(Text("TournamentResultsPanel/TotalPointsLabel"));
 		Assert.True(score > 100 && score < 5000);
 		Assert.True(Player.Click("TournamentResultsPanel/OkButton"));
-		Assert.True(Player.Until("Weekly Cup", 300));
-		Player.Frames(10);
-		Assert.Equal("2", Text("PlayPanel/RankLabel"));
+		for (int i = 0; i < 300 && Text("PlayPanel/ScoreLabel") != score.ToString(); i++)
+			Player.Frames(1);
 		Assert.Equal(score.ToString(), Text("PlayPanel/ScoreLabel"));
+		Assert.Equal("2", Text("PlayPanel/RankLabel"));
 
 		// The tournament's ranking: the score among the others'.
 		Assert.True(Player.Click("RankingToggle"));
-		Player.Frames(10);
+		Assert.True(Player.Until("Bert Slow", 300));
 		Assert.Equal(new[] { "Anna Fast", "Local Player", "Bert Slow" }, Rows("TournamentRankingPanel/Ranking"));
 		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheTournamentFileIsDownloadedOnlyWhenTheServersMd5IsNotTheStoredOne()
+	{
+		LogIn();
+		string path = Path.Combine(DataPath, "tournaments_config");
+		Assert.Equal(Helpers.Md5Sum(File.ReadAllText(path)), SaveHelper.LoadData("TournamentsMD5"));
+		Assert.Equal(3, SaveHelper.LoadStaticTournamentsData().Count);
+
+		// The same file: not downloaded again.
+		Await(done => Belvinia.GetTournamentInfo(done, null));
+		Assert.True(string.IsNullOrEmpty(Belvinia.FileURL));
+
+		// A file that is not the one of the stored MD5 is ignored; another MD5 on the server downloads the file again.
+		File.AppendAllText(path, " ");
+		Assert.Empty(SaveHelper.LoadStaticTournamentsData());
+		SaveHelper.SaveData("TournamentsMD5", "an older file");
+		Await(done => Belvinia.GetTournamentInfo(done, null));
+		Assert.EndsWith("/tournament/config", Belvinia.FileURL);
+		for (int i = 0; i < 300 && !string.IsNullOrEmpty(Belvinia.FileURL); i++)
+			Player.Frames(1);
+		Assert.Equal(Helpers.Md5Sum(File.ReadAllText(path)), SaveHelper.LoadData("TournamentsMD5"));
+		Assert.Equal(3, SaveHelper.LoadStaticTournamentsData().Count);
+	}
+
+	[Fact]
+	public void PlayPassesAreSpentAndComeBackEveryThreeHoursOfServerTime()
+	{
+		LogIn();
+		for (int i = 0; i < 3; i++)
+			Multiplayer.ConsumePlayPass();
+		Assert.Equal(0, Multiplayer.PlayPassAvailable);
+
+		// Out of passes: the difficulty leads to the play pass offer, with the time to the next pass.
+		Assert.True(Player.Click("EasyButton"));
+		for (int i = 0; i < 300 && Player.Find("PlayPassRefill") == null; i++)
+			Player.Frames(1);
+		Assert.StartsWith("02:58:", Text("PlayPanel/NextTimeLabel"));
+		Assert.Null(Player.Find("TournamentMatchmakingPanel"));
+
+		// Three hours later one pass is back: waiting, then the difficulty again, leads to the matched opponents.
+		Multiplayer.PlayPassLastRefillTime = Multiplayer.PlayPassLastRefillTime.AddHours(-3);
+		Player.Frames(2);
+		Assert.Equal(1, Multiplayer.PlayPassAvailable);
+		Assert.True(Player.Click("WaitButton"));
+		Assert.True(Player.Click("EasyButton"));
+		for (int i = 0; i < 300 && Player.Find("TournamentMatchmakingPanel") == null; i++)
+			Player.Frames(1);
+		Assert.Null(Player.Find("PlayPassRefill"));
+
+		// Never more than three.
+		Multiplayer.PlayPassLastRefillTime = Multiplayer.PlayPassLastRefillTime.AddHours(-12);
+		Player.Frames(2);
+		Assert.Equal(3, Multiplayer.PlayPassAvailable);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AFinishedTournamentsPrizeIsShownAndTakenAtTheNextLogin()
+	{
+		LogIn();
+		// The player scored in last week's tournament, the last one the game saw.
+		TournamentStaticData last = GameDataManager.Instance.TournamentsStaticDataList.Single(t => t.EndTime < DateTime.Now);
+		string board = null;
+		Await(done => LeaderboardServices.GetLeaderboards((s, e) => { board = e.Leaderboards[0].LeaderboardID; done(); }, null, last.LeaderboardTag));
+		Await(done => LeaderboardServices.PostScore((s, e) => done(), null, board, 900));
+		SaveHelper.SaveData("TournamentTag", last.LeaderboardTag);
+
+		// Still logged in to Facebook, the tournament tile logs in at once.
+		Restart();
+		Assert.True(Player.Send("OutTourView", "MultiplayerSelected"));
+		Assert.True(Player.Until("50000", 300));
+		Assert.Equal(last.Name, Text("RewardPopupPanel/TournamentNameLabel"));
+		Assert.Equal("1", Text("RewardPopupPanel/RankLabel"));
+		Assert.Equal("900", Text("RewardPopupPanel/ScoreLabel"));
+		Assert.True(Player.Click("RewardPopupPanel/Button"));
+		Assert.Equal(60000, GameDataManager.Instance.PlayerStateData.Money);
+		Assert.Null(SaveHelper.LoadData("OldTournamentTag"));
+	}
+
+	[Fact]
+	public void FriendsDebug()
+	{
+		LogIn();
+		Player.Key("Escape");
+		for (int i = 0; i < 300 && Application.loadedLevelName != "OutTour"; i++) Player.Frames(1);
+		Player.Frames(30);
+		Assert.True(Player.Send("OutTourView", "TourSelected"));
+		var Tour = GameDataManager.Instance.SingleplayerStateData; var Profile = GameDataManager.Instance.PlayerStateData;
+		Tour.CurrentTutorialId = 4;
+		Tour.CurrentEtapeId = 5;
+		Profile.OutgameTutorialRestDayFeatureFinished = true;
+		Profile.OutgameTutorialEnergyDistributionFinished = true;
+		Profile.OutgameTutorialBikeFinished = true;
+		Profile.OutgameTutorialChallengesFinished = true;
+		Profile.OutgameTutorialEtapeDetailsFinished = true;
+		Profile.OutgameTutorialRankingsFinished = true;
+		Profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
+		Assert.True(Player.Until("nav_stages", 600));
+		Player.Frames(30);
+		Assert.True(Player.Click("5/StartButton"));
+		Assert.True(Player.Until("Let's ride", 600));
+		Assert.True(Player.Click("LoadingPanel/StartButton"));
+		Assert.True(Player.Until("STAGE RESULTS", 5000));
+		Player.Frames(30);
+		Assert.True(Player.Click("EndRankingPanel/ContinueButton"));
+		Player.Frames(100);
+		Console.Error.WriteLine(Player.Show() + string.Join("\n", PlayerLoop.LogLines.Skip(PlayerLoop.LogLines.Count - 20)) + string.Join("\n", PlayerLoop.Exceptions));
 	}
 }
