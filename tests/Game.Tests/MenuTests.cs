@@ -332,8 +332,10 @@ public class MenuTests : GameTest
 		});
 		BikeStaticData bikes = GameDataManager.Instance.BikeStaticData;
 		Player.Click("BikesToggle");
-		Player.Send("BikesPanel", "BikeButtonPressed", "BikeButtons1");
+		// The wheels, picked by their part's button: its round button turns yellow, the others stay blue.
+		Player.Send("BikesPanel", "ButtonPartPressed", "PartButtons1");
 		Player.Frames(30);
+		Assert.True(Active("BikeButtons1/YellowImage") && Active("BikeButtons0/BlueImage") && !Active("BikeButtons1/BlueImage"));
 		int first = Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL);
 		for (int level = first + 1; level <= first + 2; level++)
 		{

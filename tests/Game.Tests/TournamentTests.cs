@@ -113,6 +113,7 @@ public class TournamentTests : GameTest
 		Assert.Equal(2, Multiplayer.PlayPassAvailable);
 		Assert.Equal(1, Multiplayer.TournamentParticipation);
 		Assert.True(Player.Send("TourMapSceneController", "ActivateScene"));
+		Assert.IsType<GameplayControllerHandlerNormalMultiplayer>(GameplayController.Instance.GetAdaptee());
 		Assert.True(Player.Until("ShowMultiplayerEndRanking", 4000));
 		Assert.Equal("Tournament", Globals.SCENE_TO_LOAD);
 		Player.Frames(5);
@@ -215,35 +216,5 @@ public class TournamentTests : GameTest
 		Assert.True(Player.Click("RewardPopupPanel/Button"));
 		Assert.Equal(60000, GameDataManager.Instance.PlayerStateData.Money);
 		Assert.Null(SaveHelper.LoadData("OldTournamentTag"));
-	}
-
-	[Fact]
-	public void FriendsDebug()
-	{
-		LogIn();
-		Player.Key("Escape");
-		for (int i = 0; i < 300 && Application.loadedLevelName != "OutTour"; i++) Player.Frames(1);
-		Player.Frames(30);
-		Assert.True(Player.Send("OutTourView", "TourSelected"));
-		var Tour = GameDataManager.Instance.SingleplayerStateData; var Profile = GameDataManager.Instance.PlayerStateData;
-		Tour.CurrentTutorialId = 4;
-		Tour.CurrentEtapeId = 5;
-		Profile.OutgameTutorialRestDayFeatureFinished = true;
-		Profile.OutgameTutorialEnergyDistributionFinished = true;
-		Profile.OutgameTutorialBikeFinished = true;
-		Profile.OutgameTutorialChallengesFinished = true;
-		Profile.OutgameTutorialEtapeDetailsFinished = true;
-		Profile.OutgameTutorialRankingsFinished = true;
-		Profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
-		Assert.True(Player.Until("nav_stages", 600));
-		Player.Frames(30);
-		Assert.True(Player.Click("5/StartButton"));
-		Assert.True(Player.Until("Let's ride", 600));
-		Assert.True(Player.Click("LoadingPanel/StartButton"));
-		Assert.True(Player.Until("STAGE RESULTS", 5000));
-		Player.Frames(30);
-		Assert.True(Player.Click("EndRankingPanel/ContinueButton"));
-		Player.Frames(100);
-		Console.Error.WriteLine(Player.Show() + string.Join("\n", PlayerLoop.LogLines.Skip(PlayerLoop.LogLines.Count - 20)) + string.Join("\n", PlayerLoop.Exceptions));
 	}
 }
