@@ -9,7 +9,8 @@ using UnityEngine.SocialPlatforms;
 using UnityPlayer;
 using Xunit;
 
-// The shop (Google billing), the Facebook login of the options, the challenge notifications and Google Play achievements.
+// The shop (Google billing), the Facebook login of the options, the challenge notifications and Google Play achievements,
+// the push registration of the options and the debug console.
 public class ShopSocialTests : GameTest
 {
 	const string Pack3 = "fr.selrolor.fenvalin2015.pack3";
