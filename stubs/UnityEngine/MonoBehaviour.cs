@@ -10,68 +10,12 @@ namespace UnityEngine
 		// Runs the routine at once up to its first yield, then each frame after Update (see PlayerLoop).
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return PlayerLoop.StartCoroutine(this, routine, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			IEnumerator routine = PlayerLoop.CallForResult(this, methodName, value) as IEnumerator;
-			if (routine == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			return PlayerLoop.StartCoroutine(this, routine, methodName);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			PlayerLoop.StopCoroutines(this, c => c.methodName == methodName);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			PlayerLoop.StopCoroutines(this, c => ReferenceEquals(c.routine, routine));
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			PlayerLoop.StopCoroutines(this, c => ReferenceEquals(c, routine));
-		}
-
-		public void StopAllCoroutines()
-		{
-			PlayerLoop.StopCoroutines(this, c => true);
+			return PlayerLoop.StartCoroutine(this, routine);
 		}
 
 		public void Invoke(string methodName, float time)
 		{
-			PlayerLoop.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			PlayerLoop.CancelInvokes(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			PlayerLoop.CancelInvokes(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return PlayerLoop.IsInvoking(this, null);
+			PlayerLoop.AddInvoke(this, methodName, time);
 		}
 
 		public bool IsInvoking(string methodName)
@@ -89,7 +33,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
 		internal bool finished;
 		internal object waitingFor;
 		internal float resumeTime;

@@ -46,6 +46,8 @@ public class ZzScratchShopfb : GameTest
 		output.WriteLine("cont " + Player.Click("ContinueButton"));
 		Player.Frames(10);
 		output.WriteLine(Player.Show());
+		output.WriteLine(string.Join("\n", Player.ShowAll().Split((char)10).Where(l => l.Contains("Friends") || l.Contains("Reward"))));
+		output.WriteLine("L1 " + FriendsRankingPanel.Instance.LabelReward1.text + " @ " + Player.PathOf(FriendsRankingPanel.Instance.LabelReward1.gameObject) + " " + FriendsRankingPanel.Instance.LabelReward1.gameObject.activeInHierarchy);
 		output.WriteLine("login " + Player.Click("LoginButton"));
 		output.WriteLine("until " + Player.Until("LoadRankings - success", 300));
 		Player.Frames(30);
