@@ -171,16 +171,6 @@ namespace UnityEngine
 				CollectComponents(child.owner, includeInactive, found);
 		}
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			SendMessage(methodName, null, options);
@@ -194,41 +184,6 @@ namespace UnityEngine
 			bool received = PlayerLoop.DeliverMessage(this, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			if (!IsRunning)
-				return;
-			bool received = Broadcast(this, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		static bool Broadcast(GameObject go, string methodName, object parameter)
-		{
-			if (!go.IsRunning)
-				return false;
-			bool received = PlayerLoop.DeliverMessage(go, methodName, parameter);
-			foreach (Transform child in go.transformComponent.children.ToArray())
-				received |= Broadcast(child.owner, methodName, parameter);
-			return received;
-		}
-
-		// Finds an active object by name, or by a path "a/b" from a root object.
-		public static GameObject Find(string name)
-		{
-			return PlayerLoop.FindActive(name);
 		}
 	}
 }

@@ -117,11 +117,6 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return FindObjectOfType(typeof(T)) as T;
-		}
 	}
 
 	public partial class Component : Object
@@ -187,26 +182,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return owner.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			owner.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			owner.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			owner.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			owner.BroadcastMessage(methodName, parameter, options);
 		}
 	}
 
