@@ -83,11 +83,6 @@ namespace Encog.Neural.Networks
 			return Structure.Weights.Length;
 		}
 
-		public void EncodeToArray(double[] encoded)
-		{
-			Array.Copy(Structure.Weights, encoded, Structure.Weights.Length);
-		}
-
 		public void DecodeFromArray(double[] encoded)
 		{
 			Array.Copy(encoded, Structure.Weights, Structure.Weights.Length);

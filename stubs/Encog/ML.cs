@@ -9,7 +9,6 @@ namespace Encog.ML
 	public partial interface IMLEncodable : IMLMethod
 	{
 		int EncodedArrayLength();
-		void EncodeToArray(double[] encoded);
 		void DecodeFromArray(double[] encoded);
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4
@@ -24,9 +23,6 @@ namespace UnityEngine
 
 	public enum WrapMode
 	{
-		Default = 0,
-		Once = 1,
-		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
 		ClampForever = 8
@@ -34,10 +30,6 @@ namespace UnityEngine
 
 	public enum FontStyle
 	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3
 	}
 
 	// Fields the editor would save with the scene; the player wires them like public fields.

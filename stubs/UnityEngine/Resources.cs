@@ -121,10 +121,5 @@ namespace UnityEngine
 					return reader.ReadToEnd();
 			}
 		}
-
-		public byte[] bytes
-		{
-			get { return content; }
-		}
 	}
 }

@@ -52,7 +52,6 @@ namespace UnityEngine.SocialPlatforms
 {
 	public partial interface ILocalUser
 	{
-		bool authenticated { get; }
 	}
 
 	public partial interface ISocialPlatform
@@ -66,10 +65,6 @@ namespace UnityEngine.SocialPlatforms
 
 	public partial class LocalUser : ILocalUser
 	{
-		public bool authenticated
-		{
-			get { return true; }
-		}
 	}
 
 	public partial class Local : ISocialPlatform

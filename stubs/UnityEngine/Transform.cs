@@ -21,15 +21,10 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return parentTransform; }
-			set { SetParent(value, true); }
+			set { SetParent(value); }
 		}
 
-		public void SetParent(Transform newParent)
-		{
-			SetParent(newParent, true);
-		}
-
-		public void SetParent(Transform newParent, bool worldPositionStays)
+		void SetParent(Transform newParent)
 		{
 			if (ReferenceEquals(newParent, parentTransform))
 				return;
@@ -50,12 +45,9 @@ namespace UnityEngine
 			parentTransform = newParent;
 			if ((object)newParent != null)
 				newParent.children.Add(this);
-			if (worldPositionStays)
-			{
-				position = worldPosition;
-				rotation = worldRotation;
-				localScale = (object)newParent == null ? worldScale : Divide(worldScale, newParent.lossyScale);
-			}
+			position = worldPosition;
+			rotation = worldRotation;
+			localScale = (object)newParent == null ? worldScale : Divide(worldScale, newParent.lossyScale);
 			bool running = owner.IsRunning;
 			if (running && !wasRunning)
 				PlayerLoop.Activate(owner);
@@ -140,12 +132,6 @@ namespace UnityEngine
 		{
 			get { return localRotationValue.eulerAngles; }
 			set { localRotationValue = Quaternion.Euler(value); }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 position

@@ -70,11 +70,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone
-		{
-			get { return exchange.IsCompleted; }
-		}
-
 		// Waits for the answer: a coroutine yielding this WWW resumes once it is here.
 		internal void WaitDone()
 		{
