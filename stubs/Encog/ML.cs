@@ -5,7 +5,7 @@ namespace Encog.ML
 	{
 	}
 
-	// A method whose parameters (for a network: its weights) can be read and written as one flat array.
+	// A method whose parameters (for a network: its weights) can be set from one flat array.
 	public partial interface IMLEncodable : IMLMethod
 	{
 		int EncodedArrayLength();
