@@ -31,11 +31,15 @@ public static class Globals
 	// the tour stages (EtapeTourId) followed by a rest day
 	public static readonly List<int> REST_DAY_AFTER_STAGES = new List<int>() { 5, 8 };
 
-	// race tuning, in scene units (the screen is 20 units high)
+	// race tuning, in scene units (the screen is 20 units high: 1536 pixels; a road tile is 256 pixels, 3.33 units; a rider
+	// rides half his velocity, 7.5 - 50, per second)
 	public const float SCREEN_TOP_POS = 10f;
 	public const float CAMERA_SPEED = 20f;
-	public const float GROUPS_SPLITTING_GAP = 2.5f;
-	public const float GROUPS_MERGING_GAP = 2f;
+	// a gap of 3 tiles splits the riders into groups: tutorial 4 starts the player's leader up to 2.5 tiles ahead of his
+	// domestiques and wants them in one group behind the peloton; a team attack rides in a line 4 units apart
+	public const float GROUPS_SPLITTING_GAP = 10f;
+	// at the finish, a rider at most this far behind the one ahead gets his group's time (a team attack's line too)
+	public const float GROUPS_MERGING_GAP = 5f;
 	public const float CYCLIST_FORCE_LANE_CHANGE_TRESHOLD = 1.5f;
 	public const float CYCLIST_TEAM_ATTACK_RANGE = 10f;
 }

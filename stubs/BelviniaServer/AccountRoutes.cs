@@ -142,8 +142,6 @@ namespace BelviniaServer
 				account.FullName = r.Arg("fullname");
 				account.Email = r.Arg("email_address");
 				account.Password = r.Arg("password");
-				account.AccountType = r.Arg("account_type");
-				account.Gender = r.Arg("gender");
 				if (string.IsNullOrEmpty(account.Email) || string.IsNullOrEmpty(account.Password))
 				{
 					return Fail(400, "email_address and password are required");

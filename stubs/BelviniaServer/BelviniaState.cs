@@ -25,8 +25,6 @@ namespace BelviniaServer
 		public string FullName;
 		public string Email;
 		public string Password;
-		public string AccountType;
-		public string Gender;
 		public string Provider;
 		public string ProviderUserId;
 		public string Locale = "en";
@@ -37,8 +35,6 @@ namespace BelviniaServer
 		public readonly Dictionary<string, FriendLink> Friends = new Dictionary<string, FriendLink>();
 		public readonly List<NotificationItem> Notifications = new List<NotificationItem>();
 		public readonly HashSet<string> UnlockedAchievements = new HashSet<string>();
-		// tournament leaderboard tag -> participations
-		public readonly Dictionary<string, int> Participations = new Dictionary<string, int>();
 		public int Xp;
 		public readonly Dictionary<string, int> Money = new Dictionary<string, int>();
 	}

@@ -1,6 +1,6 @@
 // Stand-in for the game's server (BelviNia): turn-based matches (TurnBasedGameServices) and the tournaments
 // (the tournament file by the server's time, in the JSON form SaveHelper.LoadStaticTournamentsData reads, with a
-// leaderboard per tournament whose id is its leaderboard_tag, and each player's participations).
+// leaderboard per tournament whose id is its leaderboard_tag).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,9 +29,6 @@ namespace BelviniaServer
 			On("POST", "/tbg/match/startturn", true, StartTurn);
 			On("POST", "/tbg/match/endturn", true, EndTurn);
 			On("GET", "/tournament/config", false, r => Raw(Tournaments().ToJsonString()));
-			On("GET", "/tournament/info", false, GetTournamentInfo);
-			On("GET", "/tournament/participation", true, GetParticipation);
-			On("POST", "/tournament/participation", true, SendParticipation);
 		}
 
 		// The tournaments of the last, the current and the next week; each gets its leaderboard (best score highest).
@@ -85,13 +82,8 @@ namespace BelviniaServer
 			return list;
 		}
 
-		// GET /tournament/info: where the tournament file is and its MD5 (lower-case hex of its UTF-8 bytes)
-		private Reply GetTournamentInfo(Request r)
-		{
-			return Ok(TournamentFile());
-		}
-
-		// also in the game data (tournaments_file), where BelviniaManager reads it through TurnBasedGameServices.GetTournament
+		// Where the tournament file is and its MD5 (lower-case hex of its UTF-8 bytes): the game data's tournaments_file,
+		// which BelviniaManager reads through TurnBasedGameServices.GetTournament
 		private JsonObject TournamentFile()
 		{
 			byte[] file = Encoding.UTF8.GetBytes(Tournaments().ToJsonString());
@@ -113,48 +105,6 @@ namespace BelviniaServer
 				["polka_reward"] = polka,
 				["white_reward"] = white
 			};
-		}
-
-		private bool IsTournament(string tag)
-		{
-			foreach (JsonNode tournament in Tournaments())
-			{
-				if (Field(tournament, "leaderboard_tag") == tag)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		// GET /tournament/participation?leaderboard_tag=X
-		private Reply GetParticipation(Request r)
-		{
-			int count;
-			string tag = r.Arg("leaderboard_tag");
-			if (tag == null || !IsTournament(tag))
-			{
-				return Fail(404, "no tournament " + tag);
-			}
-			r.Account.Participations.TryGetValue(tag, out count);
-			return Ok(new JsonObject { ["leaderboard_tag"] = tag, ["participations"] = count });
-		}
-
-		// POST /tournament/participation: leaderboard_tag, participations
-		private Reply SendParticipation(Request r)
-		{
-			string tag = r.Arg("leaderboard_tag");
-			int count = r.IntArg("participations", -1);
-			if (tag == null || !IsTournament(tag))
-			{
-				return Fail(404, "no tournament " + tag);
-			}
-			if (count < 0)
-			{
-				return Fail(400, "participations must be a count");
-			}
-			r.Account.Participations[tag] = count;
-			return Ok(true);
 		}
 
 		// GET /tbg/gamedata/get: the tournaments, numbered, and the tournament file (address and MD5)

@@ -12,9 +12,7 @@ namespace Facebook
 {
 	public enum HttpMethod
 	{
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 }
 
@@ -41,7 +39,23 @@ public static partial class FB
 	// A 1x1 transparent PNG.
 	const string BlankPicture = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==";
 
-	static bool loggedIn;
+	// The login is kept on the device, as the SDK keeps its access token: it lasts until Logout, across restarts of the game.
+	static bool loggedIn
+	{
+		get { return File.Exists(SessionFile); }
+		set
+		{
+			if (value)
+				File.WriteAllText(SessionFile, LocalUserId);
+			else
+				File.Delete(SessionFile);
+		}
+	}
+
+	static string SessionFile
+	{
+		get { return Path.Combine(Application.persistentDataPath, "facebook-session"); }
+	}
 
 	public static bool IsLoggedIn
 	{

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): GameObject, its components, activity and messages.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {

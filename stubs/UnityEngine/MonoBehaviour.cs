@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): MonoBehaviour's coroutines and Invoke, and the yield instructions.
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -26,6 +26,15 @@ namespace UnityPlayer
 			NoteStatics();
 			PlayerLoop.Reset();
 			Prefabs.Clear();
+			// As in a new process: no plugin event has a handler of the last world.
+			foreach (Type plugin in new Type[] { typeof(Prime31.GoogleIABManager), typeof(Prime31.FlurryAndroidManager) })
+			{
+				foreach (FieldInfo handler in plugin.GetFields(BindingFlags.Static | BindingFlags.Public))
+				{
+					if (typeof(Delegate).IsAssignableFrom(handler.FieldType))
+						handler.SetValue(null, null);
+				}
+			}
 			PlayerLoop.SceneLoader = Scenes.Loader;
 			PlayerLoop.PrefabLoader = Prefabs.Find;
 			PlayerLoop.ComponentProvider = Build.Provide;

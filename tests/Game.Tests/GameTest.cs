@@ -18,6 +18,8 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
 		PlayerLoop.LogToConsole = false;
 		Player.NoteStatics();
+		// The device's social platform of the last test (Google Play's, signed in or not) goes: the engine's default again.
+		Social.Active = null;
 	}
 
 	// Starts the game as the player does and runs until the main menu is up.

@@ -53,8 +53,8 @@ public class RaceModesTests : GameTest
 		return Player.Find(path) != null;
 	}
 
-	// The player does what the tutorial asks: presses the button or rider box that glows (a blinking group box asks for
-	// the peloton's), else the info box's button; else waits a frame.
+	// The player does what the tutorial asks: presses the button, rider box or group box that glows or blinks, else the
+	// info box's button; else waits a frame.
 	static void Follow()
 	{
 		GameObject hint = PlayerLoop.AllObjects().FirstOrDefault(g => g.activeInHierarchy && Player.PathOf(g).StartsWith("GameplayUI/")
@@ -67,8 +67,6 @@ public class RaceModesTests : GameTest
 			return;
 		}
 		GameObject target = hint.name.EndsWith("Glow") ? hint.transform.parent.Find(hint.name.Substring(0, hint.name.Length - 4)).gameObject : hint.transform.parent.gameObject;
-		if (hint.name == "Blink")
-			target = target.transform.parent.GetComponentsInChildren<MiniMapGroup>().First(g => g.Group != null && g.Group.Type == GroupType.PELOTON).gameObject;
 		// Boxes of one kind share their path: the n-th of them.
 		string path = Player.PathOf(target);
 		int nth = PlayerLoop.AllObjects().Where(g => g.activeInHierarchy && Player.PathOf(g) == path).ToList().IndexOf(target) + 1;

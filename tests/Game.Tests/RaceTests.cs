@@ -307,8 +307,11 @@ public class RaceTests : GameTest
 		Assert.True(leader.Velocity.x > second.Velocity.x);
 		// A gel: 1500 back at once, one gel fewer, and no second one.
 		float before = second.VirtualEnergy;
+		int tile = second.GetCurrentTile();
 		Assert.True(Player.Click("GelButton"));
-		Assert.Equal(Math.Min(before + 1500f, second.CurrentStageEnergyLimitLock), second.VirtualEnergy, 0);
+		// The click's frame spends the energy of a road tile when it takes him onto the next one.
+		float tileSpent = second.GetCurrentTile() == tile ? 0f : second.LastTileEnergyDifferenceWithBike;
+		Assert.Equal(Math.Min(Math.Min(before + 1500f, second.CurrentStageEnergyLimitLock) - tileSpent, second.CurrentStageEnergyLimitLock), second.VirtualEnergy, 0);
 		Assert.Equal(0, second.ConsumableGelCount);
 		Player.Frames(5);
 		Assert.False(GameplayUI.Instance.ActionWheelUI.GelButton.isEnabled);
