@@ -39,22 +39,26 @@ public static partial class FB
 	// A 1x1 transparent PNG.
 	const string BlankPicture = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==";
 
-	// The login is kept on the device, as the SDK keeps its access token: it lasts until Logout, across restarts of the game.
+	// The login is kept on the device, as the SDK keeps its access token apart from the game's saves: it lasts until
+	// Logout, across restarts of the game and the game's reset of its saved data.
 	static bool loggedIn
 	{
 		get { return File.Exists(SessionFile); }
 		set
 		{
 			if (value)
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(SessionFile));
 				File.WriteAllText(SessionFile, LocalUserId);
-			else
+			}
+			else if (File.Exists(SessionFile))
 				File.Delete(SessionFile);
 		}
 	}
 
 	static string SessionFile
 	{
-		get { return Path.Combine(Application.persistentDataPath, "facebook-session"); }
+		get { return Path.Combine(Application.persistentDataPath, "Facebook", "session"); }
 	}
 
 	public static bool IsLoggedIn

@@ -20,6 +20,9 @@ public abstract class GameTest : IDisposable
 		Player.NoteStatics();
 		// The device's social platform of the last test (Google Play's, signed in or not) goes: the engine's default again.
 		Social.Active = null;
+		// The settings a test may change (the server's address, the Facebook user) start unset in each test.
+		foreach (string setting in new string[] { "BELVINIA_URL", "FB_USER_ID", "FB_USER_NAME" })
+			Environment.SetEnvironmentVariable(setting, null);
 	}
 
 	// Starts the game as the player does and runs until the main menu is up.
