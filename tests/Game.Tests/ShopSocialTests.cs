@@ -21,12 +21,6 @@ public class ShopSocialTests : GameTest
 
 	public ShopSocialTests()
 	{
-		// The plugins' state is static: the handlers and the login of earlier worlds go.
-		GoogleIABManager.purchaseSucceededEvent = null;
-		GoogleIABManager.purchaseFailedEvent = null;
-		GoogleIABManager.consumePurchaseSucceededEvent = null;
-		GoogleIABManager.consumePurchaseFailedEvent = null;
-		FB.Logout();
 		Social.Active = social;
 	}
 

@@ -15,15 +15,12 @@ public class TournamentTests : GameTest
 	public TournamentTests()
 	{
 		Environment.SetEnvironmentVariable("BELVINIA_URL", "http://127.0.0.1:" + server.Port);
-		FB.Logout();
 	}
 
 	public override void Dispose()
 	{
 		base.Dispose();
 		server.Stop();
-		Environment.SetEnvironmentVariable("BELVINIA_URL", null);
-		FB.Logout();
 	}
 
 	static MultiplayerStateData Multiplayer
