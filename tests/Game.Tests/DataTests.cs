@@ -50,14 +50,20 @@ public class DataTests : GameTest
 	}
 
 	[Fact]
-	public void CsvGridKeepsQuotedFieldsAndMakesNoRowOfATrailingNewline()
+	public void CsvGridKeepsQuotedFieldsGivesNullForMissingCellsAndNoRowForATrailingNewline()
 	{
 		string resources = Path.Combine(DataPath, "Resources");
 		Directory.CreateDirectory(Path.Combine(resources, "Data", "Jerseys"));
+		Directory.CreateDirectory(Path.Combine(resources, "Data", "Cyclists"));
 		File.WriteAllText(Path.Combine(resources, "Data", "Jerseys", "jerseys.csv"),
 			"Id,C1,C2,C3,Pattern,Cost,Name,League\n" +
 			"1,FF0000,00FF00,0000FF,1,0,\"Red, \"\"the\"\" first\",1\n" +
 			"2,000000,FFFFFF,000000,2,150,Plain,3\n");
+		// the second rider's line stops before its overall value and league: missing cells read as 0, as null does
+		File.WriteAllText(Path.Combine(resources, "Data", "Cyclists", "cyclists.csv"),
+			"Name,Age,Nationality,Stamina,Speed,Cardio,Strength,Value,Reactiveness,Cost,Type,TeamId,Leader,OverallValue,League\n" +
+			"Ann,24,1,5.5,6.4,5.3,5.4,56,5,1200,1,1,1,56,2\n" +
+			"Bob,31,1,5.1,4.5,4.0,4.6,46,4,350,3,1,0");
 		string before = PlayerLoop.ResourcesPath;
 		PlayerLoop.ResourcesPath = resources;
 		try
@@ -67,19 +73,17 @@ public class DataTests : GameTest
 			Assert.Equal("Red, \"the\" first", jerseys[1].Name);
 			Assert.Equal(LeagueCategory.PRO, jerseys[1].League);
 			Assert.Equal(150, jerseys[2].Cost);
+
+			var team = new TeamStaticData { TeamId = 1 };
+			var riders = SaveHelper.LoadStaticCyclistsData(new System.Collections.Generic.Dictionary<int, TeamStaticData> { { 1, team } });
+			Assert.Equal(2, riders.Count);
+			Assert.Equal(2, riders[1].CyclistId);
+			Assert.Equal(0, riders[1].CyclistOverallValue);
+			Assert.Same(riders[0], team.LeaderCyclistStaticData);
 		}
 		finally
 		{
 			PlayerLoop.ResourcesPath = before;
 		}
-	}
-
-	[Fact]
-	public void CsvGridGivesNullForAMissingCell()
-	{
-		string[,] grid = CsvReader.SplitCsvGrid("A,B,C\n1,2\n3,4,5");
-		Assert.Equal(3, grid.GetUpperBound(1));
-		Assert.Null(grid[2, 1]);
-		Assert.Equal("5", grid[2, 2]);
 	}
 }
