@@ -148,8 +148,9 @@ namespace UnityPlayer
 		public static bool Click(GameObject go)
 		{
 			string name = go.name;
-			// NGUI delivers nothing while its cameras take no input (UIHelper.EnableTouch(false)) or to a disabled button.
-			if (!AcceptsInput() || !IsEnabledButton(go))
+			// NGUI delivers nothing while its cameras take no input (UIHelper.EnableTouch(false)), to a disabled button, or to an
+			// object under a cover or out of view.
+			if (!AcceptsInput() || !IsEnabledButton(go) || !Build.TakesTouch(go))
 			{
 				Console.WriteLine("click: " + name + " takes no click now");
 				PlayerLoop.Frame();
@@ -264,6 +265,21 @@ namespace UnityPlayer
 		{
 			PlayerLoop.GuiButtonPressed = caption;
 			PlayerLoop.Frame();
+		}
+
+		// The app goes to the background and comes back: OnApplicationPause(true), then (false), as Unity sends them (no frame
+		// runs in the background); then one frame.
+		public static void Pause()
+		{
+			PlayerLoop.ApplicationPause(true);
+			PlayerLoop.ApplicationPause(false);
+			PlayerLoop.Frame();
+		}
+
+		// The player stops: OnApplicationQuit, once (not again after Application.Quit).
+		public static void Quit()
+		{
+			PlayerLoop.ApplicationQuit();
 		}
 
 		public static bool Load(string scene)
@@ -410,7 +426,11 @@ namespace UnityPlayer
 				case "load":
 					Load(rest);
 					break;
+				case "pause":
+					Pause();
+					break;
 				case "quit":
+					Quit();
 					return false;
 				default:
 					Console.WriteLine("unknown command: " + command);

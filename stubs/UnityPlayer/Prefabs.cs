@@ -113,6 +113,13 @@ namespace UnityPlayer
 					// The "my team only" check box (the tutorial's second step).
 					Build.OnClick(Build.Child(ranking, "SelectionToggle", "UIToggle"), Build.Get(ranking, "RankingPanel"), "SelectionButtonClicked");
 					Build.OnClick(Build.Child(ranking, "ContinueButton", "UIButton"), Build.Get(ranking, "RankingPanel"), "ContinueButtonClicked");
+					// The rankings' tabs, one toggle group (the code checks the stage's or the yellow one as it shows the panel).
+					foreach (string tab in new string[] { "Yellow", "Green", "Polka", "White", "Team", "StageRanking" })
+					{
+						Component toggle = Build.Add(Build.Child(ranking, tab + "Toggle"), "UIToggle");
+						Build.Set(toggle, "group", 1000 + ranking.GetInstanceID());
+						Build.OnClick(toggle.gameObject, Build.Get(ranking, "RankingPanel"), tab == "StageRanking" ? "StageRankingClicked" : tab + "RankClicked");
+					}
 					Build.OnClick(Build.Child(ranking, "BackButton", "UIButton"), ui, "BackFromRanking");
 					Build.OnClick(Build.Child(friends, "ContinueButton", "UIButton"), Build.Get(friends, "FriendsRankingPanel"), "ContinueButtonClicked");
 					// The friends' stage times have their own list; of the boxes logged in (invite), logged out (login, with the
@@ -157,9 +164,10 @@ namespace UnityPlayer
 			},
 			{ "DynamicallyLoadedPrefabs/NotificationPanel", root =>
 				{
-					// The popup's button takes the reward (or closes it).
+					// The popup's button takes the reward (or closes it); a challenge's or an objective's toast takes the tap itself.
 					Component panel = Build.Add(root, "NotificationPanel");
 					Build.OnClick(Build.Child(root, "RewardButton", "UIButton"), panel, "RewardClicked");
+					Build.OnClick(root, panel, "RewardClicked");
 				}
 			},
 			{ "ChallengesSubpanel.ItemPrefabObject", ChallengesItem },
@@ -176,7 +184,8 @@ namespace UnityPlayer
 				{
 					Component card = Card(root, "CyclistCard");
 					Build.Input(card, "CyclistNameInput", "CyclistNameLabel", "NameChanged");
-					Build.OnClick(Build.Child(root, "AddEnergyButton", "UIImageButton"), card, "OnEnergyAddClick");
+					Build.Set(card, "EnergyButtonAnimation", Build.ImageButton(root, "AddEnergyButton"));
+					Build.OnClick(root.transform.Find("AddEnergyButton").gameObject, card, "OnEnergyAddClick");
 				}
 			},
 			// The light that carries an energy point from the team's counter to a rider's card.

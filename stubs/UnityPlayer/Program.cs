@@ -17,6 +17,7 @@ namespace UnityPlayer
 				if (!Player.Run(line))
 					break;
 			}
+			Player.Quit();
 			return 0;
 		}
 	}

@@ -80,8 +80,13 @@ public class RaceModesTests : GameTest
 	[InlineData(4, null)]
 	public void TutorialIsPlayedThroughItsStepsThenTheNextStageIsUnlocked(int tutorial, string nextLock)
 	{
-		// The next one is locked until this one is done (after the last, the tour's stages are open anyway).
-		Race(tutorial, () => Tour.CurrentTutorialId = tutorial - 1, () => Assert.True(nextLock == null || Shown(nextLock)));
+		// The next one is locked until this one is done (after the last, the tour's stages are open anyway); the fourth waits
+		// for the rest-day lesson.
+		Race(tutorial, () =>
+		{
+			Tour.CurrentTutorialId = tutorial - 1;
+			Profile.OutgameTutorialRestDayFeatureFinished = tutorial == 4;
+		}, () => Assert.True(nextLock == null || Shown(nextLock)));
 		object handler = GameplayController.Instance.GetAdaptee();
 		Assert.Equal("GameplayControllerHandlerTutorial" + tutorial, handler.GetType().Name);
 		Func<int> step = () => (int)handler.GetType().GetField("Step").GetValue(handler);

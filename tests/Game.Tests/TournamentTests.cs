@@ -210,6 +210,8 @@ public class TournamentTests : GameTest
 		Assert.Equal(last.Name, Text("RewardPopupPanel/TournamentNameLabel"));
 		Assert.Equal("1", Text("RewardPopupPanel/RankLabel"));
 		Assert.Equal("900", Text("RewardPopupPanel/ScoreLabel"));
+		// The popup fades in (a touch reaches it once it shows).
+		Player.Frames(30);
 		Assert.True(Player.Click("RewardPopupPanel/Button"));
 		Assert.Equal(60000, GameDataManager.Instance.PlayerStateData.Money);
 		Assert.Null(SaveHelper.LoadData("OldTournamentTag"));

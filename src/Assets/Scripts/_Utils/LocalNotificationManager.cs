@@ -7,12 +7,15 @@ public class LocalNotificationManager : Singleton<LocalNotificationManager> {
 	}
 
 	public void ScheduleLocalNotification(string message, DateTime timeToLaunch) {
+		NotificationServices.ScheduleLocalNotification(new LocalNotification { alertBody = message, fireDate = timeToLaunch });
 	}
 	
 	public void ClearLocalNotifications() {
+		NotificationServices.ClearLocalNotifications();
 	}
 	
 	public void CancelLocalNotifications() {
+		NotificationServices.CancelAllLocalNotifications();
 	}
 	
 	#region Application Pause
