@@ -156,7 +156,7 @@ public class MenuTests : GameTest
 	{
 		StartPastOnboarding(p =>
 		{
-			p.Money = 5000;
+			p.Money = 500000;
 			p.CyclistReplacementsLockedBecauseOfOutgameTutorial = false;
 		});
 		Player.Click("YourTeamToggle");
@@ -173,10 +173,10 @@ public class MenuTests : GameTest
 		Assert.False(Active("CyclistShopPopup"));
 		Assert.True(Showing(Profile.CyclistNames[rider.CyclistId].ToUpper()));
 		Assert.Equal(rider, Team.Cyclists[0].StaticData);
-		Assert.Equal(5000 - rider.Cost, Profile.Money);
+		Assert.Equal(500000 - rider.Cost, Profile.Money);
 
 		Restart();
-		Assert.Equal(5000 - rider.Cost, Profile.Money);
+		Assert.Equal(500000 - rider.Cost, Profile.Money);
 		Assert.Contains(rider.CyclistId, Profile.BoughtCyclistsIds);
 		Assert.Equal(rider.CyclistId, Team.Cyclists[0].StaticData.CyclistId);
 	}
@@ -273,12 +273,13 @@ public class MenuTests : GameTest
 		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[2]).AddEnergyButton);
 		Assert.Equal(10000f, Tour.PlayerTeam.Cyclists[2].Energy);
 		Assert.Equal(7, Tour.EnergyPointsAvailable);
-		Player.Send("TeamPanel", "OnAutoAssignClick");
+		Assert.True(Player.Click("AutoAssignButton"));
 		Assert.Equal(new float[] { 10000f, 10000f, 10000f, 10000f, 10000f }, Tour.PlayerTeam.Cyclists.Select(c => c.Energy).ToArray());
 		Assert.Equal(0, Tour.EnergyPointsAvailable);
 		Assert.False(Player.Find("TeamOverviewPanel/TeamPanel").GetComponent<TeamPanel>().AutoAssignButton.isEnabled);
 		Player.Frames(60);
 		Assert.Equal("0", Player.Find("TeamOverviewPanel/TeamPanel/EnergyPointsLabel").GetComponent<UILabel>().text);
+		Assert.Empty(PlayerLoop.Exceptions);
 		Restart();
 		Assert.Equal(0, Tour.EnergyPointsAvailable);
 		Assert.Equal(10000f, Tour.PlayerTeam.Cyclists[0].Energy);
@@ -333,7 +334,7 @@ public class MenuTests : GameTest
 		BikeStaticData bikes = GameDataManager.Instance.BikeStaticData;
 		Player.Click("BikesToggle");
 		// The wheels, picked by their part's button: its round button turns yellow, the others stay blue.
-		Player.Send("BikesPanel", "ButtonPartPressed", "PartButtons1");
+		Assert.True(Player.Click("PartButtons1"));
 		Player.Frames(30);
 		Assert.True(Active("BikeButtons1/YellowImage") && Active("BikeButtons0/BlueImage") && !Active("BikeButtons1/BlueImage"));
 		int first = Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL);
@@ -341,16 +342,16 @@ public class MenuTests : GameTest
 		{
 			int price = bikes.GetNextPart(BikePartType.WHEEL, level - 1).Price;
 			int money = Profile.Money;
-			Player.Send("BikesPanel", "ButtonBuyClicked");
+			Assert.True(Player.Click("PanelButtonBuy/BuyButton"));
 			Assert.Equal(price.ToString(), Player.Find("BikesUpgradePopup/CostLabel").GetComponent<UILabel>().text);
-			Player.Send("BikesUpgradePopup", "BuyButtonClicked");
+			Assert.True(Player.Click("BikesUpgradePopup/BuyButton"));
 			Assert.Equal(level, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
 			Assert.Equal(money - price, Profile.Money);
 			Assert.True(Showing(level + "/" + bikes.GetBikeParts(BikePartType.WHEEL).Count));
 		}
 		int left = Profile.Money;
 		Assert.True(bikes.GetNextPart(BikePartType.WHEEL, first + 2).Price > left);
-		Player.Send("BikesPanel", "ButtonBuyClicked");
+		Assert.True(Player.Click("PanelButtonBuy/BuyButton"));
 		Assert.True(Showing(Localization.Localize("ID_NOT_ENOUGH_MONEY")));
 		Player.Click("NoButton");
 		Assert.Equal(first + 2, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
@@ -358,10 +359,14 @@ public class MenuTests : GameTest
 		Assert.Equal(first + 2, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
 		Assert.Equal(left, Profile.Money);
 
+		// The full upgrade is refused for want of coins, with its full cost; then bought with just that.
 		int cost = bikes.GetFullUpgradeValue(Profile.BikeData);
-		Profile.Money = cost;
 		Player.Click("BikesToggle");
-		Player.Send("BikesPanel", "FullUpgradeButtonClicked");
+		Assert.True(Player.Click("ButtonFullUpgrade"));
+		Assert.True(Showing("The full upgrade costs " + cost + " coins."));
+		Player.Click("NoButton");
+		Profile.Money = cost;
+		Assert.True(Player.Click("ButtonFullUpgrade"));
 		Player.Click("YesButton");
 		Assert.Equal(0, Profile.Money);
 		Assert.Equal(0, bikes.GetNumberOfRemainingParts(Profile.BikeData));

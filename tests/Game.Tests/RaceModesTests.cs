@@ -80,8 +80,8 @@ public class RaceModesTests : GameTest
 	[InlineData(4, null)]
 	public void TutorialIsPlayedThroughItsStepsThenTheNextStageIsUnlocked(int tutorial, string nextLock)
 	{
-		// The next one is locked until this one is done (after the last, the tour's stages are open anyway); the fourth waits
-		// for the rest-day lesson.
+		// The next one is locked until this one is done (after the last, the tour's stages are open anyway). The rest day's
+		// lesson comes between the third and the fourth.
 		Race(tutorial, () =>
 		{
 			Tour.CurrentTutorialId = tutorial - 1;
@@ -90,20 +90,35 @@ public class RaceModesTests : GameTest
 		object handler = GameplayController.Instance.GetAdaptee();
 		Assert.Equal("GameplayControllerHandlerTutorial" + tutorial, handler.GetType().Name);
 		Func<int> step = () => (int)handler.GetType().GetField("Step").GetValue(handler);
-		// Its steps, in their order, to the fade out; the race is then left for the stage list.
+		Type stepType = handler.GetType().GetField("Step").FieldType;
+		// Its steps, in their order, to the fade out, with the frames each lasts; the race is then left for the stage list.
 		List<int> steps = new List<int>();
+		List<int> frames = new List<int>();
 		for (int i = 0; i < 3000 && Application.loadedLevelName == "TourMap"; i++)
 		{
 			if (steps.Count == 0 || steps[steps.Count - 1] != step())
+			{
 				steps.Add(step());
+				frames.Add(0);
+			}
+			frames[frames.Count - 1]++;
 			Follow();
 		}
 		Assert.Empty(PlayerLoop.Exceptions);
 		Assert.Equal(1000, steps[0]);
 		steps.RemoveAt(0);
+		frames.RemoveAt(0);
 		Assert.Equal(steps.OrderBy(s => s), steps);
-		Assert.Equal("FADE_OUT", Enum.GetName(handler.GetType().GetField("Step").FieldType, steps.Last()));
+		Assert.Equal("FADE_OUT", Enum.GetName(stepType, steps.Last()));
 		Assert.True(steps.Count >= 8);
+		// The gates the lessons send the riders to still lie ahead: each of these rides lasts a second or more (the third's
+		// feed zone, after "The feed zone is ahead"; the fourth's intermediate sprint, then its climb).
+		string[] rides = tutorial == 3 ? new[] { "GOING_TO_RESTOCK_ZONE" } : tutorial == 4 ? new[] { "RIDING_TO_GREEN_GATE", "RIDING_TO_POLKA_GATE" } : new string[0];
+		Assert.All(rides, ride =>
+		{
+			int at = steps.IndexOf((int)Enum.Parse(stepType, ride));
+			Assert.True(at >= 0 && frames[at] >= 30, ride + " lasted " + (at >= 0 ? frames[at] : 0) + " frames");
+		});
 		UntilScene("Tour", 300);
 		Player.Frames(60);
 		Assert.Equal(tutorial, Tour.CurrentTutorialId);
@@ -130,11 +145,22 @@ public class RaceModesTests : GameTest
 		EtapeGateData finish = GameplayController.Instance.Map.EtapeData.EtapeGateDataDictionary.Values.Last();
 		int money = Profile.Money;
 		int gates = GameplayController.Instance.Map.EtapeData.EtapeGateDataDictionary.Values.Count(g => g.StaticData.Type != EtapeGateType.GATE_TYPE_START_LINE && g.StaticData.Type != EtapeGateType.GATE_TYPE_RESTOCK);
+		// The rider rides it as a player does: a tap on the side the sprint's indicator swings to, at the side itself.
+		QTE qte = ((CyclistPlayer)rider).QTE;
+		for (int i = 0; i < 1500 && !rider.Finished; i++)
+		{
+			if (qte.IsActive && qte.IsReadyForNextTap && Math.Abs(qte.IndicatorPosition) >= qte.RectangleBestSpotAreaSize / 2f)
+				Assert.True(Player.Click(qte.IndicatorPosition < 0f ? "LeftButton" : "RightButton"));
+			else
+				Player.Frames(1);
+		}
 		// The points won at the sprint rise over the rider.
 		Assert.True(Player.Until(" PTS", 1500));
 		Assert.True(Player.Until("STAGE RESULTS", 1500));
 		Player.Frames(30);
 		Assert.Empty(PlayerLoop.Exceptions);
+		// That strong ride ranks among the times given to the riders who did not ride: neither ahead of them all nor last.
+		Assert.InRange(finish.Ranking.IndexOf(Tour.TourCyclists.IndexOf(rider.data)), 1, finish.Ranking.Count - 2);
 		// Alone on the road, the rider is first at each gate: 50 coins each, flown to the coins counter.
 		Assert.Equal(money + 50 * gates, Profile.Money);
 		Assert.Equal(Profile.Money.ToString(), GameplayUI.Instance.ConinsLabel.text);

@@ -129,6 +129,11 @@ public class RaceTests : GameTest
 		string winnerName = winner.data.TeamData.IsPlayerTeam ? GameDataManager.Instance.PlayerStateData.CyclistNames[winner.data.StaticData.CyclistId] : winner.data.StaticData.FullName;
 		Assert.Equal(winnerName, Text("EndRankingPanel/RankingList/Grid/00000/Rider"));
 		Assert.Matches(@"^\dh\d\dm\d\ds$", Text("EndRankingPanel/RankingList/Grid/00000/TimeLabel"));
+		// The ranking's tabs: the points, then the stage's times again.
+		Assert.True(Player.Click("EndRankingPanel/GreenToggle"));
+		Assert.Equal(Localization.Localize("ID_RANKINGS_POINTS"), Text("EndRankingPanel/RankingTopCell/TimeContainer/TimeLabel"));
+		Assert.True(Player.Click("EndRankingPanel/StageRankingToggle"));
+		Assert.Equal(winnerName, Text("EndRankingPanel/RankingList/Grid/00000/Rider"));
 
 		// Continue, the friends' ranking, then back to the tour: the next stage is the current one, the standings are there.
 		Player.Frames(90);
@@ -215,6 +220,21 @@ public class RaceTests : GameTest
 		Assert.Equal(yellow.StaticData.Age <= StatisticsHelper.WHITE_JERSEY_MAX_AGE ? yellow : white, tour.Single(c => c.IsWhiteJersey));
 		Assert.Equal(JerseyType.YELLOW, yellow.JerseyType);
 		Assert.Equal(JerseyType.TEAM, tour[0].JerseyType);
+
+		// The feed zone reached with one of the player's riders leading the race: its message names him (a tap on the
+		// commentary box shows the next message).
+		Race.Pause(false);
+		EtapeGateData feed = Race.Map.EtapeData.EtapeGateDataDictionary.Values.First(g => g.StaticData.Type == EtapeGateType.GATE_TYPE_RESTOCK);
+		Cyclist first = Leader;
+		first.Position = new Vector2(Race.Map.GetTileDistance(feed.StaticData.TilePosition) - 1f, 0f);
+		string feedMessage = GameDataManager.Instance.PlayerStateData.CyclistNames[first.data.StaticData.CyclistId].Replace(' ', Globals.GENERIC_TEXT_HARD_SPACE)
+			+ " leads the race into the feed zone: your riders can take water and gels.";
+		for (int i = 0; i < 20 && Text("InfoBox/InfoBoxMessageLabel") != feedMessage; i++)
+		{
+			Player.Click("InfoBox");
+			Player.Frames(20);
+		}
+		Assert.Equal(feedMessage, Text("InfoBox/InfoBoxMessageLabel"));
 	}
 
 	class FloatComparer : IEqualityComparer<float>

@@ -111,6 +111,10 @@ public class TourTests : GameTest
 	public void StartingTheCurrentStageLoadsTheStageScreenAndTheRace()
 	{
 		EnterTour();
+		// A locked stage's start button lies under its lock.
+		Assert.True(Shown("3/LockedSprite"));
+		Player.Click("3/StartButton");
+		Assert.NotEqual(3, Tour.SelectedEtapeId);
 		Assert.True(Player.Click("1/StartButton"));
 		UntilScene("TourMap", 300);
 		Player.Frames(10);
@@ -221,10 +225,8 @@ public class TourTests : GameTest
 		Assert.True(challenge.IsAchieved());
 		Assert.True(Player.Until(challenge.ChallengeStaticData.TitlePrepared, 60));
 		Assert.Equal(challenge.ChallengeStaticData.TitlePrepared, ((NotificationPanel)Player.FindComponent("NotificationPanel")).DescriptionLabel.text);
-		// The notification's button opens the challenges tab.
-		for (int i = 0; i < 120 && !Shown("RewardButton"); i++)
-			Player.Frames(1);
-		Assert.True(Player.Click("RewardButton"));
+		// A tap on the notification opens the challenges tab.
+		Assert.True(Player.Click(Player.FindComponent("NotificationPanel").gameObject));
 		Player.Frames(30);
 		Assert.Same(TeamOverviewPanel.Instance.ChallengesPanel, TeamOverviewPanel.Instance.GetCurrentPanel());
 		Assert.True(Player.Click("ClaimButton#1"));
@@ -331,6 +333,33 @@ public class TourTests : GameTest
 		Assert.True(Player.Click("TeamsToggle"));
 		Player.Frames(5);
 		Assert.Equal(MenuController.TutorialTour_States.REST_DAY_PRESS_5TH_RIDER, Profile.OutgameTutorialInTourCurrentStep);
+		// With the rest of the lesson's coins landed (395,000 in all), the lesson's silver rider can be bought, and then no
+		// gold rider: gold riders cost more than silver ones, silver more than bronze.
+		Player.Frames(150);
+		Assert.Equal(money + 395000, Profile.Money);
+		var costs = GameDataManager.Instance.CyclistsStaticDataList.ToLookup(c => c.LeagueLevel, c => c.Cost);
+		Assert.True(costs[LeagueCategory.BRONZE].Max() < costs[LeagueCategory.SILVER].Min() && costs[LeagueCategory.SILVER].Max() < costs[LeagueCategory.GOLD].Min());
+		Assert.True(costs[LeagueCategory.SILVER].Max() <= Profile.Money && costs[LeagueCategory.GOLD].Min() > Profile.Money - costs[LeagueCategory.SILVER].Min());
+	}
+
+	[Fact]
+	public void TheBikeLessonTalksTapByTapThenItsClosedBoxTakesNoMoreTaps()
+	{
+		StartGame();
+		Assert.True(Player.Send("OutTourView", "TourSelected"));
+		TutorialsDone();
+		Tour.CurrentEtapeId = 6;
+		Profile.OutgameTutorialBikeFinished = false;
+		Assert.True(Player.Until(Localization.Localize("ID_TUTORIAL_OUTGAME_INTOUR_BIKE_TEXT_1"), 900));
+		Assert.Same(TeamOverviewPanel.Instance.BikesPanel, TeamOverviewPanel.Instance.GetCurrentPanel());
+		Assert.True(Player.Click("InfoBoxWindow"));
+		Assert.True(Player.Until(Localization.Localize("ID_TUTORIAL_OUTGAME_INTOUR_BIKE_TEXT_2"), 60));
+		// The challenges lesson is behind: the second message ends the lesson and the box closes.
+		Assert.True(Player.Click("InfoBoxWindow"));
+		Assert.Equal(MenuController.TutorialTour_States.NONE, Profile.OutgameTutorialInTourCurrentStep);
+		Assert.True(Profile.OutgameTutorialBikeFinished);
+		Player.Click("InfoBoxWindow");
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]
