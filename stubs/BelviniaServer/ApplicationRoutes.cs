@@ -45,6 +45,19 @@ namespace BelviniaServer
 			return null;
 		}
 
+		// The member named by the path's third part, in an application the session's account manages.
+		private Reply ManagedMember(Request r, out App app, out AppMember member)
+		{
+			member = null;
+			Reply refused = ManagedApp(r, out app);
+			if (refused != null)
+			{
+				return refused;
+			}
+			member = MemberOf(app, r.Part(2));
+			return member == null ? Fail(404, "no member " + r.Part(2)) : null;
+		}
+
 		private AppMember AddMember(App app, string accountId, string role)
 		{
 			AppMember member = new AppMember();
@@ -130,15 +143,11 @@ namespace BelviniaServer
 		private Reply UpdateMember(Request r)
 		{
 			App app;
-			Reply refused = ManagedApp(r, out app);
+			AppMember member;
+			Reply refused = ManagedMember(r, out app, out member);
 			if (refused != null)
 			{
 				return refused;
-			}
-			AppMember member = MemberOf(app, r.Part(2));
-			if (member == null)
-			{
-				return Fail(404, "no member " + r.Part(2));
 			}
 			member.Role = r.Arg("member_role") ?? member.Role;
 			member.Updated = Now;
@@ -148,15 +157,11 @@ namespace BelviniaServer
 		private Reply DeleteMember(Request r)
 		{
 			App app;
-			Reply refused = ManagedApp(r, out app);
+			AppMember member;
+			Reply refused = ManagedMember(r, out app, out member);
 			if (refused != null)
 			{
 				return refused;
-			}
-			AppMember member = MemberOf(app, r.Part(2));
-			if (member == null)
-			{
-				return Fail(404, "no member " + r.Part(2));
 			}
 			app.Members.Remove(member);
 			return Ok(true);
@@ -166,15 +171,11 @@ namespace BelviniaServer
 		private Reply PromoteMember(Request r)
 		{
 			App app;
-			Reply refused = ManagedApp(r, out app);
+			AppMember member;
+			Reply refused = ManagedMember(r, out app, out member);
 			if (refused != null)
 			{
 				return refused;
-			}
-			AppMember member = MemberOf(app, r.Part(2));
-			if (member == null)
-			{
-				return Fail(404, "no member " + r.Part(2));
 			}
 			foreach (AppMember other in app.Members)
 			{

@@ -184,8 +184,9 @@ namespace UnityPlayer
 				{
 					Component card = Card(root, "CyclistCard");
 					Build.Input(card, "CyclistNameInput", "CyclistNameLabel", "NameChanged");
-					Build.Set(card, "EnergyButtonAnimation", Build.ImageButton(root, "AddEnergyButton"));
-					Build.OnClick(root.transform.Find("AddEnergyButton").gameObject, card, "OnEnergyAddClick");
+					Component energy = Build.ImageButton(root, "AddEnergyButton");
+					Build.Set(card, "EnergyButtonAnimation", energy);
+					Build.OnClick(energy.gameObject, card, "OnEnergyAddClick");
 				}
 			},
 			// The light that carries an energy point from the team's counter to a rider's card.

@@ -95,22 +95,22 @@ public class StatisticsHelper : Singleton<StatisticsHelper>
 
 	public void ReorderGreenRanking(Cyclist cyclist)
 	{
-		int index = Array.IndexOf(GreenRanking, cyclist);
-		while (index > 0 && GreenRanking[index - 1].VirtualGreenPoints < cyclist.VirtualGreenPoints)
-		{
-			GreenRanking[index] = GreenRanking[index - 1];
-			GreenRanking[index - 1] = cyclist;
-			index--;
-		}
+		Reorder(GreenRanking, cyclist, c => c.VirtualGreenPoints);
 	}
 
 	public void ReorderPolkaRanking(Cyclist cyclist)
 	{
-		int index = Array.IndexOf(PolkaRanking, cyclist);
-		while (index > 0 && PolkaRanking[index - 1].VirtualPolkaPoints < cyclist.VirtualPolkaPoints)
+		Reorder(PolkaRanking, cyclist, c => c.VirtualPolkaPoints);
+	}
+
+	// Moves the rider up the ranking past the riders with fewer points.
+	static void Reorder(Cyclist[] ranking, Cyclist cyclist, Func<Cyclist, int> points)
+	{
+		int index = Array.IndexOf(ranking, cyclist);
+		while (index > 0 && points(ranking[index - 1]) < points(cyclist))
 		{
-			PolkaRanking[index] = PolkaRanking[index - 1];
-			PolkaRanking[index - 1] = cyclist;
+			ranking[index] = ranking[index - 1];
+			ranking[index - 1] = cyclist;
 			index--;
 		}
 	}
