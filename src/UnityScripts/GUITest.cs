@@ -115,19 +115,25 @@ public class GUITest : MonoBehaviour {
         }
 
         if (GUI.Button(new Rect(660, 250, 100, 25), "Get acc. info")) {
-            AccountServices.GetAccountInfo(
-                (s, response) => {
-                    Debug.Log("success: " + response.ToString());
-                    ResultString = "success: " + response.ToString();
-                    AccountIDString = response.AccountID;
-                },
-                (s, response) => {
-                    Debug.Log("error: " + response.ToString());
-                    ResultString = "error: " + response.ToString();
-                },
-                ServiceManager.Instance.CurrentSession.AccountID,
-                0
-                );
+            if (ServiceManager.Instance.CurrentSession != null) {
+                AccountServices.GetAccountInfo(
+                    (s, response) => {
+                        Debug.Log("success: " + response.ToString());
+                        ResultString = "success: " + response.ToString();
+                        AccountIDString = response.AccountID;
+                    },
+                    (s, response) => {
+                        Debug.Log("error: " + response.ToString());
+                        ResultString = "error: " + response.ToString();
+                    },
+                    ServiceManager.Instance.CurrentSession.AccountID,
+                    0
+                    );
+            }
+            else {
+                Debug.Log("There is no session");
+                ResultString = "There is no session";
+            }
         }
         #endregion
 

@@ -126,6 +126,7 @@ public class ObjectivesSubpanel : MonoBehaviour {
 		foreach(TourObjective objective in Singleton<GameDataManager>.Instance.SingleplayerStateData.TourObjectivesManager.TourObjectives){
 			objective.Claim(true);
 		} 
+		Singleton<GameDataManager>.Instance.PlayerStateData.SaveDynamicData();
 
 		Singleton<NotificationManager>.Instance.ClearNotificationQueue();
 		Globals.SCENE_TO_LOAD = "OutTour";

@@ -40,6 +40,38 @@ public abstract class GameTest : IDisposable
 		Player.Frames(60);
 	}
 
+	// The four tutorial stages and the in-tour tutorials are behind: the tour stages are next.
+	protected static void TutorialsDone()
+	{
+		GameDataManager.Instance.SingleplayerStateData.CurrentTutorialId = 4;
+		PlayerStateData profile = GameDataManager.Instance.PlayerStateData;
+		profile.OutgameTutorialRestDayFeatureFinished = true;
+		profile.OutgameTutorialEnergyDistributionFinished = true;
+		profile.OutgameTutorialBikeFinished = true;
+		profile.OutgameTutorialChallengesFinished = true;
+		profile.OutgameTutorialEtapeDetailsFinished = true;
+		profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
+	}
+
+	protected static void UntilScene(string scene, int frames = 600)
+	{
+		for (int i = 0; i < frames && Application.loadedLevelName != scene; i++)
+			Player.Frames(1);
+		Assert.Equal(scene, Application.loadedLevelName);
+	}
+
+	// The text of the label at that path, or null when none is shown.
+	protected static string Text(string path)
+	{
+		GameObject go = Player.Find(path);
+		return go == null ? null : go.GetComponent<UILabel>().text;
+	}
+
+	protected static bool Shown(string path)
+	{
+		return Player.Find(path) != null;
+	}
+
 	public virtual void Dispose()
 	{
 		PlayerLoop.Reset();

@@ -5,25 +5,13 @@ using UnityEngine;
 using UnityPlayer;
 using Xunit;
 
-// Issue 9: the race's other modes, each through its own handler from the tour's stage list: the four tutorial stages, the
+// The race's other modes, each through its own handler from the tour's stage list: the four tutorial stages, the
 // time trials, quitting a stage from the pause menu, the in-race settings and help, the AI's debug window. A later stage is
 // reached by setting the tour's state (the tutorials done, the current stage) through the game's own state classes.
 public class RaceModesTests : GameTest
 {
 	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
 	static PlayerStateData Profile { get { return GameDataManager.Instance.PlayerStateData; } }
-
-	static void TutorialsDone(int currentEtapeId)
-	{
-		Tour.CurrentTutorialId = 4;
-		Tour.CurrentEtapeId = currentEtapeId;
-		Profile.OutgameTutorialRestDayFeatureFinished = true;
-		Profile.OutgameTutorialEnergyDistributionFinished = true;
-		Profile.OutgameTutorialBikeFinished = true;
-		Profile.OutgameTutorialChallengesFinished = true;
-		Profile.OutgameTutorialEtapeDetailsFinished = true;
-		Profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
-	}
 
 	// Main menu, a new tour (setup runs before the Tour scene), the stage's start button, its loading screen, "Let's ride!".
 	void Race(int etapeId, Action setup, Action onStageList = null)
@@ -39,18 +27,6 @@ public class RaceModesTests : GameTest
 		Assert.True(Player.Until("Let's ride", 600));
 		Assert.True(Player.Click("LoadingPanel/StartButton"));
 		Assert.Equal(etapeId, GameplayController.Instance.Map.EtapeData.StaticData.EtapeId);
-	}
-
-	static void UntilScene(string scene, int frames)
-	{
-		for (int i = 0; i < frames && Application.loadedLevelName != scene; i++)
-			Player.Frames(1);
-		Assert.Equal(scene, Application.loadedLevelName);
-	}
-
-	static bool Shown(string path)
-	{
-		return Player.Find(path) != null;
 	}
 
 	// The player does what the tutorial asks: presses the button, rider box or group box that glows or blinks, else the
@@ -135,7 +111,8 @@ public class RaceModesTests : GameTest
 		// Stage 8 of the tour (EtapeId 12) is the time trial.
 		Race(12, () =>
 		{
-			TutorialsDone(12);
+			TutorialsDone();
+			Tour.CurrentEtapeId = 12;
 			Profile.OutgameTutorialRankingsFinished = true;
 		});
 		Assert.IsType<GameplayControllerHandlerTimetrial>(GameplayController.Instance.GetAdaptee());
@@ -181,7 +158,11 @@ public class RaceModesTests : GameTest
 	public void TeamTimeTrialGivesEachTeamItsSlowestRidersTimeThenTheRankingsTutorial()
 	{
 		// Stage 3 of the tour (EtapeId 7) is the team time trial; the rankings tutorial is not done yet.
-		Race(7, () => TutorialsDone(7));
+		Race(7, () =>
+		{
+			TutorialsDone();
+			Tour.CurrentEtapeId = 7;
+		});
 		Assert.IsType<GameplayControllerHandlerTimetrial>(GameplayController.Instance.GetAdaptee());
 		Assert.Equal(5, GameplayController.Instance.Cyclists.Count);
 		Assert.All(GameplayController.Instance.Cyclists, c => Assert.True(c.data.TeamData.IsPlayerTeam));
@@ -212,7 +193,11 @@ public class RaceModesTests : GameTest
 	[Fact]
 	public void SettingsAndHelpPauseTheRaceThenQuittingFromThePauseMenuLeavesTheStandingsUnchanged()
 	{
-		Race(5, () => TutorialsDone(5));
+		Race(5, () =>
+		{
+			TutorialsDone();
+			Tour.CurrentEtapeId = 5;
+		});
 		Dictionary<CyclistData, float> times = Tour.TourCyclists.ToDictionary(c => c, c => c.TotalTime);
 		Player.Frames(150);
 		// Escape opens the settings (paused); their help button shows the three race help screens, a tap each.
@@ -251,7 +236,8 @@ public class RaceModesTests : GameTest
 	{
 		Race(5, () =>
 		{
-			TutorialsDone(5);
+			TutorialsDone();
+			Tour.CurrentEtapeId = 5;
 			Globals.DEBUG_BUILD = true;
 			Globals.AI_DEBUG = true;
 		});

@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityPlayer;
 using Xunit;
 
-// Issue 8: a tour stage raced from the tour screen to the results (GameplayControllerHandlerNormal, GameplayUINormal), then
-// the rules the race rests on. The tutorial stages are taken as done through the game's own state, as TourTests does.
+// A tour stage raced from the tour screen to the results (GameplayControllerHandlerNormal, GameplayUINormal), then
+// the rules the race rests on. The tutorial stages are taken as done through the game's own state (TutorialsDone).
 public class RaceTests : GameTest
 {
 	public RaceTests()
@@ -27,16 +27,9 @@ public class RaceTests : GameTest
 	{
 		StartGame();
 		Assert.True(Player.Send("OutTourView", "TourSelected"));
-		Tour.CurrentTutorialId = 4;
+		TutorialsDone();
 		Tour.CurrentEtapeId = etapeId;
-		PlayerStateData profile = GameDataManager.Instance.PlayerStateData;
-		profile.OutgameTutorialRestDayFeatureFinished = true;
-		profile.OutgameTutorialEnergyDistributionFinished = true;
-		profile.OutgameTutorialBikeFinished = true;
-		profile.OutgameTutorialChallengesFinished = true;
-		profile.OutgameTutorialEtapeDetailsFinished = true;
-		profile.OutgameTutorialRankingsFinished = true;
-		profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
+		GameDataManager.Instance.PlayerStateData.OutgameTutorialRankingsFinished = true;
 		UntilScene("Tour");
 		Player.Frames(60);
 		Assert.True(Player.Click("StagesToggle"));
@@ -46,20 +39,6 @@ public class RaceTests : GameTest
 		Assert.True(Player.Click("StartButton"));
 		Player.Frames(30);
 		Assert.Equal(etapeId, Race.Map.EtapeData.StaticData.EtapeId);
-	}
-
-	static void UntilScene(string scene)
-	{
-		for (int i = 0; i < 60 && Application.loadedLevelName != scene; i++)
-			Player.Frames(10);
-		Assert.Equal(scene, Application.loadedLevelName);
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = Player.Find(path);
-		Assert.True(go != null, path + " not shown");
-		return go.GetComponent<UILabel>().text;
 	}
 
 	// A tap on the selected box (the leader's from the start) opens the action wheel; then the order's button.

@@ -208,6 +208,7 @@ public class ServiceTests : GameTest
 	public void TheTestScreensButtonsRunTheServicesForTwoPlayers()
 	{
 		Player.Boot("GUITest");
+		Assert.Equal("There is no session", Press("Get acc. info"));
 		Assert.StartsWith("success", Press("Register"));
 		Assert.Contains("IsSucceed=True", Press("Login"));
 		Assert.Contains("EmailAddress=tester2@test.com", Press("Get acc. info"));

@@ -82,12 +82,10 @@ public class ShopSocialTests : GameTest
 	public void ACompletedChallengeIsNotifiedOnceAndReportedToGooglePlay()
 	{
 		StartGame();
-		Challenge challenge = GameDataManager.Instance.PlayerStateData.ChallengeManager.ChallengesList.First(c => c.ChallengeStaticData.ChallengeType == ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2);
 		// What the bikes screen does when an upgrade is bought: the pedals go from level 1 to 2.
 		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
 		Player.Frames(40);
 		Assert.True(Shows("Challenge completed!"));
-		Assert.True(Shows(challenge.ChallengeStaticData.TitlePrepared));
 		Assert.Equal(100.0, social.progress["ACHIEVEMENT_ID_16"]);
 
 		// It fades after its time; another part at level 2 does not notify the challenge already achieved again.

@@ -17,7 +17,7 @@ public class StartTests : GameTest
 		Assert.NotEmpty(GameDataManager.Instance.SingleplayerStateData.EtapesDataList);
 	}
 
-	// Issue 18, item 7: the app sent to the background mid-race comes back to the game's pause panel; the player's stop
+	// The app sent to the background mid-race comes back to the game's pause panel; the player's stop
 	// delivers OnApplicationQuit once (FlurryDataHelper ends its session).
 	[Fact]
 	public void TheAppSentToTheBackgroundMidRaceComesBackPausedAndTheStopQuitsOnce()
@@ -47,7 +47,7 @@ public class StartTests : GameTest
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	// Item 8: the reminders go to the device's NotificationServices, which keeps them until the options turn pushes off. The
+	// The reminders go to the device's NotificationServices, which keeps them until the options turn pushes off. The
 	// game's own dates (2015 to 2024) have all passed, so the start schedules none of them.
 	[Fact]
 	public void RemindersAreKeptByTheDeviceUntilTheOptionsTurnPushesOff()

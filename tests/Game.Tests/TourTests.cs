@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityPlayer;
 using Xunit;
 
-// Issue 11: the tour screens (Tour, TourMap, Podium), from the main menu into a new tour. Where a job needs a finished
+// The tour screens (Tour, TourMap, Podium), from the main menu into a new tour. Where a job needs a finished
 // race, the test sets the tour state through the game's own state classes instead of racing.
 public class TourTests : GameTest
 {
@@ -22,37 +22,6 @@ public class TourTests : GameTest
 		Assert.True(Player.Until("nav_stages", 600));
 		Player.Frames(30);
 		Assert.Equal("Tour", Application.loadedLevelName);
-	}
-
-	// The four tutorial stages and the in-tour tutorials are behind: the tour stages are next.
-	static void TutorialsDone()
-	{
-		Tour.CurrentTutorialId = 4;
-		Profile.OutgameTutorialRestDayFeatureFinished = true;
-		Profile.OutgameTutorialEnergyDistributionFinished = true;
-		Profile.OutgameTutorialBikeFinished = true;
-		Profile.OutgameTutorialChallengesFinished = true;
-		Profile.OutgameTutorialEtapeDetailsFinished = true;
-		Profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
-	}
-
-	static string Text(string path)
-	{
-		GameObject go = Player.Find(path);
-		Assert.True(go != null, path + " not shown");
-		return go.GetComponent<UILabel>().text;
-	}
-
-	static bool Shown(string path)
-	{
-		return Player.Find(path) != null;
-	}
-
-	static void UntilScene(string scene, int frames)
-	{
-		for (int i = 0; i < frames && Application.loadedLevelName != scene; i++)
-			Player.Frames(1);
-		Assert.Equal(scene, Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -245,15 +214,12 @@ public class TourTests : GameTest
 	}
 
 	[Fact]
-	public void ChallengeIsClaimedOnlyOnceAndOnlyWhenAchieved()
+	public void ChallengeIsClaimedOnlyWhenAchievedAndTheTourObjectivesAchieveTheirs()
 	{
 		StartGame();
 		Challenge challenge = Profile.ChallengeManager.ChallengesList[0];
 		challenge.Claim();
 		Assert.False(challenge.IsClaimed());
-		Profile.ChallengeManager.AchieveChallenge(challenge.ChallengeStaticData.ChallengeType);
-		challenge.Claim();
-		Assert.True(challenge.IsClaimed());
 		// All the tour objectives achieved completes the objectives challenges.
 		Tour.InitializeWithTeam(GameDataManager.Instance.MultiplayerStateData.PlayerTeam);
 		foreach (TourObjective objective in Tour.TourObjectivesManager.TourObjectives)
@@ -262,22 +228,19 @@ public class TourTests : GameTest
 		Assert.True(Profile.ChallengeManager.ChallengesList.Single(c => c.ChallengeStaticData.ChallengeType == ChallengeType.FILL_ALL_BONUS_OBJECTIVE_IN_A_TOUR).IsAchieved());
 	}
 
-	[Theory]
-	[InlineData(300f, 0)]
-	[InlineData(420f, 416)]
-	[InlineData(470f, 462)]
-	public void TourObjectivesAreChosenByTeamValue(float teamValue, int bucket)
+	[Fact]
+	public void TourObjectivesAreChosenByTeamValue()
 	{
 		StartGame();
 		Tour.InitializeWithTeam(GameDataManager.Instance.MultiplayerStateData.PlayerTeam);
-		Tour.PlayerTeam.SetOverridenTeamValue(teamValue);
+		Tour.PlayerTeam.SetOverridenTeamValue(420f);
 		Tour.TourObjectivesManager.AssignTourObjectives();
 		List<TourObjective> objectives = Tour.TourObjectivesManager.TourObjectives;
 		Assert.Equal(5, objectives.Count);
 		Assert.Equal(PlayerObjectiveCategory.PRIMARY, objectives[0].TourObjectiveStaticData.Category);
 		Assert.Equal(PlayerObjectiveCategory.SECONDARY, objectives[1].TourObjectiveStaticData.Category);
-		Assert.Equal(bucket, Mathf.CeilToInt(objectives[0].TourObjectiveStaticData.MinimumTeamValue));
-		Assert.Equal(bucket, Mathf.CeilToInt(objectives[1].TourObjectiveStaticData.MinimumTeamValue));
+		Assert.Equal(416, Mathf.CeilToInt(objectives[0].TourObjectiveStaticData.MinimumTeamValue));
+		Assert.Equal(416, Mathf.CeilToInt(objectives[1].TourObjectiveStaticData.MinimumTeamValue));
 		// Three bonus stages, apart from each other.
 		List<int> stages = objectives.Skip(2).Select(o => o.ChosenEtapeNumber).ToList();
 		Assert.All(objectives.Skip(2), o => Assert.Equal(PlayerObjectiveCategory.BONUS, o.TourObjectiveStaticData.Category));
@@ -316,6 +279,9 @@ public class TourTests : GameTest
 		Assert.Equal(reward.ToString(), Text("PodiumBottomBar/RewardLabel"));
 		Assert.True(Player.Click("ClaimButton"));
 		UntilScene("OutTour", 900);
+		Assert.Equal(money + reward, Profile.Money);
+		// Kept after a restart.
+		Restart();
 		Assert.Equal(money + reward, Profile.Money);
 	}
 

@@ -33,12 +33,6 @@ public class TournamentTests : GameTest
 		get { return BelviniaManager.Instance; }
 	}
 
-	// The text shown by the active object at the end of that path, or null.
-	static string Text(string path)
-	{
-		return Player.Texts().Where(t => t.Key.EndsWith(path)).Select(t => t.Value).FirstOrDefault();
-	}
-
 	// The names shown by the rows of a ranking list, from the top.
 	static string[] Rows(string list)
 	{
