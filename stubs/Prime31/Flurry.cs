@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Flurry plugin for Android (FlurryAnalytics, FlurryAds, FlurryAdPlacement, FlurryAndroidManager).
-// Analytics events are kept in FlurryAnalytics.loggedEvents and logged. No ad is ever available: fetching ads for a
-// space raises adNotAvailableForSpaceEvent at once.
+// Analytics events are logged. No ad is ever available: fetching ads for a space raises
+// adNotAvailableForSpaceEvent at once.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,9 +15,6 @@ namespace Prime31
 
 	public static partial class FlurryAnalytics
 	{
-		// Every event logged: its name and its parameters (none for an event without them).
-		public static readonly List<KeyValuePair<string, Dictionary<string, string>>> loggedEvents = new List<KeyValuePair<string, Dictionary<string, string>>>();
-
 		public static void setUserID(string userId)
 		{
 			Debug.Log("FlurryAnalytics.setUserID " + userId);
@@ -35,7 +32,6 @@ namespace Prime31
 
 		public static void logEvent(string eventName, Dictionary<string, string> parameters)
 		{
-			loggedEvents.Add(new KeyValuePair<string, Dictionary<string, string>>(eventName, parameters));
 			string text = string.Empty;
 			foreach (KeyValuePair<string, string> parameter in parameters)
 				text += " " + parameter.Key + "=" + parameter.Value;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Social and UnityEngine.SocialPlatforms. The default platform is a local
-// one with a signed-in local user; it keeps the reported scores and achievement progress in memory.
+// one with a signed-in local user; it keeps the reported achievement progress in memory.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -71,8 +71,7 @@ namespace UnityEngine.SocialPlatforms
 	{
 		readonly LocalUser m_LocalUser = new LocalUser();
 
-		// Best score per leaderboard and progress per achievement, as reported.
-		public readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+		// Progress per achievement, as reported.
 		public readonly Dictionary<string, double> progress = new Dictionary<string, double>();
 
 		public ILocalUser localUser
@@ -82,9 +81,6 @@ namespace UnityEngine.SocialPlatforms
 
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
-			long best;
-			if (!scores.TryGetValue(board, out best) || score > best)
-				scores[board] = score;
 			if (callback != null)
 				callback(true);
 		}
