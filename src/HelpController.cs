@@ -6,7 +6,11 @@ using System.Collections.Generic;
 public class HelpController : MonoBehaviour
 {
     public static HelpController Instance;
-    public static class HighlightStates { public const int MAP = HelpPanelEnum.ETAPA_DETAILS; } // the help panel that highlights the stage profile's gate poles
+    // the help panel that highlights the stage profile's gate poles
+    public static class HighlightStates
+    {
+        public const int MAP = HelpPanelEnum.ETAPA_DETAILS;
+    }
 
     public List<HelpPanel> Panels = new List<HelpPanel>();
 

@@ -48,7 +48,12 @@ public enum EtapeTerrainType{
     ACCIDENTAL = 2,
     FLAT_MOUNTAINS = 3,
     MOUNTAINS_DESCENTS = 4,
-    FLAT = PLAINS, FLAT_HILLY = ACCIDENTAL, HILLY = FLAT_MOUNTAINS, HILLY_MOUNTAIN = MOUNTAINS_DESCENTS, MOUNTAIN = MOUNTAINOUS, // the same five terrains under other names
+    // the same five terrains under other names
+    FLAT = PLAINS,
+    FLAT_HILLY = ACCIDENTAL,
+    HILLY = FLAT_MOUNTAINS,
+    HILLY_MOUNTAIN = MOUNTAINS_DESCENTS,
+    MOUNTAIN = MOUNTAINOUS,
     MOUNTAINOUS= 5
 }
 

@@ -6,9 +6,33 @@ using UnityEngine;
 public class FlurryDataHelper : Singleton<FlurryDataHelper>
 {
     // indices in VisitedPanels of the "nav_" events (by the event's name in alphabetical order; the same event, the same index)
-    public static class Panels { public const int BACK_OUTTOUR = 1, OUTTOUR_CREDITS = 6, OUTTOUR_PLAY = 12, SHOP_FROM_OUTTOUR = 13, OUTTOUR_OPTIONS = 15, OUTTOUR_PARTNERS = 16, OUTTOUR_RESTARTTOUR = 24, OUTTOUR_MULTIPLAYER = (int)StagesPlayedEvent.nav_multi_login; }
-    public static class VisitedPanel { public const int OUTGAME = Panels.BACK_OUTTOUR, MY_BIKES = 2, CHALLENGES = 5, SHOP = Panels.SHOP_FROM_OUTTOUR, RANKING = 18, STAGES = 29, MY_TEAM = 30; }
-    public static class Panel { public const int ETAPE_DETAIL = 28; }
+    public static class Panels
+    {
+        public const int BACK_OUTTOUR = 1;
+        public const int OUTTOUR_CREDITS = 6;
+        public const int OUTTOUR_PLAY = 12;
+        public const int SHOP_FROM_OUTTOUR = 13;
+        public const int OUTTOUR_OPTIONS = 15;
+        public const int OUTTOUR_PARTNERS = 16;
+        public const int OUTTOUR_RESTARTTOUR = 24;
+        public const int OUTTOUR_MULTIPLAYER = (int)StagesPlayedEvent.nav_multi_login;
+    }
+
+    public static class VisitedPanel
+    {
+        public const int OUTGAME = Panels.BACK_OUTTOUR;
+        public const int MY_BIKES = 2;
+        public const int CHALLENGES = 5;
+        public const int SHOP = Panels.SHOP_FROM_OUTTOUR;
+        public const int RANKING = 18;
+        public const int STAGES = 29;
+        public const int MY_TEAM = 30;
+    }
+
+    public static class Panel
+    {
+        public const int ETAPE_DETAIL = 28;
+    }
 
     public enum StagesPlayedEvent
     {
