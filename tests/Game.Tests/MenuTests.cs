@@ -42,11 +42,6 @@ public class MenuTests : GameTest
 		return Player.Texts().Any(t => t.Value == text);
 	}
 
-	static bool Active(string name)
-	{
-		return Player.Find(name) != null;
-	}
-
 	// The riders' cards in the rider shop (a shop card shows a rider, a team card a rider of the team).
 	static CyclistCard[] ShopCards()
 	{
@@ -76,7 +71,7 @@ public class MenuTests : GameTest
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_4");
 		Player.Send("TeamPanel", "TeamFlagClicked");
 		Tap(Shown<FlagCard>(f => f.CurrentNationality == Nationality.FRANCE));
-		Assert.False(Active("FlagPickPopup"));
+		Assert.False(Shown("FlagPickPopup"));
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_5");
 		Player.Send("InfoBoxWindow", "Clicked");
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_6");
@@ -115,9 +110,9 @@ public class MenuTests : GameTest
 		JerseyCard card = Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 500);
 		JerseyStaticData bought = card.JerseyStaticData;
 		Tap(card);
-		Assert.Equal(bought.Name.ToUpper(), Player.Find("JerseyBuyPopup/JerseyNameLabel").GetComponent<UILabel>().text);
+		Assert.Equal(bought.Name.ToUpper(), Text("JerseyBuyPopup/JerseyNameLabel"));
 		Player.Send("JerseyBuyPopup", "BuyButtonClicked");
-		Assert.False(Active("JerseyShopPopup"));
+		Assert.False(Shown("JerseyShopPopup"));
 		Assert.True(Showing("500"));
 		Assert.Equal("team_icon_" + bought.JerseyDataId, Player.Find("TeamJerseySprite").GetComponent<UISprite>().spriteName);
 
@@ -126,7 +121,7 @@ public class MenuTests : GameTest
 		Tap(Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 0));
 		Player.Send("TeamPanel", "TeamJerseyClicked");
 		Tap(Shown<JerseyCard>(j => j.JerseyStaticData == bought));
-		Assert.False(Active("JerseyBuyPopup"));
+		Assert.False(Shown("JerseyBuyPopup"));
 		Assert.Equal(500, Profile.Money);
 
 		Restart();
@@ -162,7 +157,7 @@ public class MenuTests : GameTest
 		Player.Click("YourTeamToggle");
 		CyclistData leader = Team.Cyclists[0];
 		Tap(Shown<CyclistCard>(c => c.CyclistData == leader));
-		Assert.True(Active("CyclistShopPopup"));
+		Assert.True(Shown("CyclistShopPopup"));
 		Player.Send("CyclistShopPopup", "GoldFilterButtonClicked");
 		CyclistCard card = ShopCards().First(c => c.BuyButton.activeSelf);
 		CyclistStaticData rider = card.CyclistStaticData;
@@ -170,7 +165,7 @@ public class MenuTests : GameTest
 		Tap(card);
 		Assert.True(Showing(Profile.CyclistNames[rider.CyclistId]));
 		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
-		Assert.False(Active("CyclistShopPopup"));
+		Assert.False(Shown("CyclistShopPopup"));
 		Assert.True(Showing(Profile.CyclistNames[rider.CyclistId].ToUpper()));
 		Assert.Equal(rider, Team.Cyclists[0].StaticData);
 		Assert.Equal(500000 - rider.Cost, Profile.Money);
@@ -253,7 +248,7 @@ public class MenuTests : GameTest
 		Player.Frames(60);
 		setup(Tour);
 		Player.Click("TeamsToggle");
-		Assert.True(Active("TeamOverviewPanel/TeamPanel"));
+		Assert.True(Shown("TeamOverviewPanel/TeamPanel"));
 	}
 
 	[Fact]
@@ -278,7 +273,7 @@ public class MenuTests : GameTest
 		Assert.Equal(0, Tour.EnergyPointsAvailable);
 		Assert.False(Player.Find("TeamOverviewPanel/TeamPanel").GetComponent<TeamPanel>().AutoAssignButton.isEnabled);
 		Player.Frames(60);
-		Assert.Equal("0", Player.Find("TeamOverviewPanel/TeamPanel/EnergyPointsLabel").GetComponent<UILabel>().text);
+		Assert.Equal("0", Text("TeamOverviewPanel/TeamPanel/EnergyPointsLabel"));
 		Assert.Empty(PlayerLoop.Exceptions);
 		Restart();
 		Assert.Equal(0, Tour.EnergyPointsAvailable);
@@ -298,7 +293,7 @@ public class MenuTests : GameTest
 		});
 		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[0]));
 		Assert.True(Showing(Localization.Localize("ID_TEAM_TOUR_REPLACEMENTS_NOT_AVAILABLE_NOW_POPUP_TITLE")));
-		Assert.False(Active("CyclistShopPopup"));
+		Assert.False(Shown("CyclistShopPopup"));
 		Player.Click("NoButton");
 
 		// On a rest day one owned rider comes in, then the counter is spent.
@@ -317,7 +312,7 @@ public class MenuTests : GameTest
 		Assert.True(ShopCards().First(c => c.CyclistStaticData == replaced.StaticData).AlreadyReplacedInTheTourParentObject.activeSelf);
 		Tap(ShopCards().First(c => c.CyclistStaticData.CyclistId == owned[1]));
 		Assert.True(Showing(Localization.Localize("ID_TEAM_CYCLIST_REPLACE_UNAVAILABLE_DUE_TO_COUNTER_TITLE")));
-		Assert.False(Active("CyclistReplacePopup"));
+		Assert.False(Shown("CyclistReplacePopup"));
 		Restart();
 		Assert.Equal(0, Tour.ReplacementsCounter);
 		Assert.Equal(owned[0], Tour.PlayerTeam.Cyclists[0].StaticData.CyclistId);
@@ -336,14 +331,14 @@ public class MenuTests : GameTest
 		// The wheels, picked by their part's button: its round button turns yellow, the others stay blue.
 		Assert.True(Player.Click("PartButtons1"));
 		Player.Frames(30);
-		Assert.True(Active("BikeButtons1/YellowImage") && Active("BikeButtons0/BlueImage") && !Active("BikeButtons1/BlueImage"));
+		Assert.True(Shown("BikeButtons1/YellowImage") && Shown("BikeButtons0/BlueImage") && !Shown("BikeButtons1/BlueImage"));
 		int first = Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL);
 		for (int level = first + 1; level <= first + 2; level++)
 		{
 			int price = bikes.GetNextPart(BikePartType.WHEEL, level - 1).Price;
 			int money = Profile.Money;
 			Assert.True(Player.Click("PanelButtonBuy/BuyButton"));
-			Assert.Equal(price.ToString(), Player.Find("BikesUpgradePopup/CostLabel").GetComponent<UILabel>().text);
+			Assert.Equal(price.ToString(), Text("BikesUpgradePopup/CostLabel"));
 			Assert.True(Player.Click("BikesUpgradePopup/BuyButton"));
 			Assert.Equal(level, Profile.BikeData.GetCurrentLevel(BikePartType.WHEEL));
 			Assert.Equal(money - price, Profile.Money);
@@ -409,7 +404,7 @@ public class MenuTests : GameTest
 		Player.Key("Escape");
 		Assert.True(Showing(Localization.Localize("ID_QUIT_GAME_CONFIRMATION")));
 		Player.Key("Escape");
-		Assert.False(Active("ConfirmationPopup"));
+		Assert.False(Shown("ConfirmationPopup"));
 		Assert.False(PlayerLoop.QuitRequested);
 		Player.Key("Escape");
 		Player.Click("YesButton");
@@ -423,15 +418,15 @@ public class MenuTests : GameTest
 		Player.Click("YourTeamToggle");
 		Player.Send("OutTourView", "ShowHelp");
 		Assert.True(HelpController.Instance.HelpEnabled);
-		Assert.True(Active("HelpController/Panels5"));
+		Assert.True(Shown("HelpController/Panels5"));
 		Player.Click("Panels5");
-		Assert.True(Active("HelpController/Panels6"));
+		Assert.True(Shown("HelpController/Panels6"));
 		Assert.True(HelpController.Instance.HelpEnabled);
 		Player.Key("Escape");
-		Assert.False(Active("ConfirmationPopup"));
+		Assert.False(Shown("ConfirmationPopup"));
 		Player.Click("Panels6");
 		Assert.False(HelpController.Instance.HelpEnabled);
-		Assert.False(Active("HelpController/Panels7"));
+		Assert.False(Shown("HelpController/Panels7"));
 	}
 
 	[Fact]
@@ -454,14 +449,14 @@ public class MenuTests : GameTest
 		Player.Click("StartParent");
 		Assert.True(Player.Until("Go!", 300));
 		Restart();
-		Assert.True(Active("ResumeParent"));
+		Assert.True(Shown("ResumeParent"));
 		Player.Send("OutTourView", "ResetTourClicked");
 		Player.Click("NoButton");
 		Assert.True(GameDataManager.Instance.SingleplayerStateData.TourStarted);
 		Player.Send("OutTourView", "ResetTourClicked");
 		Player.Click("YesButton");
 		Assert.False(GameDataManager.Instance.SingleplayerStateData.TourStarted);
-		Assert.True(Active("StartParent"));
+		Assert.True(Shown("StartParent"));
 		Restart();
 		Assert.False(GameDataManager.Instance.SingleplayerStateData.TourStarted);
 	}
@@ -494,12 +489,12 @@ public class MenuTests : GameTest
 	public void TheTournamentTileComesOnceTheChallengesAreLearntAndLeadsToTheLogin()
 	{
 		StartPastOnboarding();
-		Assert.False(Active("OutTourMultiplayerButton"));
+		Assert.False(Shown("OutTourMultiplayerButton"));
 		// The play tab's help shows both tiles, and hides the locked one again.
 		Player.Send("OutTourView", "ShowHelp");
-		Assert.True(Active("OutTourMultiplayerButton"));
+		Assert.True(Shown("OutTourMultiplayerButton"));
 		Player.Click("Panels0");
-		Assert.False(Active("OutTourMultiplayerButton"));
+		Assert.False(Shown("OutTourMultiplayerButton"));
 
 		Profile.OutgameTutorialChallengesFinished = true;
 		Profile.OutgameTutorialMultiplayerInviteFinished = true;

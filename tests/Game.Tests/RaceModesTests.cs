@@ -146,7 +146,7 @@ public class RaceModesTests : GameTest
 		Assert.Equal(finish.CyclistsTime.OrderBy(t => t), finish.CyclistsTime);
 		Assert.Equal(Tour.TourCyclists.OrderBy(c => c.TotalTime).First(), Assert.Single(Tour.TourCyclists, c => c.IsYellowJersey));
 		Assert.Single(Tour.TourCyclists, c => c.IsGreenJersey);
-		Assert.Equal(Tour.TourCyclists[finish.Ranking[0]].StaticData.FullName, Player.Find("EndRankingPanel/RankingList/Grid/00000/Rider").GetComponent<UILabel>().text);
+		Assert.Equal(Tour.TourCyclists[finish.Ranking[0]].StaticData.FullName, Text("EndRankingPanel/RankingList/Grid/00000/Rider"));
 		// On to the next stage.
 		Assert.True(Player.Click("EndRankingPanel/ContinueButton"));
 		Assert.True(Player.Click("FriendsRankingPanel/ContinueButton"));
@@ -177,7 +177,7 @@ public class RaceModesTests : GameTest
 		Assert.All(teamTimes.GroupBy(t => t.Team), team => Assert.True(team.Max(t => t.Time) - team.Min(t => t.Time) < 0.01f));
 		Assert.Equal(Tour.TourTeams.Count, teamTimes.Select(t => t.Team).Distinct().Count());
 		// The rankings tutorial: its message, the "my team only" filter, then the continue button.
-		Assert.Equal("Next", Player.Find("TutorialInfoBox/InfoBoxButtonLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Next", Text("TutorialInfoBox/InfoBoxButtonLabel"));
 		Assert.False(Shown("EndRankingPanel/ContinueButton"));
 		Assert.True(Player.Click("TutorialInfoBox/InfoBoxButton"));
 		Assert.True(Shown("Tutorial_TeammatesButtonGlow"));
@@ -218,7 +218,7 @@ public class RaceModesTests : GameTest
 		Assert.True(Player.Click("PauseButton"));
 		Assert.True(Shown("PausePanel"));
 		Assert.True(Player.Click("QuitButton"));
-		Assert.Equal("Quit this stage?", Player.Find("ConfirmationPopup/LabelMsg").GetComponent<UILabel>().text);
+		Assert.Equal("Quit this stage?", Text("ConfirmationPopup/LabelMsg"));
 		Assert.True(Player.Click("NoButton"));
 		Assert.Equal("TourMap", Application.loadedLevelName);
 		Assert.True(Player.Click("QuitButton"));
@@ -249,7 +249,7 @@ public class RaceModesTests : GameTest
 		Assert.True(Player.Set("AIDebugWindow/Input", npc.data.StaticData.FullName));
 		Player.Frames(5);
 		Assert.Same(npc, GameplayController.Instance.GameCamera.CameraFollowedCyclist);
-		Assert.EndsWith(npc.data.StaticData.FullName + " #" + (GameplayController.Instance.Cyclists.IndexOf(npc) + 1), Player.Find("AIDebugWindow/LabelName").GetComponent<UILabel>().text);
+		Assert.EndsWith(npc.data.StaticData.FullName + " #" + (GameplayController.Instance.Cyclists.IndexOf(npc) + 1), Text("AIDebugWindow/LabelName"));
 		Assert.True(Player.Click("AIMainUI/AIButton"));
 		Assert.False(Shown("GameplayUI/AIDebugWindow"));
 		Assert.True(Shown("GameplayUI/InfoBox"));

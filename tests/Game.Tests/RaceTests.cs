@@ -132,7 +132,7 @@ public class RaceTests : GameTest
 		Assert.True(Player.Click("StagesToggle"));
 		Player.Frames(30);
 		Assert.Equal("LIEGE", Text("6/StartCity"));
-		Assert.True(Player.Find("6/StartButton") != null);
+		Assert.True(Shown("6/StartButton"));
 
 		Restart();
 		Assert.Equal(6, Tour.CurrentEtapeId);
