@@ -40,17 +40,26 @@ public abstract class GameTest : IDisposable
 		Player.Frames(60);
 	}
 
+	protected static SingleplayerStateData Tour
+	{
+		get { return GameDataManager.Instance.SingleplayerStateData; }
+	}
+
+	protected static PlayerStateData Profile
+	{
+		get { return GameDataManager.Instance.PlayerStateData; }
+	}
+
 	// The four tutorial stages and the in-tour tutorials are behind: the tour stages are next.
 	protected static void TutorialsDone()
 	{
-		GameDataManager.Instance.SingleplayerStateData.CurrentTutorialId = 4;
-		PlayerStateData profile = GameDataManager.Instance.PlayerStateData;
-		profile.OutgameTutorialRestDayFeatureFinished = true;
-		profile.OutgameTutorialEnergyDistributionFinished = true;
-		profile.OutgameTutorialBikeFinished = true;
-		profile.OutgameTutorialChallengesFinished = true;
-		profile.OutgameTutorialEtapeDetailsFinished = true;
-		profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
+		Tour.CurrentTutorialId = 4;
+		Profile.OutgameTutorialRestDayFeatureFinished = true;
+		Profile.OutgameTutorialEnergyDistributionFinished = true;
+		Profile.OutgameTutorialBikeFinished = true;
+		Profile.OutgameTutorialChallengesFinished = true;
+		Profile.OutgameTutorialEtapeDetailsFinished = true;
+		Profile.OutgameTutorialInTourCurrentStep = MenuController.TutorialTour_States.NONE;
 	}
 
 	protected static void UntilScene(string scene, int frames = 600)

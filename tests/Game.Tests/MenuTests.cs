@@ -8,11 +8,6 @@ using Xunit;
 // the saved profile after a restart.
 public class MenuTests : GameTest
 {
-	static PlayerStateData Profile
-	{
-		get { return GameDataManager.Instance.PlayerStateData; }
-	}
-
 	// The main menu of a player past the first-run tutorial; setup changes the profile through the game's own API first.
 	void StartPastOnboarding(Action<PlayerStateData> setup = null)
 	{
@@ -227,11 +222,6 @@ public class MenuTests : GameTest
 		Assert.Equal("Eddy", Profile.CyclistNames[rider.StaticData.CyclistId]);
 		Player.Click("YourTeamToggle");
 		Assert.True(Showing("EDDY"));
-	}
-
-	static SingleplayerStateData Tour
-	{
-		get { return GameDataManager.Instance.SingleplayerStateData; }
 	}
 
 	// The team screen inside a started tour, past the tour's tutorial, with the tour's state set by setup.

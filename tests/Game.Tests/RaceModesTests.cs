@@ -10,9 +10,6 @@ using Xunit;
 // reached by setting the tour's state (the tutorials done, the current stage) through the game's own state classes.
 public class RaceModesTests : GameTest
 {
-	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
-	static PlayerStateData Profile { get { return GameDataManager.Instance.PlayerStateData; } }
-
 	// Main menu, a new tour (setup runs before the Tour scene), the stage's start button, its loading screen, "Let's ride!".
 	void Race(int etapeId, Action setup, Action onStageList = null)
 	{

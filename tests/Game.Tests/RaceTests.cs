@@ -16,7 +16,6 @@ public class RaceTests : GameTest
 		Globals.SUBSCREEN_TO_LOAD = null;
 	}
 
-	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
 	static GameplayController Race { get { return GameplayController.Instance; } }
 	static StatisticsHelper Rankings { get { return Singleton<StatisticsHelper>.Instance; } }
 	static Cyclist Leader { get { return Race.PlayerCyclists.Find(c => c.data.IsLeader()); } }
@@ -29,7 +28,7 @@ public class RaceTests : GameTest
 		Assert.True(Player.Send("OutTourView", "TourSelected"));
 		TutorialsDone();
 		Tour.CurrentEtapeId = etapeId;
-		GameDataManager.Instance.PlayerStateData.OutgameTutorialRankingsFinished = true;
+		Profile.OutgameTutorialRankingsFinished = true;
 		UntilScene("Tour");
 		Player.Frames(60);
 		Assert.True(Player.Click("StagesToggle"));

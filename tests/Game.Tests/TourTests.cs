@@ -9,9 +9,6 @@ using Xunit;
 // race, the test sets the tour state through the game's own state classes instead of racing.
 public class TourTests : GameTest
 {
-	static SingleplayerStateData Tour { get { return GameDataManager.Instance.SingleplayerStateData; } }
-	static PlayerStateData Profile { get { return GameDataManager.Instance.PlayerStateData; } }
-
 	// Main menu, then a new tour (its state is set up by TourSelected); setup runs before the Tour scene loads.
 	void EnterTour(Action setup = null)
 	{
