@@ -64,13 +64,13 @@ public class MenuTests : GameTest
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_3");
 		Player.Set("TeamNameInputComponent", "  Les Rapides ");
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_4");
-		Player.Send("TeamPanel", "TeamFlagClicked");
+		Player.Click("TeamCountryButton");
 		Tap(Shown<FlagCard>(f => f.CurrentNationality == Nationality.FRANCE));
 		Assert.False(Shown("FlagPickPopup"));
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_5");
 		Player.Send("InfoBoxWindow", "Clicked");
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_6");
-		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Player.Click("TeamJerseyButton");
 		Tap(Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 0 && !j.AlreadyAssignedInfoParent.activeSelf));
 		int jersey = Profile.PlayerDefinedTeamJersey.JerseyDataId;
 		TutorialSays("ID_TUTORIAL_OUTGAME_OUTTOUR_TEXT_7");
@@ -94,6 +94,11 @@ public class MenuTests : GameTest
 		Assert.Equal(((int)Nationality.FRANCE).ToString(), Player.Find("TeamCountryFlagSprite").GetComponent<UISprite>().spriteName);
 		Assert.Equal("team_icon_" + jersey, Player.Find("TeamJerseySprite").GetComponent<UISprite>().spriteName);
 		Assert.True(GameDataManager.Instance.SingleplayerStateData.TourStarted);
+		// Past the onboarding, the flag picker closes on its button.
+		Player.Click("TeamCountryButton");
+		Assert.True(Shown("FlagPickPopup"));
+		Player.Click("FlagPickPopup/CloseButton");
+		Assert.False(Shown("FlagPickPopup"));
 	}
 
 	[Fact]
@@ -101,20 +106,20 @@ public class MenuTests : GameTest
 	{
 		StartPastOnboarding(p => p.Money = 1000);
 		Player.Click("YourTeamToggle");
-		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Player.Click("TeamJerseyButton");
 		JerseyCard card = Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 500);
 		JerseyStaticData bought = card.JerseyStaticData;
 		Tap(card);
 		Assert.Equal(bought.Name.ToUpper(), Text("JerseyBuyPopup/JerseyNameLabel"));
-		Player.Send("JerseyBuyPopup", "BuyButtonClicked");
+		Player.Click("JerseyBuyPopup/BuyButton");
 		Assert.False(Shown("JerseyShopPopup"));
 		Assert.True(Showing("500"));
 		Assert.Equal("team_icon_" + bought.JerseyDataId, Player.Find("TeamJerseySprite").GetComponent<UISprite>().spriteName);
 
 		// An owned jersey is put back on without paying again.
-		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Player.Click("TeamJerseyButton");
 		Tap(Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 0));
-		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Player.Click("TeamJerseyButton");
 		Tap(Shown<JerseyCard>(j => j.JerseyStaticData == bought));
 		Assert.False(Shown("JerseyBuyPopup"));
 		Assert.Equal(500, Profile.Money);
@@ -130,10 +135,10 @@ public class MenuTests : GameTest
 	{
 		StartPastOnboarding(p => p.Money = 300);
 		Player.Click("YourTeamToggle");
-		Player.Send("TeamPanel", "TeamJerseyClicked");
+		Player.Click("TeamJerseyButton");
 		JerseyCard card = Shown<JerseyCard>(j => j.JerseyStaticData.Cost == 500);
 		Tap(card);
-		Player.Send("JerseyBuyPopup", "BuyButtonClicked");
+		Player.Click("JerseyBuyPopup/BuyButton");
 		Assert.True(Showing(Localization.Localize("ID_NOT_ENOUGH_MONEY")));
 		Assert.Equal(300, Profile.Money);
 		Assert.DoesNotContain(card.JerseyStaticData.JerseyDataId, Profile.BoughtJerseysIds);
@@ -153,13 +158,13 @@ public class MenuTests : GameTest
 		CyclistData leader = Team.Cyclists[0];
 		Tap(Shown<CyclistCard>(c => c.CyclistData == leader));
 		Assert.True(Shown("CyclistShopPopup"));
-		Player.Send("CyclistShopPopup", "GoldFilterButtonClicked");
+		Player.Click("GoldButton");
 		CyclistCard card = ShopCards().First(c => c.BuyButton.activeSelf);
 		CyclistStaticData rider = card.CyclistStaticData;
 		Assert.Equal(LeagueCategory.GOLD, rider.LeagueLevel);
 		Tap(card);
 		Assert.True(Showing(Profile.CyclistNames[rider.CyclistId]));
-		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
+		Player.Click("BuyButtonParent");
 		Assert.False(Shown("CyclistShopPopup"));
 		Assert.True(Showing(Profile.CyclistNames[rider.CyclistId].ToUpper()));
 		Assert.Equal(rider, Team.Cyclists[0].StaticData);
@@ -190,15 +195,17 @@ public class MenuTests : GameTest
 		Tap(Shown<CyclistCard>(c => c.CyclistData == leader));
 		CyclistCard dear = ShopCards().First(c => c.BuyButton.activeSelf && c.CyclistStaticData.Cost > 100);
 		Tap(dear);
-		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
+		Player.Click("BuyButtonParent");
 		Assert.True(Showing(Localization.Localize("ID_NOT_ENOUGH_MONEY")));
 		Assert.Equal(100, Profile.Money);
 		Assert.DoesNotContain(dear.CyclistStaticData.CyclistId, Profile.BoughtCyclistsIds);
 		Player.Click("NoButton");
-		Player.Send("CyclistReplacePopup", "CloseButtonClicked");
+		Assert.True(Shown("CyclistReplacePopup"));
+		Player.Click("CyclistReplacePopup/CloseButton");
+		Assert.False(Shown("CyclistReplacePopup"));
 
-		// The owned riders: a teammate's card swaps him with the tapped one.
-		Player.Send("CyclistShopPopup", "OwnedFilterButtonClicked");
+		// The owned riders (the filter's label is a button too): a teammate's card swaps him with the tapped one.
+		Player.Click("OwnedButtonLabel");
 		Assert.All(ShopCards(), c => Assert.Contains(c.CyclistStaticData.CyclistId, Profile.BoughtCyclistsIds));
 		Tap(ShopCards().First(c => c.CyclistStaticData == fifth.StaticData));
 		Assert.Equal(fifth, Team.Cyclists[0]);
@@ -290,15 +297,15 @@ public class MenuTests : GameTest
 		Tour.RestDayEnabled = true;
 		CyclistData replaced = Tour.PlayerTeam.Cyclists[0];
 		Tap(Shown<CyclistCard>(c => c.CyclistData == replaced));
-		Player.Send("CyclistShopPopup", "OwnedFilterButtonClicked");
+		Player.Click("OwnedButton");
 		Tap(ShopCards().First(c => c.CyclistStaticData.CyclistId == owned[0]));
-		Player.Send("CyclistReplacePopup", "ConfirmButtonClicked");
+		Player.Click("AssignButtonParent");
 		Assert.Equal(owned[0], Tour.PlayerTeam.Cyclists[0].StaticData.CyclistId);
 		Assert.Equal(replaced.Energy, Tour.PlayerTeam.Cyclists[0].Energy);
 		Assert.Equal(0, Tour.ReplacementsCounter);
 		Assert.Contains(replaced.StaticData.CyclistId, Tour.ReplacedCyclistsIds);
 		Tap(Shown<CyclistCard>(c => c.CyclistData == Tour.PlayerTeam.Cyclists[1]));
-		Player.Send("CyclistShopPopup", "OwnedFilterButtonClicked");
+		Player.Click("OwnedButton");
 		Assert.True(ShopCards().First(c => c.CyclistStaticData == replaced.StaticData).AlreadyReplacedInTheTourParentObject.activeSelf);
 		Tap(ShopCards().First(c => c.CyclistStaticData.CyclistId == owned[1]));
 		Assert.True(Showing(Localization.Localize("ID_TEAM_CYCLIST_REPLACE_UNAVAILABLE_DUE_TO_COUNTER_TITLE")));
@@ -406,7 +413,7 @@ public class MenuTests : GameTest
 	{
 		StartPastOnboarding();
 		Player.Click("YourTeamToggle");
-		Player.Send("OutTourView", "ShowHelp");
+		Player.Click("TeamPanel/HelpButton");
 		Assert.True(HelpController.Instance.HelpEnabled);
 		Assert.True(Shown("HelpController/Panels5"));
 		Player.Click("Panels5");
@@ -456,12 +463,12 @@ public class MenuTests : GameTest
 	{
 		StartPastOnboarding();
 		Player.Click("YourTeamToggle");
-		Player.Send("TeamPanel", "TeamJerseyClicked");
-		Player.Send("JerseyShopPopup", "SilverFilterButtonClicked");
+		Player.Click("TeamJerseyButton");
+		Player.Click("JerseyShopPopup/SilverButton");
 		JerseyCard[] cards = PlayerLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<JerseyCard>()).Where(c => c != null).ToArray();
 		Assert.NotEmpty(cards);
 		Assert.All(cards, c => Assert.Equal(LeagueCategory.SILVER, c.JerseyStaticData.League));
-		Player.Send("JerseyShopPopup", "AllFilterButtonClicked");
+		Player.Click("JerseyShopPopup/AllButtonLabel");
 		UIToggle[] pages = Player.Find("JerseyShopPopup/ScrollPointsParent").GetComponentsInChildren<UIToggle>();
 		Assert.Equal(3, pages.Length);
 		Player.Frames(30);
@@ -473,6 +480,13 @@ public class MenuTests : GameTest
 		Player.Send("JerseyShopPopup", "LeftArrowClicked");
 		Player.Frames(60);
 		Assert.True(pages[0].value);
+		// A jersey's buy popup closes back to the shop, then the shop closes.
+		Tap(cards.First(c => c.JerseyStaticData.Cost > 0));
+		Assert.True(Shown("JerseyBuyPopup"));
+		Player.Click("JerseyBuyPopup/CloseButton");
+		Assert.False(Shown("JerseyBuyPopup"));
+		Player.Click("JerseyShopPopup/CloseButton");
+		Assert.False(Shown("JerseyShopPopup"));
 	}
 
 	[Fact]
@@ -481,7 +495,7 @@ public class MenuTests : GameTest
 		StartPastOnboarding();
 		Assert.False(Shown("OutTourMultiplayerButton"));
 		// The play tab's help shows both tiles, and hides the locked one again.
-		Player.Send("OutTourView", "ShowHelp");
+		Player.Click("OutTourView/HelpButton");
 		Assert.True(Shown("OutTourMultiplayerButton"));
 		Player.Click("Panels0");
 		Assert.False(Shown("OutTourMultiplayerButton"));

@@ -43,6 +43,9 @@ public class TourTests : GameTest
 		// The time trials show a clock.
 		Assert.Equal("clock", panels.Single(p => p.name == "7").EtapeTypeIcon.spriteName);
 		Assert.Equal("clock", panels.Single(p => p.name == "12").EtapeTypeIcon.spriteName);
+		// The help button shows the stages list's help.
+		Assert.True(Player.Click("TeamOverviewPanel/HelpButton"));
+		Assert.True(Shown("HelpController/Panels" + HelpPanelEnum.ETAPA_LIST));
 	}
 
 	[Fact]
@@ -283,7 +286,7 @@ public class TourTests : GameTest
 	}
 
 	[Fact]
-	public void RestDayTutorialGuidesToTheTeamScreen()
+	public void RestDayTutorialGuidesToBuyingASilverRiderAndMakingHimLeader()
 	{
 		EnterTour(() => Tour.CurrentTutorialId = 3);
 		Assert.True(MenuController.Instance.IsOutgameTutorialRunning);
@@ -303,6 +306,23 @@ public class TourTests : GameTest
 		var costs = GameDataManager.Instance.CyclistsStaticDataList.ToLookup(c => c.LeagueLevel, c => c.Cost);
 		Assert.True(costs[LeagueCategory.BRONZE].Max() < costs[LeagueCategory.SILVER].Min() && costs[LeagueCategory.SILVER].Max() < costs[LeagueCategory.GOLD].Min());
 		Assert.True(costs[LeagueCategory.SILVER].Max() <= Profile.Money && costs[LeagueCategory.GOLD].Min() > Profile.Money - costs[LeagueCategory.SILVER].Min());
+
+		// By touch: the 5th rider's card, the silver filter, a silver rider bought with the popup's button; the bought
+		// rider's card, the owned filter, and the leader's card swaps them.
+		foreach (string tap in new[] { "CyclistCardPrefab(Clone)#5", "SilverButton", "InfoBoxWindow", "CyclistCardPrefab(Clone)#6", "BuyButtonParent" })
+		{
+			Assert.True(Player.Click(tap));
+			Player.Frames(30);
+		}
+		CyclistStaticData silver = Tour.PlayerTeam.Cyclists[4].StaticData;
+		Assert.Equal(LeagueCategory.SILVER, silver.LeagueLevel);
+		foreach (string tap in new[] { "CyclistCardPrefab(Clone)#5", "OwnedButton", "InfoBoxWindow", "CyclistCardPrefab(Clone)#8" })
+		{
+			Assert.True(Player.Click(tap));
+			Player.Frames(30);
+		}
+		Assert.Equal(silver, Tour.PlayerTeam.Cyclists[0].StaticData);
+		Assert.Equal(MenuController.TutorialTour_States.REST_DAY_GO_TO_STAGES, Profile.OutgameTutorialInTourCurrentStep);
 	}
 
 	[Fact]

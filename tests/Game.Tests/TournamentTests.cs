@@ -85,6 +85,10 @@ public class TournamentTests : GameTest
 		Assert.EndsWith("left", Text("PlayPanel/TournamentTimeLeftLabel"));
 		Assert.True(Player.Click("RewardsToggle"));
 		Assert.Equal("50000", Text("RewardsPanel/RewardPrize1"));
+		// The rewards tab's help; a tap closes it.
+		Assert.True(Player.Click("TournamentOverView/helpButton"));
+		Assert.True(Player.Click("HelpController/Panels4"));
+		Assert.False(Shown("HelpController/Panels4"));
 		AddPlayer("200000000000001", "Anna Fast", 5000);
 		AddPlayer("200000000000002", "Bert Slow", 100);
 
