@@ -43,6 +43,14 @@ public class MenuTests : GameTest
 		return PlayerLoop.AllObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<CyclistCard>()).Where(c => c != null && c.CyclistData == null).ToArray();
 	}
 
+	// The popup is shown, and its close button hides it.
+	static void ClosesOnItsButton(string popup)
+	{
+		Assert.True(Shown(popup));
+		Player.Click(popup + "/CloseButton");
+		Assert.False(Shown(popup));
+	}
+
 	static TeamData Team
 	{
 		get { return GameDataManager.Instance.MultiplayerStateData.PlayerTeam; }
@@ -96,9 +104,7 @@ public class MenuTests : GameTest
 		Assert.True(GameDataManager.Instance.SingleplayerStateData.TourStarted);
 		// Past the onboarding, the flag picker closes on its button.
 		Player.Click("TeamCountryButton");
-		Assert.True(Shown("FlagPickPopup"));
-		Player.Click("FlagPickPopup/CloseButton");
-		Assert.False(Shown("FlagPickPopup"));
+		ClosesOnItsButton("FlagPickPopup");
 	}
 
 	[Fact]
@@ -200,9 +206,7 @@ public class MenuTests : GameTest
 		Assert.Equal(100, Profile.Money);
 		Assert.DoesNotContain(dear.CyclistStaticData.CyclistId, Profile.BoughtCyclistsIds);
 		Player.Click("NoButton");
-		Assert.True(Shown("CyclistReplacePopup"));
-		Player.Click("CyclistReplacePopup/CloseButton");
-		Assert.False(Shown("CyclistReplacePopup"));
+		ClosesOnItsButton("CyclistReplacePopup");
 
 		// The owned riders (the filter's label is a button too): a teammate's card swaps him with the tapped one.
 		Player.Click("OwnedButtonLabel");
@@ -482,11 +486,8 @@ public class MenuTests : GameTest
 		Assert.True(pages[0].value);
 		// A jersey's buy popup closes back to the shop, then the shop closes.
 		Tap(cards.First(c => c.JerseyStaticData.Cost > 0));
-		Assert.True(Shown("JerseyBuyPopup"));
-		Player.Click("JerseyBuyPopup/CloseButton");
-		Assert.False(Shown("JerseyBuyPopup"));
-		Player.Click("JerseyShopPopup/CloseButton");
-		Assert.False(Shown("JerseyShopPopup"));
+		ClosesOnItsButton("JerseyBuyPopup");
+		ClosesOnItsButton("JerseyShopPopup");
 	}
 
 	[Fact]
