@@ -475,8 +475,11 @@ public class TournamentPlayPanel : MonoBehaviour
 			{
 				Dictionary<string, string> logEvents = new Dictionary<string, string>();
 				logEvents.Add("nb_participations", Singleton<GameDataManager>.Instance.MultiplayerStateData.TournamentParticipation.ToString());
-				logEvents.Add("current_rank", Singleton<BelviniaManager>.Instance.UserTournamentRank.Rank.ToString());
-				logEvents.Add("multi_score", Singleton<BelviniaManager>.Instance.UserTournamentRank.Score.ToString());
+				if (Singleton<BelviniaManager>.Instance.UserTournamentRank != null)
+				{
+					logEvents.Add("current_rank", Singleton<BelviniaManager>.Instance.UserTournamentRank.Rank.ToString());
+					logEvents.Add("multi_score", Singleton<BelviniaManager>.Instance.UserTournamentRank.Score.ToString());
+				}
 				Singleton<FlurryDataHelper>.Instance.PanelVisited(39);
 				logEvents.Add("stages_played_till_first_time", Singleton<FlurryDataHelper>.Instance.VisitedPanels[39].ToString());
 				FlurryPluginManager.LogEvent("out_of_playpass", logEvents);
@@ -525,7 +528,10 @@ public class TournamentPlayPanel : MonoBehaviour
 		myEntry.TeamCyclistsIds[3] = Singleton<GameDataManager>.Instance.MultiplayerStateData.PlayerTeam.Cyclists[3].StaticData.CyclistId;
 		myEntry.TeamCyclistsIds[4] = Singleton<GameDataManager>.Instance.MultiplayerStateData.PlayerTeam.Cyclists[4].StaticData.CyclistId;
 		myEntry.BikeLevels = (int[])Singleton<GameDataManager>.Instance.PlayerStateData.BikeData.GetCurrentLevels().Clone();
-		myEntry.Rank = Singleton<BelviniaManager>.Instance.UserTournamentRank.Rank;
+		if (Singleton<BelviniaManager>.Instance.UserTournamentRank != null)
+		{
+			myEntry.Rank = Singleton<BelviniaManager>.Instance.UserTournamentRank.Rank;
+		}
 		players.Insert(0, myEntry);
 		if (players.Count < 21)
 		{
