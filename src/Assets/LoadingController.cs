@@ -60,7 +60,7 @@ public class LoadingController : MonoBehaviour
 				LoadingBar.fillAmount = LoadAsync.progress / 0.9f;
 			}
 		}
-		if (LoadAsync.isDone && timeoutTimer > 0f)
+		if ((LoadAsync.isDone || LoadAsync.progress >= 0.9f) && timeoutTimer > 0f)
 		{
 			timeoutTimer -= Time.deltaTime;
 			if (timeoutTimer <= 0f)
