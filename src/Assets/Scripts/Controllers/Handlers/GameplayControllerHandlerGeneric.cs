@@ -131,13 +131,13 @@ public class GameplayControllerHandlerGeneric {
 
     public virtual Cyclist GetCyclistByData(CyclistData data) {
         for (int i = 0; i < CyclistsOrderedById.Length; i++) {
-            if (CyclistsOrderedById[i].data == data) {
+            if (CyclistsOrderedById[i] != null && CyclistsOrderedById[i].data == data) {
                 return CyclistsOrderedById[i];
             }
         }
 
         for (int i = 0; i < CyclistsOrderedByIdInactives.Length; i++) {
-            if (CyclistsOrderedByIdInactives[i].data == data) {
+            if (CyclistsOrderedByIdInactives[i] != null && CyclistsOrderedByIdInactives[i].data == data) {
                 return CyclistsOrderedByIdInactives[i];
             }
         }
@@ -463,10 +463,10 @@ public class GameplayControllerHandlerGeneric {
             } else if (i == (int)(this.Adapter.Map.LengthInTiles * 0.75f)) {
                 stageDistanceMessage = new EtapeMessageStaticData();
                 stageDistanceMessage.LocalizationTag = "ID_SPEECH_BOX_PLYR_SEVENTYFIVECENTETAPE";
-            } else if (this.Adapter.Map.SceneDistanceInKmOrMiles(this.Adapter.Map.GetTileDistance(i)) > Helpers.KilometersInMilesIfNecessary(this.Adapter.Map.EtapeData.StaticData.DistanceKM) - 10 && this.Adapter.Map.SceneDistanceInKmOrMiles(this.Adapter.Map.GetTileDistance(i + 1)) < Helpers.KilometersInMilesIfNecessary(this.Adapter.Map.EtapeData.StaticData.DistanceKM) - 10) {
+            } else if (this.Adapter.Map.SceneDistanceInKmOrMiles(this.Adapter.Map.GetTileDistance(i)) < Helpers.KilometersInMilesIfNecessary(this.Adapter.Map.EtapeData.StaticData.DistanceKM) - 10 && this.Adapter.Map.SceneDistanceInKmOrMiles(this.Adapter.Map.GetTileDistance(i + 1)) >= Helpers.KilometersInMilesIfNecessary(this.Adapter.Map.EtapeData.StaticData.DistanceKM) - 10) {
                 stageDistanceMessage = new EtapeMessageStaticData();
                 stageDistanceMessage.LocalizationTag = "ID_SPEECH_BOX_ALL_FINAL10KMETAPE";
-            } else if (this.Adapter.Map.SceneDistanceInKmOrMiles(this.Adapter.Map.GetTileDistance(i)) > Helpers.KilometersInMilesIfNecessary(this.Adapter.Map.EtapeData.StaticData.DistanceKM) - 1 && this.Adapter.Map.SceneDistanceInKmOrMiles(this.Adapter.Map.GetTileDistance(i + 1)) < Helpers.KilometersInMilesIfNecessary(this.Adapter.Map.EtapeData.StaticData.DistanceKM) - 1) {
+            } else if (this.Adapter.Map.SceneDistanceInKmOrMiles(this.Adapter.Map.GetTileDistance(i)) < Helpers.KilometersInMilesIfNecessary(this.Adapter.Map.EtapeData.StaticData.DistanceKM) - 1 && this.Adapter.Map.SceneDistanceInKmOrMiles(this.Adapter.Map.GetTileDistance(i + 1)) >= Helpers.KilometersInMilesIfNecessary(this.Adapter.Map.EtapeData.StaticData.DistanceKM) - 1) {
                 stageDistanceMessage = new EtapeMessageStaticData();
                 stageDistanceMessage.LocalizationTag = "ID_SPEECH_BOX_ALL_FINALKMETAPE";
             }
