@@ -358,7 +358,12 @@ public class FacebookManager : Singleton<FacebookManager>
     private void GetFriendsPictureCallback(Texture texture)
     {
         if (texture == null)
-            LoadPicture(GetPictureURL(friends[friendPhotosRequestControl].ID, 128, 128), GetFriendsPictureCallback);
+        {
+            state = FacebookManagerState.INITIALIZED;
+
+            if (friendsErrorCallback != null)
+                friendsErrorCallback("Picture request failed");
+        }
         else
         {
             friends[friendPhotosRequestControl].Photo = texture;
@@ -389,7 +394,12 @@ public class FacebookManager : Singleton<FacebookManager>
     private void GetInfoCallback(FBResult result)
     {
         if (result.Error != null)
-            FB.API("/me?fields=id,name", HttpMethod.GET, GetInfoCallback);
+        {
+            state = FacebookManagerState.INITIALIZED;
+
+            if (loginErrorCallback != null)
+                loginErrorCallback(result.Error);
+        }
 
         else
         {
@@ -410,7 +420,12 @@ public class FacebookManager : Singleton<FacebookManager>
     private void MyPictureCallback(Texture texture)
     {
         if (texture == null)
-            LoadPicture(GetPictureURL("me", 128, 128), MyPictureCallback);
+        {
+            state = FacebookManagerState.INITIALIZED;
+
+            if (loginErrorCallback != null)
+                loginErrorCallback("Picture request failed");
+        }
         else
         {
             profileTexture = texture;
@@ -470,6 +485,8 @@ public class FacebookManager : Singleton<FacebookManager>
     	{
 	       if (result.Error != null)
 	       {
+	           if (callback != null)
+	               callback(null);
 	           return;
 	       }
 			
