@@ -265,7 +265,7 @@ public class CyclistBox : MonoBehaviour
 			if (GameplayController.Instance.IsMultiplayer)
 			{
 				string[] names = Cyclist.data.TeamData.MultiplayerFacebookName.Split(' ');
-				if (names.Length > 2)
+				if (names.Length >= 2)
 				{
 					cyclistName = names[0] + ' ' + names[1].ToCharArray()[0] + '.';
 				}
