@@ -243,11 +243,11 @@ public class PlayerStateData
         }
       }
     }
-    for (int n = 1; n < Singleton<GameDataManager>.Instance.JerseysStaticDataDictionary.Values.Count; n++)
+    foreach (JerseyStaticData jersey in Singleton<GameDataManager>.Instance.JerseysStaticDataDictionary.Values)
     {
-      if (Singleton<GameDataManager>.Instance.JerseysStaticDataDictionary[n].Cost <= 0)
+      if (jersey.Cost <= 0)
       {
-        int jerseyDataId = Singleton<GameDataManager>.Instance.JerseysStaticDataDictionary[n].JerseyDataId;
+        int jerseyDataId = jersey.JerseyDataId;
         if (!BoughtJerseysIds.Contains(jerseyDataId))
         {
           BoughtJerseysIds.Add(jerseyDataId);
