@@ -41,7 +41,7 @@ public class Group {
 				otherCyclist.BlockedRoadLanes [toLane]++;
                 
 				otherCyclist.NotMovableOntoRoadLanes [fromLane]--;
-				otherCyclist.NotMovableOntoRoadLanes [toLane]--;
+				otherCyclist.NotMovableOntoRoadLanes [toLane]++;
 			}
 		}
 	}
