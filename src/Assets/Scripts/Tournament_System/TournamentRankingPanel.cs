@@ -177,7 +177,7 @@ public class TournamentRankingPanel : MonoBehaviour, ConfirmationPopupDelegate
 					Ranking.CenterOn(value);
 				}
 
-				if(startingPos == 0 && !scrollingUp)
+				else if(startingPos == 0 && !scrollingUp)
 				{
 					//Keep default position
 				}
