@@ -200,7 +200,7 @@ public class TournamentResultsPanel : MonoBehaviour
 				Singleton<BelviniaManager>.Instance.GetTournamentLeaderboardScoreCount(null, null);
 			},
 			(error) => {
-				SaveHelper.SaveData("UnsentTournamentScore", totalScore.ToString());
+				SaveHelper.SaveData("UnsentTournamentScore", (totalScore + (string.IsNullOrEmpty(discardedScored) ? 0 : Convert.ToInt32(discardedScored))).ToString());
 			});
 
 		Singleton<BelviniaManager>.Instance.UserTournamentRank = null;
