@@ -82,7 +82,10 @@ public class SettingsPanel : MonoBehaviour, ConfirmationPopupDelegate
 			LabelCoins.text = Singleton<GameDataManager>.Instance.PlayerStateData.Money.ToString();
         }
         
-        OutTourView.Instance.InfiniteLoading.SetActive(false);
+        if (OutTourView.Instance != null)
+        {
+            OutTourView.Instance.InfiniteLoading.SetActive(false);
+        }
 	}
 	
 	public void LoginError(string error)
@@ -91,6 +94,10 @@ public class SettingsPanel : MonoBehaviour, ConfirmationPopupDelegate
 
 		if (error == string.Empty)
 		{
+			if (OutTourView.Instance != null)
+			{
+				OutTourView.Instance.InfiniteLoading.SetActive(false);
+			}
 			if (BlockPanel != null)
 			{
 				BlockPanel.gameObject.SetActive(false);
