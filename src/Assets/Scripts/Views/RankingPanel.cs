@@ -493,7 +493,7 @@ public class RankingPanel : MonoBehaviour
         if(GameplayController.Instance != null)
             GameplayController.Instance.VerifyTutorialAction(GameplayController.TutorialRankings_States.INTERACT_RANKING_BUTTON);
 
-        if (!GameplayController.Instance.IsMultiplayer)
+        if (GameplayController.Instance == null || !GameplayController.Instance.IsMultiplayer)
         {
 
             Singleton<SoundManager>.Instance.PlaySound("VALID");
