@@ -69,6 +69,10 @@ public class SoundManager : Singleton<SoundManager>
 		music.Stopping = false;
 		music.OnStopped = null;
 		music.FadeSpeed = fadeInTime > 0f ? 1f / fadeInTime : 0f;
+		if (fadeInTime <= 0f)
+		{
+			music.Volume = 1f;
+		}
 	}
 
 	public void StopMusic(string name, float fadeOutTime, Action onStopped = null)
