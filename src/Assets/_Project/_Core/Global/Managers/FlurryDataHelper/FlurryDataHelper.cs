@@ -254,7 +254,8 @@ public class FlurryDataHelper : Singleton<FlurryDataHelper>
     DateTime LoadStatisticDateTime(string key)
     {
         string savedValue = SaveHelper.LoadData("FLURRY_" + key);
-        return string.IsNullOrEmpty(savedValue) ? DateTime.Now : Convert.ToDateTime(savedValue);
+        DateTime parsed;
+        return DateTime.TryParse(savedValue, out parsed) ? parsed : DateTime.Now;
     }
 
     void LoadVisitedPanels()
@@ -494,7 +495,7 @@ public class FlurryDataHelper : Singleton<FlurryDataHelper>
                 }
                 flurryData.Add("bike_level", Singleton<GameDataManager>.Instance.BikeStaticData.GetBikeLevel(Singleton<GameDataManager>.Instance.PlayerStateData.BikeData).ToString());
 
-                FlurryPluginManager.LogEvent("end_session", flurryData);
+                FlurryPluginManager.LogEvent("end_session_multi", flurryData);
             }
 
             sessionActive = false;
