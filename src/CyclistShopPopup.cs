@@ -131,7 +131,7 @@ public class CyclistShopPopup : PaginatedScrollviewFullScreen
 		bool odd = currentlyDisplayedCyclists.Count % 2 != 0;
 		for (int i = 0; i < scrollableElementsList.Count; i++)
 		{
-			int index = i % (currentlyDisplayedCyclists.Count + (odd ? 1 : 0));
+			int index = i % Mathf.Max(1, currentlyDisplayedCyclists.Count + (odd ? 1 : 0));
 			if (currentlyDisplayedCyclists.Count <= PageColumnsCount * PageRowsCount)
 			{
 				index = i;
