@@ -37,7 +37,7 @@ public class CoinAnimationInstance : MonoBehaviour
 	private IEnumerator PlayCoinAnim( Transform startingCoin, UILabel startingText, Transform endingCoin, int coinAmount )
 	{
 		moneyFactor = ((coinAmount/500)+1) * 50;
-		coinAmount = coinAmount / moneyFactor;
+		coinAmount = coinAmount > 0 ? Mathf.Max(1, coinAmount / moneyFactor) : 0;
 		for(int i=0; i<coinAmount; ++i)
 		{
 			if(i == coinAmount-1)
