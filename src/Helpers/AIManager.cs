@@ -278,14 +278,14 @@ public class AIManager : Singleton<AIManager>
 	            break;
 			case AIObjectiveType.BE_TOP_FIVE_YELLOW_JERSEY:
 				yellowIndex = helper.GetYellowIndex(c);
-				testIndex = yellowIndex < 1 ? Math.Min(4, yellowIndex-1) : 2;
+				testIndex = yellowIndex > 0 ? Math.Min(4, yellowIndex-1) : 2;
 				rival = helper.GetYellowJersey(testIndex);
 	            break;
 			case AIObjectiveType.BE_TOP_FIVE_POLKA_JERSEY:
 				if(helper.GetPolkaJersey(0).VirtualPolkaPoints > 0)
                 {                    
                     yellowIndex = helper.GetPolkaIndex(c);
-                    testIndex = yellowIndex < 1 ? Math.Min(4, yellowIndex - 1) : 2;
+                    testIndex = yellowIndex > 0 ? Math.Min(4, yellowIndex - 1) : 2;
                     rival = helper.GetPolkaJersey(testIndex);
                 }
                 else
@@ -301,7 +301,7 @@ public class AIManager : Singleton<AIManager>
 				if(helper.GetGreenJersey(0).VirtualGreenPoints > 0)
                 {
                     yellowIndex = helper.GetGreenIndex(c);
-                    testIndex = yellowIndex < 1 ? Math.Min(4, yellowIndex - 1) : 2;
+                    testIndex = yellowIndex > 0 ? Math.Min(4, yellowIndex - 1) : 2;
                     rival = helper.GetGreenJersey(testIndex);
                 }
                 else
@@ -350,14 +350,14 @@ public class AIManager : Singleton<AIManager>
 	            break;
 			case AIObjectiveType.BE_TOP_50_YELLOW_JERSEY:
 				yellowIndex = helper.GetYellowIndex(c);
-				testIndex = yellowIndex < 5 ? Math.Min(49, yellowIndex-1) : 6;
+				testIndex = yellowIndex > 5 ? Math.Min(49, yellowIndex-1) : 6;
 				rival = helper.GetYellowJersey(testIndex);
 	            break;
 			case AIObjectiveType.BE_TOP_50_POLKA_JERSEY:
 				if(helper.GetPolkaJersey(0).VirtualPolkaPoints > 0)
                 {
                     yellowIndex = helper.GetPolkaIndex(c);
-                    testIndex = yellowIndex < 5 ? Math.Min(49, yellowIndex - 1) : 6;
+                    testIndex = yellowIndex > 5 ? Math.Min(49, yellowIndex - 1) : 6;
                     rival = helper.GetPolkaJersey(testIndex);
                 }
                 else
@@ -373,7 +373,7 @@ public class AIManager : Singleton<AIManager>
 				if(helper.GetGreenJersey(0).VirtualGreenPoints > 0)
                 {
                     yellowIndex = helper.GetGreenIndex(c);
-                    testIndex = yellowIndex < 5 ? Math.Min(49, yellowIndex - 1) : 6;
+                    testIndex = yellowIndex > 5 ? Math.Min(49, yellowIndex - 1) : 6;
                     rival = helper.GetGreenJersey(testIndex);
                 }
                 else
