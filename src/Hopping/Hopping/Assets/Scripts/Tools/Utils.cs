@@ -162,7 +162,9 @@ namespace Assets.Scripts.Tools {
 			}
 
 			foreach (KeyValuePair<int, char> kept in keptCharacters) {
-				builder[kept.Key] = kept.Value;
+				if (kept.Key < builder.Length) {
+					builder[kept.Key] = kept.Value;
+				}
 			}
 
 			return builder.ToString();
