@@ -397,7 +397,12 @@ public class OutTourController : MonoBehaviour, ConfirmationPopupDelegate
 	#region button callbacks
 	void NextTutorialAction()
 	{
+		TutorialOutTour_States endedStep = Singleton<GameDataManager>.Instance.PlayerStateData.OutgameTutorialOutTourCurrentStep;
 		PerformEndTutorialAction();
+		if (Singleton<GameDataManager>.Instance.PlayerStateData.OutgameTutorialOutTourCurrentStep != endedStep)
+		{
+			return;
+		}
 		Singleton<GameDataManager>.Instance.PlayerStateData.OutgameTutorialOutTourCurrentStep = nextTutorialState[(int)Singleton<GameDataManager>.Instance.PlayerStateData.OutgameTutorialOutTourCurrentStep];
 		PerformNewTutorialAction();
 	}
