@@ -281,7 +281,7 @@ public class MiniMap : MonoBehaviour
         {
             scaleFactor = 300f/(maxInData - minInData);
         }
-        float shift = MIN_Y - minInData * scaleFactor;
+        float shift = MIN_Y - minInData * RATIO_HEIGHT * scaleFactor;
 
         float[] normalizedData = new float[data.Length];
         for (int i = data.Length - 1; i >= 0; --i)
