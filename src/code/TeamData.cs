@@ -174,6 +174,7 @@ public class TeamData
             {
                 Cyclists[i].LoadFromJson((string)hash["Cyclists_" + i]);
             }
+            teamValueCache = -1;
 
             MultiplayerFacebookName = (string)hash["MultiplayerFacebookName"];
             MultiplayerBelviniaID = (string)hash["MultiplayerBelviniaID"];
@@ -239,6 +240,7 @@ public class TeamData
         }
 
         Cyclists.Clear();
+        teamValueCache = -1;
         for (int i = 0; i < 5; i++)
         {
             Cyclists.Add(new CyclistData(i < cyclistsStaticData.Count ? cyclistsStaticData[i] : null, this));
