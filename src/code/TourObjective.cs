@@ -59,7 +59,7 @@ public class TourObjective
                 case PlayerObjectiveType.WIN_WHITE:
                     List<CyclistData> sortedCyclistsFiltered = Singleton<GameDataManager>.Instance.SingleplayerStateData.TourCyclists.FindAll(c => c.StaticData.Age <= 25);
                     List<CyclistData> sortedCyclistsWhite = sortedCyclistsFiltered.OrderBy(c => c.TotalTime).ToList();
-                    return (sortedCyclistsWhite.IndexOf(cyclistData) < TourObjectiveStaticData.ValidationNumber);
+                    return (sortedCyclistsWhite.Contains(cyclistData) && sortedCyclistsWhite.IndexOf(cyclistData) < TourObjectiveStaticData.ValidationNumber);
                     
                 case PlayerObjectiveType.DEFEND_YELLOW:
                     if (justFinishedEtape > 1 && GameplayController.Instance != null)
