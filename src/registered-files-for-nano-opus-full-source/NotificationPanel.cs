@@ -36,7 +36,7 @@ public class NotificationPanel : MonoBehaviour {
 				int distance = RewardAmount/2;
 
 
-				int newAmount = (int)( currentAmount + distance * Time.deltaTime );
+				int newAmount = Mathf.CeilToInt( currentAmount + distance * Time.deltaTime );
 
 				if(newAmount >= RewardAmount){
 					newAmount = RewardAmount;
