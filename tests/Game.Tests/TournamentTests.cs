@@ -135,6 +135,34 @@ public class TournamentTests : GameTest
 	}
 
 	[Fact]
+	public void AScoreTheServerDoesNotTakeIsKeptWithTheOneStillUnsent()
+	{
+		LogIn();
+		// An earlier race's score that the server did not take is kept to go with the next one.
+		SaveHelper.SaveData("UnsentTournamentScore", "700");
+		Assert.True(Player.Click("PlayToggle"));
+		Assert.True(Player.Click("InfoBoxWindow/InfoBoxButton"));
+		Assert.True(Player.Click("EasyButton"));
+		Assert.True(Player.Until("Easy", 300));
+		Assert.True(Player.Click("GoButton"));
+		Assert.True(Player.Until("Let's ride", 300));
+		Assert.True(Player.Send("TourMapSceneController", "ActivateScene"));
+		Assert.True(Player.Until("ShowMultiplayerEndRanking", 4000));
+		Player.Frames(5);
+		Assert.True(Player.Click("TutorialInfoBox/InfoBoxButton"));
+		Assert.True(Player.Click("EndRankingPanel/SelectionToggle"));
+		Player.Frames(5);
+
+		// The server is out of reach when the results post the score: both scores stay unsent.
+		Environment.SetEnvironmentVariable("BELVINIA_URL", "http://127.0.0.1:1");
+		Assert.True(Player.Click("EndRankingPanel/ContinueButton"));
+		Player.Frames(150);
+		int score = int.Parse(Text("TournamentResultsPanel/TotalPointsLabel"));
+		Assert.True(score > 0);
+		Assert.Equal((700 + score).ToString(), SaveHelper.LoadData("UnsentTournamentScore"));
+	}
+
+	[Fact]
 	public void TheTournamentFileIsDownloadedOnlyWhenTheServersMd5IsNotTheStoredOne()
 	{
 		LogIn();
