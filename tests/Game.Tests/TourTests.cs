@@ -254,6 +254,8 @@ public class TourTests : GameTest
 		EnterTour(() =>
 		{
 			TutorialsDone();
+			Profile.OutgameTutorialOutTourFinished = true;
+			Profile.OutgameTutorialOutTourCurrentStep = OutTourController.TutorialOutTour_States.NONE;
 			Tour.CurrentEtapeId = 15;
 			winner = Tour.TourCyclists[30];
 			winner.TotalTime = -1;
@@ -266,6 +268,8 @@ public class TourTests : GameTest
 		Player.Click("RankingToggle");
 		Player.Frames(5);
 		Assert.True(Player.Send("RankingPanel", "GoToTourScene"));
+		// As the last stage's race leaves it: the tour is over.
+		Tour.TourStarted = false;
 		UntilScene("Podium", 300);
 		Player.Frames(10);
 		Assert.Equal(winner.StaticData.FullName, Text("YellowRiderName"));
@@ -280,6 +284,15 @@ public class TourTests : GameTest
 		Assert.True(Player.Click("ClaimButton"));
 		UntilScene("OutTour", 900);
 		Assert.Equal(money + reward, Profile.Money);
+		// The main menu's three end-of-tour messages, a tap each, lead on to the tournaments' message, which stays.
+		for (int i = 1; i <= 3; i++)
+		{
+			Assert.True(Player.Until(Localization.Localize("ID_TUTORIAL_OUTGAME_OUTTOUR_TOUR_FINISHED_TEXT_" + i), 300));
+			Assert.True(Player.Click("InfoBoxWindow/InfoBoxButton"));
+		}
+		Assert.True(Player.Until(Localization.Localize("ID_TUTORIAL_OUTGAME_OUTTOUR_MULTIPLAYER_TEXT_1"), 300));
+		Player.Frames(60);
+		Assert.Equal(OutTourController.TutorialOutTour_States.MULTIPLAYER_MSG, Profile.OutgameTutorialOutTourCurrentStep);
 		// Kept after a restart.
 		Restart();
 		Assert.Equal(money + reward, Profile.Money);
