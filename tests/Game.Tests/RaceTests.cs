@@ -93,6 +93,16 @@ public class RaceTests : GameTest
 		Assert.Equal(1f, Race.MiniMap.GroupsView.alpha);
 		Assert.Contains(Race.MiniMap.Groups, g => g.Group != null && g.Group.Type == GroupType.PELOTON);
 
+		// On the way, the commentary (each news tapped away once it shows) calls the last 10 km.
+		string last10Km = Localization.Localize("ID_SPEECH_BOX_ALL_FINAL10KMETAPE");
+		for (int i = 0; i < 300 && !Race.EtapeFinished && Text("InfoBox/InfoBoxMessageLabel") != last10Km; i++)
+		{
+			Player.Frames(15);
+			if (infoBox.localPosition.y < 0f)
+				Player.Click("InfoBox");
+		}
+		Assert.Equal(last10Km, Text("InfoBox/InfoBoxMessageLabel"));
+
 		// To the finish: every rider crossed every gate once (at the finish, the riders not raced get their times too); the
 		// stage's results show the winner's name and time.
 		Time.timeScale = 4f;
