@@ -64,9 +64,9 @@ public class CyclistShopPopup : PaginatedScrollviewFullScreen
 			rowObject.transform.parent = this.CyclistsCardsParent.transform;
 			rowObject.transform.localPosition = Vector3.zero;
 			rowObject.transform.localScale = Vector3.one;
-			CyclistCard cc = rowObject.GetComponent<CyclistCard>();
-			cc.TeamPanel = this.TeamPanel;
-			scrollableElementsList.Add(cc);
+			CyclistCard card = rowObject.GetComponent<CyclistCard>();
+			card.TeamPanel = this.TeamPanel;
+			scrollableElementsList.Add(card);
 		}
 	}
 
@@ -116,9 +116,9 @@ public class CyclistShopPopup : PaginatedScrollviewFullScreen
 			currentlyDisplayedCyclists = currentlyDisplayedCyclists.OrderByDescending(c => c.CyclistOverallValue).ToList();
 			if (currentlyDisplayedCyclists.Count > 5)
 			{
-				CyclistStaticData ccc = currentlyDisplayedCyclists[5];
+				CyclistStaticData tutorialSilverRider = currentlyDisplayedCyclists[5];
 				currentlyDisplayedCyclists.RemoveAt(5);
-				currentlyDisplayedCyclists.Insert(0, ccc);
+				currentlyDisplayedCyclists.Insert(0, tutorialSilverRider);
 			}
 		}
 		if (MenuController.Instance != null)
@@ -176,12 +176,12 @@ public class CyclistShopPopup : PaginatedScrollviewFullScreen
 		{
 			int oppositePos = (pos + (panningLeft ? -PageRowsCount : PageRowsCount) + scrollableElementsList.Count) % scrollableElementsList.Count;
 			CyclistCard oppositeCard = scrollableElementsList[oppositePos] as CyclistCard;
-			int auxP = currentlyDisplayedCyclists.IndexOf(oppositeCard.CyclistStaticData);
-			if (auxP < 0)
+			int oppositeCardDataIndex = currentlyDisplayedCyclists.IndexOf(oppositeCard.CyclistStaticData);
+			if (oppositeCardDataIndex < 0)
 			{
-				auxP = currentlyDisplayedCyclists.Count;
+				oppositeCardDataIndex = currentlyDisplayedCyclists.Count;
 			}
-			elIndex = (auxP + (panningLeft ? PageRowsCount : -PageRowsCount) + (doubleList * 2)) % (doubleList * 2);
+			elIndex = (oppositeCardDataIndex + (panningLeft ? PageRowsCount : -PageRowsCount) + (doubleList * 2)) % (doubleList * 2);
 		}
 		CyclistStaticData csd = elIndex >= 0 && elIndex < currentlyDisplayedCyclists.Count ? currentlyDisplayedCyclists[elIndex] : null;
         csd = total == 1 && scrollableElementsList.IndexOf(cyclist) >= cardsCount ? null : csd;

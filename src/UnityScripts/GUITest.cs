@@ -601,7 +601,7 @@ public class GUITest : MonoBehaviour {
         }
         #endregion
 
-        #region KVT
+        #region Profiles
         if (GUI.Button(new Rect(0, 550, 100, 25), "Get profile")) {
             ProfileServices.GetProfile(
                   (s, response) => {

@@ -80,12 +80,12 @@ public class EtapesList : MonoBehaviour {
 			etapePanel.SetEtapeData(etapeStaticData, false);
 
 			if(Globals.REST_DAY_AFTER_STAGES.Contains(etapeStaticData.EtapeTourId) || etapeStaticData.EtapeId == 3) {
-				EtapePanel miaPanel = CreateEtapePanelObject();
-				miaPanel.gameObject.name = etapeStaticData.EtapeId.ToString() + ".restDay";
-				miaPanel.SetEtapeData(etapeStaticData, true);
+				EtapePanel restDayPanel = CreateEtapePanelObject();
+				restDayPanel.gameObject.name = etapeStaticData.EtapeId.ToString() + ".restDay";
+				restDayPanel.SetEtapeData(etapeStaticData, true);
 
 				if(etapeStaticData.EtapeId == 3) {
-					tutorialRestDayPanel = miaPanel;
+					tutorialRestDayPanel = restDayPanel;
 				}
 			}
 		}

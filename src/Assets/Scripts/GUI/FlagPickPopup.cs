@@ -138,20 +138,20 @@ public class FlagPickPopup : PaginatedScrollview {
 		int amount = PageColumnsCount * PageRowsCount;
 		int pages = Mathf.CeilToInt((float)currentlyDisplayedFlags.Count / (float)amount);
 		int index = scrollableElementsList.IndexOf(data);//index of the cell on scrool view
-		int panningOffet = currentlyDisplayedFlags.Count % 2 == 0 ? currentlyDisplayedFlags.Count / 2 : (currentlyDisplayedFlags.Count + 1) / 2;//what panning to do update a cell base on the number of cells to display
+		int panningOffset = currentlyDisplayedFlags.Count % 2 == 0 ? currentlyDisplayedFlags.Count / 2 : (currentlyDisplayedFlags.Count + 1) / 2;//what panning to do update a cell base on the number of cells to display
 		int elementIndexToDisplay = 0;
 
 		if(pages != 1) {
 			int prevCardIndexInScrollView = (index + (panningLeft ? -PageRowsCount : PageRowsCount) + scrollableElementsList.Count) % (scrollableElementsList.Count);
 			FlagCard prevCard = scrollableElementsList[prevCardIndexInScrollView] as FlagCard;
 			
-			int elementFordindexToDisplay = prevCard.IsEmpty() ? -1 : currentlyDisplayedFlags.IndexOf(prevCard.CurrentNationality);
+			int prevCardDataIndex = prevCard.IsEmpty() ? -1 : currentlyDisplayedFlags.IndexOf(prevCard.CurrentNationality);
 			
-			if(elementFordindexToDisplay < 0) {
-				elementFordindexToDisplay = currentlyDisplayedFlags.Count;
+			if(prevCardDataIndex < 0) {
+				prevCardDataIndex = currentlyDisplayedFlags.Count;
 			}
 			
-			elementIndexToDisplay = (elementFordindexToDisplay + (panningLeft ? PageRowsCount : - PageRowsCount) + panningOffet * 2) % (panningOffet * 2);
+			elementIndexToDisplay = (prevCardDataIndex + (panningLeft ? PageRowsCount : - PageRowsCount) + panningOffset * 2) % (panningOffset * 2);
 		} else {
 			elementIndexToDisplay = (index % amount);
 		}

@@ -179,24 +179,24 @@ public class PlayerStateData
       Money = int.Parse((string)hashtable["Money"]);
       FreeFacebookCoinsClaimed = ((int.Parse((string)hashtable["FreeFacebookCoinsClaimed"]) == 1) ? true : false);
       BoughtJerseysIds.Clear();
-      int num = int.Parse((string)hashtable["BoughtJerseysIds_count"]);
-      for (int j = 0; j < num; j++)
+      int boughtJerseysCount = int.Parse((string)hashtable["BoughtJerseysIds_count"]);
+      for (int j = 0; j < boughtJerseysCount; j++)
       {
         BoughtJerseysIds.Add(int.Parse((string)hashtable["BoughtJerseysIds_" + j]));
       }
       BoughtCyclistsIds.Clear();
-      int num2 = int.Parse((string)hashtable["BoughtCyclistsIds_count"]);
-      for (int k = 0; k < num2; k++)
+      int boughtCyclistsCount = int.Parse((string)hashtable["BoughtCyclistsIds_count"]);
+      for (int k = 0; k < boughtCyclistsCount; k++)
       {
         BoughtCyclistsIds.Add(int.Parse((string)hashtable["BoughtCyclistsIds_" + k]));
       }
       for (int l = 0; l < Singleton<GameDataManager>.Instance.CyclistsStaticDataList.Count; l++)
       {
-        int cyclistId2 = Singleton<GameDataManager>.Instance.CyclistsStaticDataList[l].CyclistId;
-        string key = "NewCyclistNames_id" + cyclistId2;
+        int cyclistId = Singleton<GameDataManager>.Instance.CyclistsStaticDataList[l].CyclistId;
+        string key = "NewCyclistNames_id" + cyclistId;
         if (hashtable.ContainsKey(key))
         {
-          CyclistNames[cyclistId2] = (string)hashtable[key];
+          CyclistNames[cyclistId] = (string)hashtable[key];
         }
       }
       MusicOn = ((int.Parse((string)hashtable["MusicOn"]) == 1) ? true : false);
@@ -208,8 +208,8 @@ public class PlayerStateData
       BikeData.LoadFromJson((string)hashtable["BikeData"]);
       PlayerDefinedTeamName = (string)hashtable["PlayerDefinedTeamName"];
       PlayerDefinedTeamNationality = (Nationality)int.Parse((string)hashtable["PlayerDefinedTeamNationality"]);
-      int key2 = int.Parse((string)hashtable["PlayerDefinedTeamJersey"]);
-      PlayerDefinedTeamJersey = ((!Singleton<GameDataManager>.Instance.JerseysStaticDataDictionary.ContainsKey(key2)) ? null : Singleton<GameDataManager>.Instance.JerseysStaticDataDictionary[key2]);
+      int teamJerseyId = int.Parse((string)hashtable["PlayerDefinedTeamJersey"]);
+      PlayerDefinedTeamJersey = ((!Singleton<GameDataManager>.Instance.JerseysStaticDataDictionary.ContainsKey(teamJerseyId)) ? null : Singleton<GameDataManager>.Instance.JerseysStaticDataDictionary[teamJerseyId]);
       OutgameTutorialOutTourFinished = bool.Parse((string)hashtable["OutgameTutorialOutTourFinished"]);
       OutgameTutorialOutTourCurrentStep = (OutTourController.TutorialOutTour_States)(int)Enum.Parse(typeof(OutTourController.TutorialOutTour_States), (string)hashtable["OutgameTutorialOutTourCurrentStep"], true);
       OutgameTutorialRestDaySpecialCaseChosen = bool.Parse((string)hashtable["OutgameTutorialRestDaySpecialCaseChosen"]);
@@ -236,10 +236,10 @@ public class PlayerStateData
     {
       if (Singleton<GameDataManager>.Instance.CyclistsStaticDataList[m].Cost <= 0)
       {
-        int cyclistId3 = Singleton<GameDataManager>.Instance.CyclistsStaticDataList[m].CyclistId;
-        if (!BoughtCyclistsIds.Contains(cyclistId3))
+        int cyclistId = Singleton<GameDataManager>.Instance.CyclistsStaticDataList[m].CyclistId;
+        if (!BoughtCyclistsIds.Contains(cyclistId))
         {
-          BoughtCyclistsIds.Add(cyclistId3);
+          BoughtCyclistsIds.Add(cyclistId);
         }
       }
     }

@@ -42,7 +42,7 @@ public class StatisticsHelper : Singleton<StatisticsHelper>
 	public int[] YellowAwards = { 100, 75, 50, 40, 30, 20, 10 };
 	public int[] GreenAwards = { 100, 60, 30, 15 };
 	public int[] PolkaAwards = { 100, 60, 30, 15 };
-	public int[] WhitewAwards = { 100, 50, 25 };
+	public int[] WhiteAwards = { 100, 50, 25 };
 
 	protected StatisticsHelper()
 	{

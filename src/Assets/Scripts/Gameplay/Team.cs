@@ -78,7 +78,7 @@ public class Team
 		points += GetRankingPoints(statistics.YellowRanking, statistics.YellowAwards, difficulty.YellowReward);
 		points += GetRankingPoints(statistics.GreenRanking, statistics.GreenAwards, difficulty.GreenReward);
 		points += GetRankingPoints(statistics.PolkaRanking, statistics.PolkaAwards, difficulty.PolkaReward);
-		points += GetRankingPoints(statistics.WhiteRanking, statistics.WhitewAwards, difficulty.WhiteReward);
+		points += GetRankingPoints(statistics.WhiteRanking, statistics.WhiteAwards, difficulty.WhiteReward);
 		return points;
 	}
 

@@ -154,10 +154,10 @@ public class TournamentResultsPanel : MonoBehaviour
 			percentsReached[3] = 0;
 			pointsEarned[3] = 0;
 		}
-		else if(StatisticsHelper.Instance.HighestWhiteRank <= StatisticsHelper.Instance.WhitewAwards.Length)
+		else if(StatisticsHelper.Instance.HighestWhiteRank <= StatisticsHelper.Instance.WhiteAwards.Length)
 		{
-			percentsReached[3] = StatisticsHelper.Instance.WhitewAwards[StatisticsHelper.Instance.HighestWhiteRank - 1];
-			pointsEarned[3] = GameDataManager.Instance.MultiplayerStateData.TournamentPlayed.CurrentDifficulty.WhiteReward * StatisticsHelper.Instance.WhitewAwards[StatisticsHelper.Instance.HighestWhiteRank - 1] / 100;
+			percentsReached[3] = StatisticsHelper.Instance.WhiteAwards[StatisticsHelper.Instance.HighestWhiteRank - 1];
+			pointsEarned[3] = GameDataManager.Instance.MultiplayerStateData.TournamentPlayed.CurrentDifficulty.WhiteReward * StatisticsHelper.Instance.WhiteAwards[StatisticsHelper.Instance.HighestWhiteRank - 1] / 100;
 		}
 		else
 		{

@@ -10,10 +10,10 @@ public class TeamPanelProgressBar : MonoBehaviour
 
     public void SetProgressBar(float averageValue, float avarageEnergy, float defaultValue, int bikeInfluence, int maxInfluence, bool markRed = false, bool markGreen = false)
     {
-        float num = (((float)bikeInfluence) / ((float)maxInfluence)) * 0.3f;
-        this.idealValueBar.value = (((defaultValue / 10f) / 1.4285715f) + num);
-        this.realValueBar.value = (((averageValue / 10f) / 1.4285715f) + num);
-        this.bikeValueBar.value = num;
+        float bikeShare = (((float)bikeInfluence) / ((float)maxInfluence)) * 0.3f;
+        this.idealValueBar.value = (((defaultValue / 10f) / 1.4285715f) + bikeShare);
+        this.realValueBar.value = (((averageValue / 10f) / 1.4285715f) + bikeShare);
+        this.bikeValueBar.value = bikeShare;
         if (this.bikeInfluenceLabel != null)
         {
             this.bikeInfluenceLabel.text = "+" + bikeInfluence.ToString();

@@ -292,10 +292,10 @@ public class GameplayControllerHandlerTutorial4 : GameplayControllerHandlerGener
                     c.SelectionIndicator.gameObject.SetActive(false);
                 }
                 isTutorialPause = true;
-                Cyclist gci = Helpers.FindClosestCyclist(GameplayController.Instance.Cyclists, GreenGate.Position.x);
-                if (gci != null)
+                Cyclist greenGateCyclist = Helpers.FindClosestCyclist(GameplayController.Instance.Cyclists, GreenGate.Position.x);
+                if (greenGateCyclist != null)
                 {
-                    GameplayController.Instance.GameCamera.SetCameraFollowedCyclist(gci, gci is CyclistPlayer);
+                    GameplayController.Instance.GameCamera.SetCameraFollowedCyclist(greenGateCyclist, greenGateCyclist is CyclistPlayer);
                     GameplayController.Instance.GameCamera.ResetOffsets();
                 }
                 GameplayUI.Instance.ActionWheelUI.OnCloseClick();
@@ -335,10 +335,10 @@ public class GameplayControllerHandlerTutorial4 : GameplayControllerHandlerGener
                     c.SelectionIndicator.gameObject.SetActive(false);
                 }
                 isTutorialPause = true;
-                Cyclist gci2 = Helpers.FindClosestCyclist(GameplayController.Instance.Cyclists, PolkaGate.Position.x);
-                if (gci2 != null)
+                Cyclist polkaGateCyclist = Helpers.FindClosestCyclist(GameplayController.Instance.Cyclists, PolkaGate.Position.x);
+                if (polkaGateCyclist != null)
                 {
-                    GameplayController.Instance.GameCamera.SetCameraFollowedCyclist(gci2, gci2 is CyclistPlayer);
+                    GameplayController.Instance.GameCamera.SetCameraFollowedCyclist(polkaGateCyclist, polkaGateCyclist is CyclistPlayer);
                     GameplayController.Instance.GameCamera.ResetOffsets();
                 }
                 GameplayUI.Instance.ActionWheelUI.OnCloseClick();

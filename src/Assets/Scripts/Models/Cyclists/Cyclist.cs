@@ -1045,7 +1045,7 @@ public abstract class Cyclist : MonoBehaviour, AIRival
 	//TEAM
 	public int TeamAttackCounter = 0;
 	
-	#region TYPEA
+	#region Display
 	
 	public void SetIndicatorActive(bool active)
 	{

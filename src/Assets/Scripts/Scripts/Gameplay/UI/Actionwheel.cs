@@ -292,9 +292,9 @@ public class Actionwheel : MonoBehaviour
 		}
 		Cyclist cameraFollowedCyclist = GameplayController.Instance.GameCamera.CameraFollowedCyclist;
 		CyclistActionType action = cameraFollowedCyclist.State.Action;
-		int num = Mathf.CeilToInt(cameraFollowedCyclist.PossibleActions[(int)action].ActionTime);
-		this.ActionDurationTimeIndicatorSprite.fillAmount = ((num <= 999) ? cameraFollowedCyclist.PossibleActions[(int)action].ActionTimePercentage : 1f);
-		this.TimerLabel.text = ((num <= 999) ? num.ToString() : 0.ToString());
+		int actionSeconds = Mathf.CeilToInt(cameraFollowedCyclist.PossibleActions[(int)action].ActionTime);
+		this.ActionDurationTimeIndicatorSprite.fillAmount = ((actionSeconds <= 999) ? cameraFollowedCyclist.PossibleActions[(int)action].ActionTimePercentage : 1f);
+		this.TimerLabel.text = ((actionSeconds <= 999) ? actionSeconds.ToString() : 0.ToString());
 		switch (action)
 		{
 		case CyclistActionType.SPRINT:
