@@ -11,8 +11,7 @@ public static class SaveHelper {
 	// Data Version
 	
 	public static void SaveDataVersion(string version) {
-		string key = ("DataVersion");
-		ES2.Save(version, key);
+		ES2.Save(version, "DataVersion");
 	}
 	
 	public static string LoadDataVersion() {
@@ -52,7 +51,7 @@ public static class SaveHelper {
 		// load all the static data	
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/TourObjectives/objectives", typeof(TextAsset));
 
-		string[,] t_gridBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_gridBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 
 		// parse the objectives grid to a list of tourObjectiveStaticData objects
 		for (int t_column = 1; t_column < t_gridBoard.GetUpperBound(1); t_column++) {
@@ -87,7 +86,7 @@ public static class SaveHelper {
 		// load all the static data	
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Challenges/challenges", typeof(TextAsset));
 
-		string[,] t_gridBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_gridBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 
 		// parse the challenges grid to a list of challengeStaticData objects
 		for (int t_column = 1; t_column < t_gridBoard.GetUpperBound(1); t_column++) {
@@ -120,7 +119,7 @@ public static class SaveHelper {
 		// load all the static data	
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Jerseys/jerseys", typeof(TextAsset));
 
-		string[,] t_gridBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_gridBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 
 		// parse the jerseys grid to a list of jerseyStaticData objects
 		for (int t_column = 1; t_column < t_gridBoard.GetUpperBound(1); t_column++) {
@@ -154,7 +153,7 @@ public static class SaveHelper {
 		// load all the static data	
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Bikes/bikeUpgrade", typeof(TextAsset));
 
-		string[,] t_gridBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_gridBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 
 		// parse the bike upgrades grid to bike parts
 		for (int t_column = 1; t_column < t_gridBoard.GetUpperBound(1); t_column++) {
@@ -201,7 +200,7 @@ public static class SaveHelper {
 		// load all the static data	
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Teams/teams", typeof(TextAsset));
 
-		string[,] t_gridBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_gridBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 
 		// parse the team grid to a list of teamStaticData objects
 		for (int t_column = 1; t_column < t_gridBoard.GetUpperBound(1); t_column++) {
@@ -238,7 +237,7 @@ public static class SaveHelper {
 		// load all the static data	
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Cyclists/cyclists", typeof(TextAsset));
 
-		string[,] t_gridBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_gridBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 
 		// parse the cyclists grid to a list of cyclistStaticData objects
 		for (int t_column = 1; t_column < t_gridBoard.GetUpperBound(1); t_column++) {
@@ -287,7 +286,7 @@ public static class SaveHelper {
 		// load all the static data	
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Maps/etapes", typeof(TextAsset));
 
-		string[,] t_gridBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_gridBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 
 		// parse the etapes grid to a list of etapeStaticData objects
 		int t_tourStartColumn = -1;
@@ -552,7 +551,7 @@ public static class SaveHelper {
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Gameplay/GapOverPeloton", typeof(TextAsset));
 
 		// read the text file as a string[columns, rows] with the values
-		string[,] t_textBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_textBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 		
 		int[] t_gapOverPelotonParametersByMountainTerrain = {
 			Convert.ToInt32(t_textBoard[1, 1]),
@@ -589,7 +588,7 @@ public static class SaveHelper {
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Cyclists/cyclistLogic", typeof(TextAsset));
 
 		// read the text file as a string[columns, rows] with the values
-		string[,] t_textBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_textBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 		
 		CyclistStaticActionData[] t_staticActionDataArray = new CyclistStaticActionData[Enum.GetValues(typeof(CyclistActionType)).Length + 1];
 
@@ -670,7 +669,7 @@ public static class SaveHelper {
 		TextAsset t_textAsset = (TextAsset) Resources.Load("Data/Tournaments/tournamentsAdditionalPlayers", typeof(TextAsset));
 
 		// read the text file as a string[columns, rows] with the values
-		string[,] t_textBoard = (string[,]) CsvReader.SplitCsvGrid(t_textAsset.text);
+		string[,] t_textBoard = CsvReader.SplitCsvGrid(t_textAsset.text);
 		
 		for (int t_column = 1; t_column < t_textBoard.GetUpperBound(1); t_column++) {
 			

@@ -153,8 +153,7 @@ public class TeamData
         hash["MultiplayerTeamNationality"] = "" + (int)MultiplayerTeamNationality;
         hash["MultiplayerTeamJersey"] = "" + (MultiplayerTeamJersey != null ? MultiplayerTeamJersey.JerseyDataId : 0);
 
-        string json = MiniJSON.JsonEncode(hash);
-        return json;
+        return MiniJSON.JsonEncode(hash);
     }
     public void LoadFromJson(string json)
     {

@@ -158,8 +158,7 @@ public class TourObjective
         hash["Shown"] = "" + Shown;
         hash["EtapeNumber"] = "" + ChosenEtapeNumber;
 
-        string json = MiniJSON.JsonEncode(hash);
-        return json;
+        return MiniJSON.JsonEncode(hash);
     }
 
     public void Reset()

@@ -212,8 +212,7 @@ public class LeaderboardServices
 				score.AccountID = ServiceManager.Instance.DecodeString(s, "account_id");
 				score.AccountName = ServiceManager.Instance.DecodeString(s, "account_name");
 				score.Rank = ServiceManager.Instance.DecodeInteger(s, "rank");
-				var _value = ServiceManager.Instance.DecodeInteger(s, "value");
-				score.Value = _value;
+				score.Value = ServiceManager.Instance.DecodeInteger(s, "value");
 				
 				scores[i] = score;
 			}
