@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityPlayer;
 using Xunit;
 
-// The tour screens (Tour, TourMap, Podium), from the main menu into a new tour. Where a job needs a finished
+// The tour screens (Tour, TourMap, Podium), from the main menu into a new tour. Where a test needs a finished
 // race, the test sets the tour state through the game's own state classes instead of racing.
 public class TourTests : GameTest
 {
