@@ -186,6 +186,7 @@ public class TournamentResultsPanel : MonoBehaviour
 		{
 			scoreToSend += Convert.ToInt32(discardedScored);
 		}
+		int unsentScore = scoreToSend;
 		
 		//Send score to show tournament status
 		if(Singleton<BelviniaManager>.Instance.UserTournamentRank != null)
@@ -200,7 +201,7 @@ public class TournamentResultsPanel : MonoBehaviour
 				Singleton<BelviniaManager>.Instance.GetTournamentLeaderboardScoreCount(null, null);
 			},
 			(error) => {
-				SaveHelper.SaveData("UnsentTournamentScore", (totalScore + (string.IsNullOrEmpty(discardedScored) ? 0 : Convert.ToInt32(discardedScored))).ToString());
+				SaveHelper.SaveData("UnsentTournamentScore", unsentScore.ToString());
 			});
 
 		Singleton<BelviniaManager>.Instance.UserTournamentRank = null;

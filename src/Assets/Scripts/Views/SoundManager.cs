@@ -62,7 +62,6 @@ public class SoundManager : Singleton<SoundManager>
 		if (!playingMusics.TryGetValue(name, out music))
 		{
 			music = new Music();
-			music.Volume = fadeInTime > 0f ? 0f : 1f;
 			playingMusics[name] = music;
 		}
 		music.Loop = loop;
