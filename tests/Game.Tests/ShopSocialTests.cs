@@ -86,7 +86,7 @@ public class ShopSocialTests : GameTest
 		GameDataManager.Instance.PlayerStateData.BikeData.IncreaseLevel(BikePartType.PEDAL);
 		Player.Frames(40);
 		Assert.True(Shows("Challenge completed!"));
-		Assert.Equal(100.0, social.progress["ACHIEVEMENT_ID_16"]);
+		Assert.Equal(100.0, social.progress["ACHIEVEMENT_ID_17"]);
 
 		// It fades after its time; another part at level 2 does not notify the challenge already achieved again.
 		Player.Frames(300);

@@ -42,34 +42,34 @@ public static class SocialLeaderboardsAndAchievementsIDs
                 achievementId = "ACHIEVEMENT_ID_12";
                 break;
             case ChallengeType.WIN_TOUR_WITH_SILVER_TEAM:
-                achievementId = "ACHIEVEMENT_ID_12";
-                break;
-            case ChallengeType.GET_ANY_PODIUM_WITH_BRONZE_TEAM:
                 achievementId = "ACHIEVEMENT_ID_13";
                 break;
-            case ChallengeType.FULLY_UPGREDED_BIKE:
+            case ChallengeType.GET_ANY_PODIUM_WITH_BRONZE_TEAM:
                 achievementId = "ACHIEVEMENT_ID_14";
                 break;
-            case ChallengeType.ALL_BIKE_PARTS_UPGRADED_AT_LEAST_ONCE:
+            case ChallengeType.FULLY_UPGREDED_BIKE:
                 achievementId = "ACHIEVEMENT_ID_15";
                 break;
-            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2:
+            case ChallengeType.ALL_BIKE_PARTS_UPGRADED_AT_LEAST_ONCE:
                 achievementId = "ACHIEVEMENT_ID_16";
                 break;
-            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_3:
+            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_2:
                 achievementId = "ACHIEVEMENT_ID_17";
                 break;
-            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_4:
+            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_3:
                 achievementId = "ACHIEVEMENT_ID_18";
                 break;
-            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_5:
+            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_4:
                 achievementId = "ACHIEVEMENT_ID_19";
                 break;
-            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_6:
+            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_5:
                 achievementId = "ACHIEVEMENT_ID_20";
                 break;
-            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_7:
+            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_6:
                 achievementId = "ACHIEVEMENT_ID_21";
+                break;
+            case ChallengeType.UPGRADE_AT_LEAST_ONE_BIKE_PART_TO_LEVEL_7:
+                achievementId = "ACHIEVEMENT_ID_22";
                 break;
         }
 
