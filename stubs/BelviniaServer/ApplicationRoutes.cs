@@ -316,7 +316,7 @@ namespace BelviniaServer
 			return Ok(true);
 		}
 
-		// GET /achievement_list?app_id=&account_id=: {data: [...]}, unlocked for that account
+		// GET /achievement_list?app_id=&account_id=&hidden_included=: {data: [...]}, unlocked for that account
 		private Reply GetAchievements(Request r)
 		{
 			Account account = r.Account;
@@ -328,7 +328,7 @@ namespace BelviniaServer
 			JsonArray list = new JsonArray();
 			foreach (AchievementItem achievement in state.Achievements)
 			{
-				if (achievement.AppId == r.Arg("app_id"))
+				if (achievement.AppId == r.Arg("app_id") && (r.BoolArg("hidden_included", true) || !achievement.IsHidden))
 				{
 					list.Add(new JsonObject
 					{

@@ -179,6 +179,12 @@ public class ServiceTests : GameTest
 		CyvaTia.Achievement win = Wait<GetAchievementsEventArgs>().Achievements.Single();
 		// the French title is the one shown
 		Assert.Equal("win Vainqueur True", win.AchievementCode + " " + win.Title + " " + win.IsUnlocked);
+
+		// a hidden one is listed only when hidden ones are asked for
+		AchievementServices.Create(Got, Got, game, "secret", texts, texts, texts, 5, true);
+		Assert.True(Wait<CreateAchievementEventArgs>().IsSucceed);
+		AchievementServices.GetAchievements(Got, Got, game, id, false);
+		Assert.Equal("win", Wait<GetAchievementsEventArgs>().Achievements.Single().AchievementCode);
 	}
 
 	[Fact]

@@ -334,7 +334,7 @@ public class AchievementServices
 	/// </param>
 	public static void GetAchievements (GetAchievementsEventHandler onSuccess, BelviNiaEventHandler onError, string appId, string accountID, bool hiddenIncluded = true)
 	{
-		var path = string.Concat("/achievement_list?app_id=", appId, "&account_id=", accountID);
+		var path = string.Concat("/achievement_list?app_id=", appId, "&account_id=", accountID, "&hidden_included=", hiddenIncluded.ToString().ToLower());
 		
 		ServiceManager.Instance.ProcessRequest(delegate(object s, BelviNiaEventArgs e) 
 		{
